@@ -1,0 +1,10 @@
+public enum BeatenType
+{
+    /// <summary>
+    /// Buff is the zero default.
+    /// </summary>
+    Buff,
+    Skill,
+    NormalAttack,
+    BuffExtraDamage
+}

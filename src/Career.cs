@@ -1,0 +1,7 @@
+public enum Career
+{
+    /// <summary>
+    /// The only member, with value 0.
+    /// </summary>
+    WARRIOR
+}

@@ -1,0 +1,50 @@
+using CSV;
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// 场景内怪物生成管理器
+/// </summary>
+public static class EnemyBornMgr {
+
+    public static List<EnemyWave> CurrentEnemies;
+    public static int CurEnemyWave;
+
+    /// <summary>
+    /// 初始化场景内怪物
+    /// </summary>
+    /// <param name="map"></param>
+    /// <param name="_assetName"></param>
+    public static void InitCurSceneEnemy(MapConfig.MapInfo map, string _assetName)
+    {
+        // The wave list is kept so that later waves can activate the objects stored on each entry.
+        CurrentEnemies = map.allEnemies;
+        // -1 means no wave has started yet.
+        CurEnemyWave = -1;
+        if (CurrentEnemies == null || CurrentEnemies.Count <= 0)
+        {
+            return;
+        }
+        for (int i = 0; i < CurrentEnemies.Count; i++)
+        {
+            for (int j = 0; j < CurrentEnemies[i].enemies.Count; j++)
+            {
+                var enemyData = monster.getline(CurrentEnemies[i].enemies[j].id.ToString());
+                var objEnemy = 
+                    ObjLoadManager.LoadObj(enemyData.model, GlobalConfig.Key_PrefabPool, "monsters",
+                    CurrentEnemies[i].enemies[j].pos, Quaternion.identity, GameUtils.Scene.transform, enemyData.type == 1);
+                objEnemy.transform.localScale = CurrentEnemies[i].enemies[j].scale;
+                objEnemy.GetComponent<PrefabConfig>().ID = CurrentEnemies[i].enemies[j].id;
+                objEnemy.GetComponent<PrefabConfig>().Wave = CurrentEnemies[i].enemies[j].wave;
+                objEnemy.GetComponent<Monster>().SelfInit(CurrentEnemies[i].enemies[j].id);
+                CurrentEnemies[i].enemies[j].obj = objEnemy;
+                // Every monster of every wave is created up front and kept inactive until its wave
+                // is activated.
+                CurrentEnemies[i].enemies[j].obj.SetActive(false);
+            }
+        }
+        // The bundle is unloaded after all monsters are loaded; passing false keeps the loaded
+        // instances alive.
+        AssetBundleMgr.Unload("monsters", false);
+    }
+}

@@ -1,0 +1,7 @@
+public interface INpcTrigger
+{
+    /// <summary>
+    /// Action run when an NPC is triggered.
+    /// </summary>
+    void Trigger();
+}

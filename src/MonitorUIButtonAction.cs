@@ -1,0 +1,74 @@
+using HutongGames.PlayMaker;
+using UnityEngine.Events;
+using UnityEngine.UI;
+using Button = UnityEngine.UI.Button;
+
+/// <summary>
+///     监听界面按钮
+/// </summary>
+[ActionCategory("MyAction/Guide/")]
+public class MonitorUIButtonAction : FsmStateAction
+{
+    #region Nested type: MonitorUIButtonInfoAction
+
+    /// <summary>
+    /// Pairs a button path with the event to send when that button is clicked.
+    /// </summary>
+    public class MonitorUIButtonInfoAction : FsmStateAction
+    {
+        public FsmString UiButtonPath;
+        public FsmEvent ClickedEvent;
+
+        public override void Reset()
+        {
+            base.Reset();
+            UiButtonPath = null;
+            ClickedEvent = null;
+        }
+    }
+
+    #endregion
+
+    public MonitorUIButtonInfoAction[] MonitorButton;
+
+    /// Reset
+
+    public override void Reset()
+    {
+        base.Reset();
+        MonitorButton = null;
+    }
+
+    /// 退出状态
+
+    public override void OnExit()
+    {
+        base.OnExit();
+    }
+
+    /// 进入
+
+    public override void OnEnter()
+    {
+        base.OnEnter();
+        for (int i = 0; i < MonitorButton.Length; i++)
+        {
+            var e = MonitorButton[i];
+            // Checks the FsmString itself, not its value. FindUIButton must return a button, or
+            // adding the listener fails.
+            if (e.UiButtonPath != null)
+            {
+                Button bat = GuideManager.Instance.FindUIButton(e.UiButtonPath.Value);
+                UnityAction action = null;
+                // The listener removes itself on the first click, so each button fires once. A
+                // button that is never clicked keeps its listener after the state exits.
+                action = () =>
+                {
+                    bat.onClick.RemoveListener(action);
+                    if (e.ClickedEvent != null) Fsm.Event(e.ClickedEvent);
+                };
+                bat.onClick.AddListener(action);
+            }
+        }
+    }
+}

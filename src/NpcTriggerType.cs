@@ -1,0 +1,9 @@
+public enum NpcTriggerType
+{
+    /// <summary>
+    /// OpenUI is 0.
+    /// </summary>
+    OpenUI,
+    StartStory,
+    Talk,
+}

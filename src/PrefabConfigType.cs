@@ -1,0 +1,10 @@
+public enum PrefabConfigType
+{
+    /// <summary>
+    /// Monster is 0.
+    /// </summary>
+    Monster,
+    Trap,
+    Item,
+    Breakable,
+}

@@ -1,0 +1,8 @@
+public enum StoneMoveType
+{
+    /// <summary>
+    /// Values match LineMoveType.
+    /// </summary>
+    Horizontal=0,
+    Vertical=1
+}

@@ -1,0 +1,9 @@
+public enum TrapStatus
+{
+    /// <summary>
+    /// Close is 0, the default.
+    /// </summary>
+    Close,
+    Warning,
+    Open
+}

@@ -1,0 +1,9 @@
+public enum TrapTriggerType
+{
+    /// <summary>
+    /// Trigger is 0.
+    /// </summary>
+    Trigger,
+    Destroy,
+    DestroySceneUnLock
+}

@@ -1,0 +1,41 @@
+using HutongGames.PlayMaker;
+using UnityEngine;
+using UnityEngine.Scripting;
+using UnityEngine.Scripting.APIUpdating;
+
+[ActionCategory("MyAction")] 
+public class UpdatePropBattleObject : ComponentAction<BattleObject>
+{
+	[RequiredField]
+	public FsmOwnerDefault gameObject;
+	public FsmFloat initValue;
+
+	public PropType propType;//改变的属性类型BattleObject上面的
+	public PropType basicPropType;//作为参考的属性值BattleObject上面的
+	public FsmFloat saveValue;
+
+	public override void OnEnter()
+	{
+		// The reference property is replaced by propType, so the same property is read.
+		basicPropType = propType;
+		var go = Fsm.GetOwnerDefaultTarget(gameObject);
+		if(!UpdateCache(go))
+		{
+			Finish();
+			Debug.LogError("UpdateBattleObject 参数错误");
+			return;
+		}
+		float basic = battleObject.GetProp(basicPropType);
+		// Example: initValue 100 with basic 500 gives 100 / 1.5 ≈ 66.67.
+		float value = initValue.Value/(1+(basic*0.001f));
+		saveValue.Value = value;
+		
+		Finish();
+	}
+
+	public override void OnExit()
+	{
+		base.OnExit();
+	}
+
+}
