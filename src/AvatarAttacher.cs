@@ -103,7 +103,7 @@ public class AvatarAttacher : MonoBehaviour {
 			}
 			go.transform.localPosition = Vector3.zero;
 
-			if (avatar.faceDirection == Direction.LEFT) {
+			if (avatar.faceDirection == FaceDirection.LEFT) {
 				go.transform.setRotateY(180);
 			} else {
 				go.transform.setRotateY(0);

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using HutongGames.PlayMaker;
+using HutongGames.PlayMaker.Actions;
 
 /// <summary>
 /// Per-fighter combat state: base stats with percentage bonuses, current HP, active buffs, trigger

@@ -1,7 +1,6 @@
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
-using vp_HItReaction;
 using System;
 using System.Linq;
 using System.Collections.Generic;

@@ -292,11 +292,11 @@ public class BattleBuff : MonoBehaviour
         // The buff is dropped entirely if an immunity blocks it.
         if (CheckAndProcessBuffSign(buff))
         {
-            if (buff.Data.type == (int)BuffType.SustainType)
+            if (buff.Data.type == (int)BuffType.Sustained)
             {
                 AddBuff<SustainBuffLogic>(buff);
             }
-            else if (buff.Data.type == (int)BuffType.IntervalType)//时间间隔触发
+            else if (buff.Data.type == (int)BuffType.Interval)//时间间隔触发
             {
                 var intervalBuff = AddBuff<IntervalBuffLogic>(buff);
                 intervalBuff.interval = buff.Data.interval;

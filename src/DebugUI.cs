@@ -329,12 +329,12 @@ public class DebugUI : UIBase
         });
         m_addGoldBtn.AddListenerPlayAudio(() =>
         {
-            GameUtils.GetModule<ItemManager>().AddItemCount(EType.EItemTpye.EGold, 10000);
+            GameUtils.GetModule<ItemManager>().AddItemCount((int)AssetType.COIN + 1, 10000);
             GameUtils.BattleUi.RefreshCurrency();
         });
         m_addEnergyBtn.AddListenerPlayAudio(() =>
         {
-            GameUtils.GetModule<ItemManager>().AddItemCount(EType.EItemTpye.EEnergy, 10000);
+            GameUtils.GetModule<ItemManager>().AddItemCount((int)AssetType.ENEGY + 1, 10000);
             GameUtils.BattleUi.RefreshCurrency();
         });
         m_addAttackBtn.AddListenerPlayAudio(() =>
@@ -404,7 +404,7 @@ public class DebugUI : UIBase
             return;
         string outDoor = "出口: ";
         // End rooms and rooms with an empty door list both show "未配" instead of door names.
-        if (_info.SelfType != EActionType.EndRoom && _info.RandomOutDoors.Count > 0)
+        if (_info.SelfType != RoomType.Final && _info.RandomOutDoors.Count > 0)
         {
             for (int i = 0; i < _info.RandomOutDoors.Count; i++)
             {
@@ -419,7 +419,7 @@ public class DebugUI : UIBase
 
         // In end rooms the first four fields are blanked, while type, name, ID and prefab are
         // still shown.
-        if (_info.SelfType != EActionType.EndRoom)
+        if (_info.SelfType != RoomType.Final)
         {
             m_mapDebugInfo.levelInfo.text = GameUtils.GetModule<LevelManager>().GetCurRoomIndex();
             m_mapDebugInfo.bonusMap.text = string.Format("奖励房间：{0}", _info.HasBonus ? string.Format("{0}({1})", CSV.map.getline(_info.BonusRoomId).name, CSV.map.getline(_info.BonusRoomId).type) : "无");

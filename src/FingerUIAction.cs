@@ -1,6 +1,5 @@
 using HutongGames.PlayMaker;
 using UnityEngine;
-using Vexe.Runtime.Helpers;
 
 /// <summary>
 /// Guide step that shows or recycles pointer hints by UI path, then sends finishedEvent after tiem

@@ -85,7 +85,7 @@ public class GameScene : MonoBehaviour {
         GameUtils.BattleUi.yellowArrow.SetActive(false);
         m_curRoom = _curRoom;
         Door[] doors;
-        if (_curRoom.SelfType == RoomType.Chapter)
+        if (_curRoom.SelfType == RoomType.Camp)
         {
             ChapterDoor[] _doors = GetComponentsInChildren<ChapterDoor>();
             if (GameManager.Instance.isDebug)
@@ -145,9 +145,9 @@ public class GameScene : MonoBehaviour {
 
             if (_curRoom.SelfType == RoomType.Final || _curRoom.SelfType == RoomType.Rest)
             {
-                // Final and Rest rooms use the first Up-to-Down door that exists as their out
+                // Final and Rest rooms use the first right-hand door that exists as their out
                 // door; this relies on that enum range order.
-                for (int i = (int)DoorPos.Up; i <= (int)DoorPos.Down; i++)
+                for (int i = (int)DoorPos.RightUp; i <= (int)DoorPos.RightDown; i++)
                 {
                     if (m_doorDic.ContainsKey((DoorPos)i))
                     {
@@ -158,7 +158,7 @@ public class GameScene : MonoBehaviour {
             }
 
             Door _tempDoor;
-            for (int i = (int)DoorPos.Up; i <= (int)DoorPos.Down; i++)//酒馆、宝箱怪房间的上下门不可见
+            for (int i = (int)DoorPos.RightUp; i <= (int)DoorPos.RightDown; i++)//酒馆、宝箱怪房间的上下门不可见
             {
                 if (m_doorDic.TryGetValue((DoorPos)i, out _tempDoor))
                     _tempDoor.SetVisibleStatus(false);
@@ -219,15 +219,14 @@ public class GameScene : MonoBehaviour {
             }
             m_enterDoor = GameUtils.GetModule<LevelManager>().GetOppositeDoor(_oppositeDoor);
             m_realEnterDoor = m_enterDoor;
-            // Middle means the room has no fixed in door; otherwise that door replaces the one
+            // None means the room has no fixed in door; otherwise that door replaces the one
             // opposite the player's exit.
-            if (_curRoom.InDoor != DoorPos.Middle)
+            if (_curRoom.InDoor != DoorPos.None)
             {
                 m_realEnterDoor = _curRoom.InDoor;
             }
-            // Side doors from Right up to, but not including, Up are hidden unless they are the
-            // real entrance.
-            for (int i = (int)DoorPos.Right; i < (int)DoorPos.Up; i++)
+            // The left-hand doors are hidden unless they are the real entrance.
+            for (int i = (int)DoorPos.LeftUp; i < (int)DoorPos.RightUp; i++)
             {
                 Door _door;
                 if (m_doorDic.TryGetValue((DoorPos)i, out _door))
@@ -263,7 +262,7 @@ public class GameScene : MonoBehaviour {
 
     public void DoorTrigger()
     {
-        if (m_curRoom.SelfType == RoomType.Chapter) { return; }
+        if (m_curRoom.SelfType == RoomType.Camp) { return; }
         if(m_curRoom.SelfType == RoomType.Bonus)
         {
             // In Bonus rooms, or when the real entrance differs, the entry door only re-enables
@@ -326,7 +325,7 @@ public class GameScene : MonoBehaviour {
 
     public void OpenEnterDoor()
     {
-        if (m_curRoom.SelfType == RoomType.Chapter) { return; }
+        if (m_curRoom.SelfType == RoomType.Camp) { return; }
         m_doorDic[m_enterDoor].PlayStayOpenAnim();
         // The entry door stays visually open but its trigger is off, so walking back through it
         // does nothing.

@@ -472,7 +472,7 @@ public class LevelManager : GameModule
         SwitchMap(_lastDoor,_curInfo);
     }
 
-    public void Quit(bool _win,bool _handleDrop)
+    public void Quit(bool _win,bool _handleDrop = false)
     {
         m_ChapterInfo.Clear();
         m_curLevel = 0;
@@ -559,7 +559,7 @@ public class LevelManager : GameModule
     private void NewMapDataHandle(GameAssetBundle[] _bundles ,DoorPos _lastOutDoor,RoomInfo _curRoom,string _assetName)
     {   
         //是有意义的房间就记录下来
-        if (_curRoom.SelfType != RoomType.None)
+        if (_curRoom.SelfType != RoomType.Camp)
         {
             // The position is saved before the map is built, so a resume returns to this room.
             // Rooms of type None are not recorded.
@@ -601,7 +601,7 @@ public class LevelManager : GameModule
                     // used stay gone, and all other items are respawned with fresh state.
                     if (j >= _temMapInfo.items.Count || ( m_curDynamicItems[j] != null &&
                         (m_curDynamicItems[j].ItemUsed &&
-                         m_curDynamicItems[j].ItemType == PrefabStatusType.DynamicItem)))
+                         m_curDynamicItems[j].ItemType == ControllerType.Destroy)))
                         continue;
                     var _sceneItemObj = _bundles[1].LoadAsset(_temMapInfo.items[j].name);
                     _sceneItemObj.transform.SetParent(_scene.transform);

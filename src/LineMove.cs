@@ -54,7 +54,7 @@ public class LineMove : FsmStateAction
         }
 
         // Move moves along x; any other type moves along y by the same distance.
-        if (type == LineMoveType.Move)
+        if (type == LineMoveType.Horizontal)
         {
             curTargetPos = new Vector3(go.transform.position.x + offsetvalue, go.transform.position.y, go.transform.position.z)+ endPosOffset.Value;
         }

@@ -74,7 +74,7 @@ public class MagicManager : GameModule
             {
                 if (_magics[i].buffChangers[j].buffIds.Contains(_id))
                 {
-                    if (_magics[i].buffChangers[j].type == MagicData.BuffChangeType.Plus)
+                    if (_magics[i].buffChangers[j].type == MagicData.BuffChangeType.Value)
                     {
                         flatValue += _magics[i].buffChangers[j].value;
                     }

@@ -1,6 +1,5 @@
 using HutongGames.PlayMaker;
 using UnityEngine;
-using Vexe.Runtime.Helpers;
 
 /// <summary>
 /// Waits for one of the listed item ids to be dropped, stores the dropped object and sends

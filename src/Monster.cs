@@ -1,5 +1,3 @@
-using Combat;
-using Combat.AI;
 using PathologicalGames;
 using UniRx;
 using UnityEngine;
@@ -37,7 +35,7 @@ public class Monster : Role
             .Subscribe(hp => {
                 if (hpBar != null)
                 {
-                    hpBar.FillAmount(hp / battleObj.GetProp(PropType.hp));
+                    hpBar.transform.setScaleX(hp / battleObj.GetProp(PropType.hp));
                 }
             })
             .AddTo(gameObject);

@@ -113,7 +113,7 @@ public class Npc : MonoBehaviour
             else
             {
                 _textMesh.text = string.Empty;
-                _tween = _textMesh.DoText(contents[index], duration, richTextEnabled, scrambleMode, scrambleChars);
+                _tween = _textMesh.DOText(contents[index], duration, richTextEnabled, scrambleMode, scrambleChars);
                 _tween.onComplete += OnComplete;
                 ++index;
             }

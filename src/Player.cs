@@ -99,7 +99,7 @@ public partial class Player : Role
                 {
                     var buff = dynamicSkill.buffs[i];
                     if (buff.triggerType == AffectTriggerType.ON_CAST_SKILL)
-                        battleObj.TryAddBuff(buff);
+                        battleObj.TryAddBuff(buff, null);
                 }
             }
 

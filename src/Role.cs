@@ -1,8 +1,6 @@
 using System;
 using DG.Tweening;
-using HutongGames.Extensions;
 using HutongGames.PlayMaker;
-using PlayMaker;
 using Spine;
 using Spine.Unity;
 using UniRx;
@@ -117,7 +115,7 @@ public class Role : MonoBehaviour {
 		set { jumpHeight = value; }
 	}
 
-	public BuffControlType m_ControlState = BuffControlType.None;
+	public BuffControlType m_ControlState = 0;
 	/// <summary>
 	/// 角色里面动作名字，当冰冻时，掉此接口
 	/// </summary>

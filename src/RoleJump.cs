@@ -88,7 +88,7 @@ public class RoleJump : FsmStateAction
             curHigh += speed;
         }
 
-        if(jumpType == JumpType.DOWN)
+        if(jumpType == JumpType.Down)
         {
             speed = -speed;
         }
@@ -123,11 +123,3 @@ public class RoleJump : FsmStateAction
     }
 }
 
-/// <summary>
-/// Values are fixed at 1 and 0; keep them if the enum is stored as a number.
-/// </summary>
-public enum JumpType
-{
-    Up = 1,
-    DOWN = 0
-}

@@ -461,7 +461,7 @@ public class SaveManager : Singleton<SaveManager>
         {
             switch (_type)
             {
-                case (int)ItemType.Equip:
+                case (int)ItemType.Equipment:
                     EquipData _data = null;
                     //没有图纸则解锁
                     CSV.equip.line _line = CSV.equip.getline(_id);

@@ -36,9 +36,3 @@ public class SceneLevelComplete : FsmStateAction
     }
 	
 }
-
-public enum GameEventType
-{
-	LevelComplete,
-	Success,
-}

@@ -105,7 +105,7 @@ public class SkillManager : GameModule
         {
             // The saved array's length sets the slot count, so it is not forced to
             // elementSkillCount.
-            m_elementSkills = JsonArrayHelper.getJsonArray<int>(DataManager.GetKey(keyUsingSkill));
+            m_elementSkills = JsonArrayHelper.getJsonArray<int>(DataManager.GetKey(keyUsingSkill, ""));
         }
         else
         {
@@ -114,7 +114,7 @@ public class SkillManager : GameModule
 
         if (DataManager.HasKey(keySavedSkills))
         {
-            string[] skillDataKeys = JsonArrayHelper.getJsonArray<string>(DataManager.GetKey(keySavedSkills));
+            string[] skillDataKeys = JsonArrayHelper.getJsonArray<string>(DataManager.GetKey(keySavedSkills, ""));
             for (int i = 0; i < skillDataKeys.Length; i++)
             {
                 SkillData skillData = SkillData.Load(skillDataKeys[i]);

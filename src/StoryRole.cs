@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using CSV;
-using GameDataEditor;
 using HutongGames.PlayMaker;
 using UnityEngine;
 
@@ -110,7 +109,7 @@ public class StoryRole: MonoBehaviour
         // While the global "monsters" array has any entries, the NPC only says its default line.
         if (_monsters.Values.Length > 0)
         {
-            m_role.Talk(defaultTalk, showTime);
+            m_role.Talk(defaultTalk, showTime, null);
             return;
         }
         m_talkIndex = 0;

@@ -5,7 +5,6 @@ using Spine;
 using Spine.Unity;
 using UniRx.Triggers;
 using DG.Tweening;
-using TileJson;
 
 /// <summary>
 /// 摧毁竹筒

@@ -42,7 +42,7 @@ public class TrapGroupTrigger : MonoBehaviour
                         for (int j = 0; j < tbs.Length; j++)
                         {
                             TrapBase tb = tbs[j];
-                            if (trapTriggerType == TrapTriggerType.Tigger)
+                            if (trapTriggerType == TrapTriggerType.Trigger)
                                 tb.Trigger();
                             else if (trapTriggerType == TrapTriggerType.Destroy)
                                 tb.Destroy();

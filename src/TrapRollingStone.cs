@@ -7,7 +7,6 @@ using UniRx.Triggers;
 using System;
 using Spine;
 using Spine.Unity;
-using TileJson;
 
 /// <summary>
 /// 滚石

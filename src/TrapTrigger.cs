@@ -42,7 +42,7 @@ public class TrapTrigger : MonoBehaviour
                 if (trapTriggerType == TrapTriggerType.DestroySceneUnLock || trapTriggerType ==TrapTriggerType.Destroy)
                 {
                     trap.Destroy();
-                }else if(trapTriggerType == TrapTriggerType.Active)
+                }else if(trapTriggerType == TrapTriggerType.Trigger)
                 {
                     trap.Trigger();
                 }

@@ -70,15 +70,15 @@ namespace HutongGames.PlayMaker.Actions
             }
             if (go != null)
             {
-                if (trigger == Trigger2DType.Enter)
+                if (trigger == Trigger2DType.OnTriggerEnter2D)
                 {
                     disposable = go.OnTriggerEnter2DAsObservable().Subscribe(TryDoAttack);
                 }
-                else if (trigger == Trigger2DType.Stay)
+                else if (trigger == Trigger2DType.OnTriggerStay2D)
                 {
                     disposable = go.OnTriggerStay2DAsObservable().Subscribe(TryDoAttack);
                 }
-                else if (trigger == Trigger2DType.Exit)
+                else if (trigger == Trigger2DType.OnTriggerExit2D)
                 {
                     disposable = go.OnTriggerExit2DAsObservable().Subscribe(TryDoAttack);
                 }

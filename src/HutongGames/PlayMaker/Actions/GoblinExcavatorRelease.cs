@@ -116,7 +116,7 @@ namespace HutongGames.PlayMaker.Actions
             
                   curNum++;
                   Vector3 v3 = Vector3.zero;
-                  if ((ExcavatorReleaseType)type.Value == ExcavatorReleaseType.None)
+                  if ((ExcavatorReleaseType)type.Value == ExcavatorReleaseType.Continued)
                   {
                       v3 = target.Value.transform.position;
                   }

@@ -1,0 +1,73 @@
+// The start: does the Unity player's part and no more. It points the engine stand-in at
+// Resources/ and StreamingAssets/, runs the [RuntimeInitializeOnLoadMethod] methods, creates what
+// the first scene holds, runs frames, and takes the player's input as lines on standard input.
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+static class Program
+{
+    static int Main(string[] args)
+    {
+        string root = Directory.GetCurrentDirectory();
+        while (!File.Exists(Path.Combine(root, "Game.csproj")) && Directory.GetParent(root) != null)
+            root = Directory.GetParent(root).FullName;
+        Engine.ResourcesPath = Path.Combine(root, "Resources");
+        Engine.StreamingAssetsPath = Path.Combine(root, "StreamingAssets");
+        Engine.RunInitializeOnLoadMethods(typeof(GameManager).Assembly);
+        // The first scene's one object: the canvas with the intro video, the music and GameManager.
+        var go = new GameObject("GameManager");
+        go.AddComponent<UnityEngine.UI.CanvasScaler>();
+        go.AddComponent<UnityEngine.Video.VideoPlayer>();
+        go.AddComponent<AudioSource>();
+        go.AddComponent<GameManager>().isDebug = args.Contains("--debug");
+        Engine.RunFrames(1);
+        Console.WriteLine("Commands: <frames>, click <path>, axis <name> <value>, show, quit");
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            var words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0) continue;
+            if (words[0] == "quit") break;
+            if (int.TryParse(words[0], out int frames)) Engine.RunFrames(frames);
+            else if (words[0] == "click") Click(words.Length > 1 ? words[1] : "");
+            else if (words[0] == "show") Show();
+            else if (words[0] == "axis" && words.Length > 1) Axis(words[1]);
+            else Console.WriteLine("unknown command: " + line);
+        }
+        Console.WriteLine("bye");
+        return 0;
+    }
+
+    static void Axis(string arg)
+    {
+        var parts = arg.Split(' ');
+        Input.SetAxis(parts[0], parts.Length > 1 ? float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture) : 0f);
+    }
+
+    static void Click(string path)
+    {
+        var go = GameObject.Find(path);
+        var button = go == null ? null : go.GetComponent<UnityEngine.UI.Button>();
+        if (button == null) { Console.WriteLine("no button at " + path); return; }
+        button.onClick.Invoke();
+        Engine.RunFrames(1);
+    }
+
+    // What the screen shows: every active object with its text and its buttons.
+    static void Show()
+    {
+        foreach (var go in Engine.AllGameObjects.Where(g => g.activeInHierarchy && g.transform.parent == null))
+            Print(go.transform, 0);
+    }
+
+    static void Print(Transform t, int depth)
+    {
+        if (!t.gameObject.activeSelf) return;
+        var text = t.GetComponent<UnityEngine.UI.Text>();
+        string extra = (text != null ? " \"" + text.text + "\"" : "") + (t.GetComponent<UnityEngine.UI.Button>() != null ? " [button]" : "");
+        Console.WriteLine(new string(' ', depth * 2) + t.name + extra);
+        for (int i = 0; i < t.childCount; i++) Print(t.GetChild(i), depth + 1);
+    }
+}

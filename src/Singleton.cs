@@ -1,0 +1,19 @@
+/// <summary>
+/// Plain (non-MonoBehaviour) singleton base: the instance is made on first use.
+/// </summary>
+public class Singleton<T> where T : class, new()
+{
+    private static T _instance;
+
+    public static T Instance
+    {
+        get
+        {
+            if (_instance == null)
+            {
+                _instance = new T();
+            }
+            return _instance;
+        }
+    }
+}
