@@ -36,6 +36,8 @@ static class Program
             else if (words[0] == "axis" && words.Length > 1) Axis(words[1]);
             else Console.WriteLine("unknown command: " + line);
         }
+        // Unity writes PlayerPrefs to disk when the player quits.
+        PlayerPrefs.Save();
         Console.WriteLine("bye");
         return 0;
     }
