@@ -56,6 +56,8 @@ public class DataTests : World
     [Fact]
     public void TheDataClassesParseTheirRows()
     {
+        // item: the label of a collected item reads its row.
+        Assert.Equal("Crystal", new ItemManager().GetItemInfoById(10002).name);
         // skill: the activation material "id|sub|total".
         var ice = new SkillData("3002");
         Assert.Equal(10002, ice.Material.Id);

@@ -203,6 +203,28 @@ public class PluginTests : World
     }
 
     [Fact]
+    public void BattleObjectActionsSetTheOwnersStatusAndFinish()
+    {
+        var knight = new GameObject("knight");
+        var battle = knight.AddComponent<BattleObject>();
+        var data = new FsmObject();
+        var fsm = RunFsm(knight, new FsmStateAction[]
+        {
+            new SetBattleObject { gameObject = new FsmOwnerDefault(), data = data },
+            new SwitchBlockStatus { gameObject = new FsmOwnerDefault(), status = true },
+            new SwitchStoreDamageStatus { gameObject = new FsmOwnerDefault(), status = true },
+        }, "FINISHED");
+        // Without a BattleObject the action only finishes.
+        var rock = RunFsm(new GameObject("rock"), new FsmStateAction[] { new SwitchBlockStatus { gameObject = new FsmOwnerDefault(), status = true } }, "FINISHED");
+        Engine.RunFrames(1);
+        Assert.Same(battle, data.Value);
+        Assert.True(battle.canBlock);
+        Assert.True(battle.storingDamage);
+        Assert.Equal("FINISHED", fsm.ActiveStateName);
+        Assert.Equal("FINISHED", rock.ActiveStateName);
+    }
+
+    [Fact]
     public void InputDirectionTurnsTheAvatarWithTheJoystick()
     {
         var hero = new GameObject("hero");
