@@ -290,13 +290,15 @@ public class PluginTests : World
         Debug.Logged += onLog;
         try
         {
-            // A chapter the level table lacks: the door logs instead of moving the hero.
-            Box("door", Vector3.zero, true).AddComponent<ChapterDoor>().chapter = 9;
-            Box("monster", Vector3.zero, false, TagMgr.Monsters);
-            Box("heroHitBox", Vector3.zero, false, TagMgr.Player, LayersMgr.HitLayer);
+            // A chapter the level table lacks: the door logs instead of moving the hero. It stands
+            // away from the hero that the start has loaded.
+            var at = new Vector3(50, 0, 0);
+            Box("door", at, true).AddComponent<ChapterDoor>().chapter = 9;
+            Box("monster", at, false, TagMgr.Monsters);
+            Box("heroHitBox", at, false, TagMgr.Player, LayersMgr.HitLayer);
             Engine.RunFrames(2);
             Assert.Empty(errors);
-            Box("hero", Vector3.zero, false, TagMgr.Player, LayersMgr.DefaultLayer);
+            Box("hero", at, false, TagMgr.Player, LayersMgr.DefaultLayer);
             Engine.RunFrames(1);
             Assert.Single(errors);
         }
