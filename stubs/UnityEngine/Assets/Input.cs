@@ -45,6 +45,17 @@ namespace UnityEngine
             return touches[index];
         }
 
+        // As Unity does with simulateMouseWithTouches: the first touch is the left mouse button.
+        public static Vector3 mousePosition
+        {
+            get { return touches.Count > 0 ? (Vector3)touches[0].position : Vector3.zero; }
+        }
+
+        public static bool GetMouseButton(int button)
+        {
+            return button == 0 && touches.Count > 0;
+        }
+
         public static float GetAxis(string axisName)
         {
             float v;

@@ -53,5 +53,11 @@ namespace UnityEngine
                 (position.y / Screen.height - 0.5f) * 2f * halfHeight, position.z);
             return transform.position + transform.rotation * local;
         }
+
+        // An orthographic camera's ray starts at the screen point and runs along its forward axis.
+        public Ray ScreenPointToRay(Vector3 position)
+        {
+            return new Ray(ScreenToWorldPoint(position), transform.forward);
+        }
     }
 }

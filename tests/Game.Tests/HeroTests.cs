@@ -1,0 +1,54 @@
+using System.Collections.Generic;
+using HutongGames.PlayMaker;
+using UniRx;
+using UnityEngine;
+using Xunit;
+
+// Gameplay jobs whose objects come from rooms, NPCs and prefabs (engine content): each test builds
+// just those objects in code and drives the game's own code.
+public class HeroTests : World
+{
+    [Fact]
+    public void PurchaseAnswersUnpaid()
+    {
+        StartGame();
+        bool? paid = null;
+        string code = null;
+        GameUtils.GetModule<AppleIAP>().Pay("gems_1", (ok, c) => { paid = ok; code = c; });
+        Assert.False(paid);
+        Assert.Equal("PaymentInvalid", code);
+    }
+
+    [Fact]
+    public void HexEditorSelectsAndClearsTheClickedCell()
+    {
+        // A 3x3 pointy-top grid (radius 1) with one immovable sprite cell at (2,0), as the map scene holds it.
+        var grid = new GameObject("grid").AddComponent<HexGrid>();
+        grid.hexMesh = new GameObject("mesh").AddComponent<HexMesh>();
+        grid.gridInfo = new HexGridInfo { outerRadius = new FloatReactiveProperty(1f), scale = 1f };
+        grid.gridInfo.row.Value = 3;
+        grid.gridInfo.col.Value = 3;
+        var sprite = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
+        grid.grids = new List<HexGridData> { new HexGridData { coor = 2, sprite = sprite, inmoveable = true } };
+        grid.Refresh();
+        var mesh = grid.hexMesh.GetComponent<MeshFilter>().mesh;
+        Assert.Equal(9 * 6 * 3, mesh.vertices.Length);
+        Assert.Single(grid.GetComponentsInChildren<PolyNavObstacle>());
+
+        // A camera straight above cell (1,1); a tap at the screen centre is a left click there.
+        var cam = new GameObject("cam") { tag = "MainCamera" };
+        cam.AddComponent<Camera>();
+        cam.transform.position = new Vector3(1.5f * 1.7320508f, 10f, 1.5f);
+        cam.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+        new GameObject("editor").AddComponent<HexMapEditor>().hexGrid = grid;
+        Input.Tap(new Vector2(Screen.width / 2, Screen.height / 2));
+        Engine.RunFrames(1);
+        Assert.Equal(new List<int> { 1 | 1 << 16 }, grid.selecteds);
+        Assert.Equal(10 * 6 * 3, mesh.vertices.Length);
+
+        var ray = cam.GetComponent<Camera>().ScreenPointToRay(new Vector3(Screen.width / 2, Screen.height / 2));
+        Assert.True(grid.HandleEditorInput(ray, true));
+        Assert.Empty(grid.selecteds);
+        Assert.False(grid.HandleEditorInput(new Ray(new Vector3(50f, 10f, 50f), new Vector3(0f, -1f, 0f)), false));
+    }
+}
