@@ -51,4 +51,44 @@ public class HeroTests : World
         Assert.Empty(grid.selecteds);
         Assert.False(grid.HandleEditorInput(new Ray(new Vector3(50f, 10f, 50f), new Vector3(0f, -1f, 0f)), false));
     }
+
+    [Fact]
+    public void CompanionLevelsUpAndFetchesItems()
+    {
+        StartGame();
+        var sprites = GameUtils.GetModule<SpriteManager>();
+        sprites.OnCollect(110101);
+        sprites.OnCollect(110101);
+        sprites.OnCollect(110102); // already at the top level of its type
+        Assert.Equal(110102, sprites.CurrentData.Id);
+        Assert.Equal(new[] { 20102 }, sprites.CurrentData.CurLevel.skillIds);
+        // The next start reads the saved sprite back; quitting drops it.
+        var next = new SpriteManager();
+        next.OnModuleInit(GameManager.Instance);
+        Assert.Equal(110102, next.CurrentData.Id);
+        GameManager.Instance.QuitModule<SpriteManager>();
+        Assert.Null(sprites.CurrentData);
+        Assert.False(DataManager.HasKey(SpriteManager.keyCurSprite));
+
+        // The assistant (tagged Pet) touches a coin that sprites may fetch; it stays the target
+        // until it is gone.
+        var pet = new GameObject("assistant") { tag = TagMgr.Pet };
+        pet.AddComponent<Spine.Unity.SkeletonAnimation>();
+        pet.AddComponent<BoxCollider2D>().isTrigger = true;
+        var assistant = pet.AddComponent<SpriteAssistant>();
+        assistant.skel = pet.GetComponent<Spine.Unity.SkeletonAnimation>();
+        assistant.SpriteData = new SpriteData(110101);
+        var coin = new GameObject("coin");
+        coin.AddComponent<BoxCollider2D>().isTrigger = true;
+        coin.transform.position = new Vector3(0.5f, 0f, 0f);
+        coin.AddComponent<ItemBase>().SetData(CSV.item.getline("1"), coin.transform.position, false);
+        Engine.RunFrames(2);
+        Assert.Null(assistant.GetCollectGo(5f)); // too near to be fetched
+        Assert.Same(coin, assistant.GetCollectGo(0f));
+        Assert.Same(coin, assistant.GetCollectGo(0f));
+        Object.Destroy(coin);
+        Engine.RunFrames(1);
+        Assert.Null(assistant.GetCollectGo(0f));
+        Assert.Equal(Time.time, assistant.LastCollectTime, 2);
+    }
 }
