@@ -38,6 +38,7 @@ public class UIManager : Singleton<UIManager>
         }
         ui.gameObject.SetActive(true);
         ui.Init();
+        vp_GlobalEvent<UIBase, string>.Send("UiUp", ui, name);
         return ui;
     }
 
@@ -80,6 +81,7 @@ public class UIManager : Singleton<UIManager>
         }
         ui.Uninit();
         ui.gameObject.SetActive(false);
+        vp_GlobalEvent<UIBase, string>.Send("UiClose", ui, name);
         if (releaseDelay >= 0f)
         {
             Observable.Timer(TimeSpan.FromSeconds(releaseDelay)).Subscribe(_ =>

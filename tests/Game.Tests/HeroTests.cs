@@ -91,4 +91,35 @@ public class HeroTests : World
         Assert.Null(assistant.GetCollectGo(0f));
         Assert.Equal(Time.time, assistant.LastCollectTime, 2);
     }
+
+    [Fact]
+    public void GuideStepsSendTheirEventsAndSaveProgress()
+    {
+        StartGame();
+        Assert.True(GuideManager.IsGuidLevel());
+        // The guide level's FSM, as Guid_level_1 holds it: wait for a screen, then a button under
+        // the canvas, then save the step and end the guide.
+        var btn = new GameObject("GuideBtn").AddComponent<UnityEngine.UI.Button>();
+        btn.transform.SetParent(GameManager.Instance.transform);
+        var go = new GameObject("Guid_level_1");
+        var fsm = go.AddComponent<PlayMakerFSM>().Fsm;
+        fsm.Name = "main";
+        fsm.AddState("button", new MonitorUIButtonAction { MonitorButton = new[] { new MonitorUIButtonAction.MonitorUIButtonInfoAction { UiButtonPath = "GuideBtn", ClickedEvent = FsmEvent.GetFsmEvent("CLICKED") } } });
+        fsm.AddState("save", new GuidStepsOverAction { SaveType = new FsmEnum { Value = GuideManager.GuidSave.level_1_BasicOperation } });
+        fsm.AddState("over", new GuidOverAction());
+        fsm.AddTransition("button", "CLICKED", "save");
+        fsm.AddTransition("save", "FINISHED", "over");
+        Engine.RunFrames(1);
+        Assert.Equal("button", fsm.ActiveStateName);
+        Click("GameManager/GuideBtn");
+        Assert.Equal("over", fsm.ActiveStateName);
+        Assert.True(Singleton<SaveManager>.Instance.GetGuid(101));
+        Assert.Null(GameObject.Find("GameManager/GuideManager"));
+
+        // Skipping the guide marks every step done.
+        GameManager.Instance.SkipGuide = true;
+        GuideManager.CreateGuid("100");
+        Assert.True(Singleton<SaveManager>.Instance.GetGuid(202));
+        Assert.False(GuideManager.IsGuidLevel());
+    }
 }
