@@ -122,4 +122,78 @@ public class HeroTests : World
         Assert.True(Singleton<SaveManager>.Instance.GetGuid(202));
         Assert.False(GuideManager.IsGuidLevel());
     }
+
+    // A seller as a room holds it: its skeleton with the talk trigger and stands of goods.
+    const string SellerPrefab = @"
+Seller
+  + Seller infos.0.sellerId=1 infos.0.weight=1 skel=@Skel goodsBase=@Goods
+  Skel
+    + Spine.Unity.SkeletonAnimation
+    + BoxCollider2D isTrigger=true
+  Goods
+    A
+      + BoxCollider2D isTrigger=true
+      + Goods spRen=@Goods/A/Icon costIcon=@Goods/A/Cost costTxt=@Goods/A/Cost/Text
+      Icon
+        + SpriteRenderer
+      Cost
+        + SpriteRenderer
+        Text
+          + TextMesh
+      jiapai
+    B
+      + BoxCollider2D isTrigger=true
+      + Goods spRen=@Goods/B/Icon costIcon=@Goods/B/Cost costTxt=@Goods/B/Cost/Text
+      Icon
+        + SpriteRenderer
+      Cost
+        + SpriteRenderer
+        Text
+          + TextMesh
+      jiapai
+    C
+      + BoxCollider2D isTrigger=true
+      + Goods spRen=@Goods/C/Icon costIcon=@Goods/C/Cost costTxt=@Goods/C/Cost/Text
+      Icon
+        + SpriteRenderer
+      Cost
+        + SpriteRenderer
+        Text
+          + TextMesh
+      jiapai
+    D
+      + BoxCollider2D isTrigger=true
+      + Goods spRen=@Goods/D/Icon costIcon=@Goods/D/Cost costTxt=@Goods/D/Cost/Text
+      Icon
+        + SpriteRenderer
+      Cost
+        + SpriteRenderer
+        Text
+          + TextMesh
+      jiapai
+";
+
+    [Fact]
+    public void SellerStocksOneGoodsPerStandAndKeepsItsStock()
+    {
+        StartGame();
+        var template = PrefabReader.Read(SellerPrefab, "Seller");
+        var seller = Object.Instantiate(template);
+        Engine.RunFrames(1);
+        // Seller 1 has three goods groups: potions (50, or 80 for two), magic (100) and crystals (90).
+        var prices = new List<string>();
+        foreach (var goods in seller.GetComponentsInChildren<Goods>())
+            prices.Add(goods.costTxt.text);
+        Assert.Contains(prices[0], new[] { "50", "80" });
+        Assert.Equal(new[] { "100", "90" }, prices.GetRange(1, 2));
+        Assert.False(seller.transform.Find("Goods/D").gameObject.activeSelf);
+        var saved = Singleton<SaveManager>.Instance.GetSellerData();
+        Assert.Equal(3, saved.Count);
+
+        // The next visit in this run restores the same stock.
+        var again = Object.Instantiate(template);
+        Engine.RunFrames(1);
+        Assert.Equal(prices[0], again.transform.Find("Goods/A/Cost/Text").GetComponent<TextMesh>().text);
+        Assert.Equal(saved[1].GoodsId, Singleton<SaveManager>.Instance.GetSellerData()[1].GoodsId);
+    }
 }
