@@ -196,4 +196,137 @@ Seller
         Assert.Equal(prices[0], again.transform.Find("Goods/A/Cost/Text").GetComponent<TextMesh>().text);
         Assert.Equal(saved[1].GoodsId, Singleton<SaveManager>.Instance.GetSellerData()[1].GoodsId);
     }
+
+    [Fact]
+    public void HeroPropsComeFromTalentsAndEquipment()
+    {
+        StartGame();
+        var hero = GameUtils.Hero.battleObj;
+        // Talents 100 hp, 10 atk, 2 def; Rusty Sword +10 atk, Cloth Armor +20 hp +3 def.
+        Assert.Equal(120f, hero.GetProp(PropType.hp));
+        Assert.Equal(20f, hero.GetProp(PropType.atk));
+        Assert.Equal(5f, hero.GetProp(PropType.def));
+        Assert.Equal(10f, hero.GetProp(PropType.weight));
+        Assert.Equal(3100f, hero.GetProp(PropType.mspd));
+        Assert.Equal(120, hero.CurHp);
+        // The Chain Mail (+50 hp, +8 def) replaces the Cloth Armor; props refresh at full HP.
+        GameUtils.GetModule<EquipManager>().ChangeSingleEquip(new EquipData("5012"), false);
+        Assert.Equal(150f, hero.GetProp(PropType.hp));
+        Assert.Equal(10f, hero.GetProp(PropType.def));
+        Assert.Equal(150, hero.CurHp);
+    }
+
+    [Fact]
+    public void SkillsCastAndCoolDownOnTheBattleScreen()
+    {
+        StartGame();
+        var hero = GameUtils.Hero;
+        var slot = GameObject.Find("GameManager/BattleUI/BattleView/Skills/Attack").transform;
+        Assert.True(hero.CastSkill(10011)); // the sword's attack skill, cd 4 s
+        Assert.False(hero.CastSkill(10011));
+        Assert.False(hero.CanUseSkill(10011, 0));
+        Engine.RunFrames(1);
+        Assert.Equal("4", slot.Find("Text").GetComponent<UnityEngine.UI.Text>().text);
+        // A ready skill interrupts a cast only with at least the same priority.
+        Assert.True(hero.CanUseSkill(10021, 10001));
+        Assert.False(hero.CanUseSkill(10001, 10021));
+        Engine.RunFrames(4 * 30);
+        Assert.False(slot.Find("Mask").gameObject.activeSelf);
+        Assert.True(hero.CastSkill(10011));
+    }
+
+    [Fact]
+    public void HeroJumpsFallsAndLands()
+    {
+        StartGame();
+        var hero = GameUtils.Hero;
+        var fsm = hero.gameObject.AddComponent<PlayMakerFSM>().Fsm;
+        fsm.Name = "jump";
+        fsm.AddState("jump", new PlayerJump { gameObject = new FsmOwnerDefault(), jumpVelocity = 6f, gavityDelta = 12f, attackMinHeight = 1f,
+            attackVelocity = -9f, attackGravity = 0f, attackTimer = 1f, finishEvent = FsmEvent.GetFsmEvent("FALL"), attackEvent = FsmEvent.GetFsmEvent("ATTACK") });
+        fsm.AddState("fall", new PlayerJumpEnd { gameObject = new FsmOwnerDefault(), finishEvent = FsmEvent.GetFsmEvent("LAND") });
+        fsm.AddState("landed");
+        fsm.AddTransition("jump", "FALL", "fall");
+        fsm.AddTransition("jump", "ATTACK", "fall");
+        fsm.AddTransition("fall", "LAND", "landed");
+        fsm.AddGlobalTransition("JUMP", "jump");
+        // Velocity 6 against gravity 12 tops out at 1.5 after half a second, then falls back.
+        Engine.RunFrames(18);
+        Assert.Equal("fall", fsm.ActiveStateName);
+        Assert.InRange(hero.CurJumpHeight, 1.4f, 1.6f);
+        Engine.RunFrames(20);
+        Assert.Equal("landed", fsm.ActiveStateName);
+        Assert.True(hero.OnTheGround());
+
+        // A jump attack asked for dives once the hero is 1 high, and lands sooner.
+        var attack = new FsmBool("isJumpAttack") { Value = true };
+        fsm.Variables.AddVariable(attack);
+        fsm.Event("JUMP");
+        Engine.RunFrames(8);
+        Assert.Equal("fall", fsm.ActiveStateName);
+        Assert.False(attack.Value);
+        Assert.InRange(hero.CurJumpHeight, 0.01f, 1f);
+        Engine.RunFrames(4);
+        Assert.Equal("landed", fsm.ActiveStateName);
+
+        // RoleJump lifts a role by exactly jumpHigh and brings it down again.
+        var box = new GameObject("box");
+        var boxFsm = box.AddComponent<PlayMakerFSM>().Fsm;
+        boxFsm.AddState("up", new RoleJump { gameObject = new FsmOwnerDefault(), jumpType = JumpType.Up, jumpHigh = 1f, jumpSpeed = 15f,
+            jumpMoveValue = new FsmVector2(), finishEvent = FsmEvent.GetFsmEvent("TOP") });
+        boxFsm.AddState("down", new RoleJump { gameObject = new FsmOwnerDefault(), jumpType = JumpType.Down, jumpHigh = 1f, jumpSpeed = 15f,
+            jumpMoveValue = new FsmVector2(), finishEvent = FsmEvent.GetFsmEvent("GROUND") });
+        boxFsm.AddState("still");
+        boxFsm.AddTransition("up", "TOP", "down");
+        boxFsm.AddTransition("down", "GROUND", "still");
+        Engine.RunFrames(3);
+        Assert.Equal("down", boxFsm.ActiveStateName);
+        Assert.Equal(1f, box.transform.localPosition.y, 3);
+        Engine.RunFrames(20);
+        Assert.Equal("still", boxFsm.ActiveStateName);
+        Assert.Equal(0f, box.transform.localPosition.y, 3);
+    }
+
+    [Fact]
+    public void DeadHeroRevivesForDiamonds()
+    {
+        StartGame();
+        var hero = GameUtils.Hero;
+        // The hero's main FSM, as its graph holds it: the dying state settles the death, Revive
+        // brings it back.
+        var main = hero.gameObject.AddComponent<PlayMakerFSM>().Fsm;
+        main.Name = "main";
+        main.AddState("alive");
+        main.AddState("die", new SceneLevelComplete());
+        main.AddGlobalTransition("Die", "die");
+        main.AddGlobalTransition("Revive", "alive");
+        Engine.RunFrames(1);
+        hero.battleObj.CurHp = 0;
+        main.Event("Die");
+        Engine.RunFrames(90); // 1.5 s to the panel, 1 s of fade
+        const string relive = "GameManager/BattleUI/ReliveLayer/View/";
+        // The first death tells its story, page by page.
+        var page = GameObject.Find(relive + "Dialogue/Content").GetComponent<UnityEngine.UI.Text>();
+        Assert.Equal("So you have fallen. Death is not the end here.", page.text);
+        Click(relive + "Dialogue/Next");
+        Assert.Equal("Each time you rise, the forest changes.", page.text);
+        var diamonds = GameUtils.GetModule<ItemManager>().GetItemEntity(2);
+        Assert.Equal(10, diamonds.Count);
+        Click(relive + "Confirm"); // 5 diamonds
+        Assert.Equal(5, diamonds.Count);
+        Assert.Equal(120, hero.battleObj.CurHp);
+        Assert.Equal("alive", main.ActiveStateName);
+        Assert.Equal(1, hero.gamingDataMgr.stasticsData.DeadCount);
+        Assert.Null(GameObject.Find("GameManager/BattleUI/ReliveLayer"));
+
+        // The second death counts down instead; the next revive costs 10, more than is left.
+        main.Event("Die");
+        Engine.RunFrames(90);
+        Assert.False(GameObject.Find(relive + "Dialogue") != null);
+        Assert.Equal("(29)", GameObject.Find(relive + "Time").GetComponent<UnityEngine.UI.Text>().text);
+        Click(relive + "Confirm");
+        Assert.Equal(5, diamonds.Count);
+        Assert.Equal(1, GameUtils.GetModule<LevelManager>().CurLevelRelieveCount);
+        Assert.NotNull(GameObject.Find("GameManager/BattleUI/ReliveLayer"));
+    }
 }
