@@ -104,12 +104,15 @@ public class HeroTests : World
         var go = new GameObject("Guid_level_1");
         var fsm = go.AddComponent<PlayMakerFSM>().Fsm;
         fsm.Name = "main";
+        fsm.AddState("ui", new MonitorUIUpAction { MonitorUI = new[] { new MonitorUIUpAction.MonitorUIInfoAction { UiName = "TipsUI", UpEvent = FsmEvent.GetFsmEvent("UP") } } });
         fsm.AddState("button", new MonitorUIButtonAction { MonitorButton = new[] { new MonitorUIButtonAction.MonitorUIButtonInfoAction { UiButtonPath = "GuideBtn", ClickedEvent = FsmEvent.GetFsmEvent("CLICKED") } } });
         fsm.AddState("save", new GuidStepsOverAction { SaveType = new FsmEnum { Value = GuideManager.GuidSave.level_1_BasicOperation } });
         fsm.AddState("over", new GuidOverAction());
+        fsm.AddTransition("ui", "UP", "button");
         fsm.AddTransition("button", "CLICKED", "save");
         fsm.AddTransition("save", "FINISHED", "over");
         Engine.RunFrames(1);
+        Singleton<UIManager>.Instance.LoadUI(GlobalConfig.TipsUI, "ui");
         Assert.Equal("button", fsm.ActiveStateName);
         Click("GameManager/GuideBtn");
         Assert.Equal("over", fsm.ActiveStateName);
@@ -328,5 +331,28 @@ Seller
         Assert.Equal(5, diamonds.Count);
         Assert.Equal(1, GameUtils.GetModule<LevelManager>().CurLevelRelieveCount);
         Assert.NotNull(GameObject.Find("GameManager/BattleUI/ReliveLayer"));
+    }
+
+    [Fact]
+    public void NpcOpensItsScreenFromTheInteractButton()
+    {
+        StartGame();
+        // An NPC that opens a screen (here the tips screen, closed first), standing where the hero is.
+        Singleton<UIManager>.Instance.CloseUI(GlobalConfig.TipsUI);
+        var npc = Object.Instantiate(PrefabReader.Read(@"
+Npc
+  + BoxCollider2D isTrigger=true size=2,2
+  + Npc enableTouch=true type=OpenUI uiInfo.uiName=TipsUI", "Npc"));
+        npc.transform.position = GameUtils.Hero.transform.position;
+        Engine.RunFrames(2);
+        var button = GameObject.Find("GameManager/BattleUI/BattleView/NpcEventBtn");
+        Assert.NotNull(button);
+        Assert.Null(GameObject.Find("GameManager/TipsUI"));
+        Click("GameManager/BattleUI/BattleView/NpcEventBtn");
+        Assert.NotNull(GameObject.Find("GameManager/TipsUI"));
+        // Walking away hides the button.
+        npc.transform.position += new Vector3(10f, 0f, 0f);
+        Engine.RunFrames(2);
+        Assert.False(button.activeSelf);
     }
 }
