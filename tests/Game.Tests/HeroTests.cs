@@ -1,0 +1,358 @@
+using System.Collections.Generic;
+using HutongGames.PlayMaker;
+using UniRx;
+using UnityEngine;
+using Xunit;
+
+// Gameplay jobs whose objects come from rooms, NPCs and prefabs (engine content): each test builds
+// just those objects in code and drives the game's own code.
+public class HeroTests : World
+{
+    [Fact]
+    public void PurchaseAnswersUnpaid()
+    {
+        StartGame();
+        bool? paid = null;
+        string code = null;
+        GameUtils.GetModule<AppleIAP>().Pay("gems_1", (ok, c) => { paid = ok; code = c; });
+        Assert.False(paid);
+        Assert.Equal("PaymentInvalid", code);
+    }
+
+    [Fact]
+    public void HexEditorSelectsAndClearsTheClickedCell()
+    {
+        // A 3x3 pointy-top grid (radius 1) with one immovable sprite cell at (2,0), as the map scene holds it.
+        var grid = new GameObject("grid").AddComponent<HexGrid>();
+        grid.hexMesh = new GameObject("mesh").AddComponent<HexMesh>();
+        grid.gridInfo = new HexGridInfo { outerRadius = new FloatReactiveProperty(1f), scale = 1f };
+        grid.gridInfo.row.Value = 3;
+        grid.gridInfo.col.Value = 3;
+        var sprite = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
+        grid.grids = new List<HexGridData> { new HexGridData { coor = 2, sprite = sprite, inmoveable = true } };
+        grid.Refresh();
+        var mesh = grid.hexMesh.GetComponent<MeshFilter>().mesh;
+        Assert.Equal(9 * 6 * 3, mesh.vertices.Length);
+        Assert.Single(grid.GetComponentsInChildren<PolyNavObstacle>());
+
+        // A camera straight above cell (1,1); a tap at the screen centre is a left click there.
+        var cam = new GameObject("cam") { tag = "MainCamera" };
+        cam.AddComponent<Camera>();
+        cam.transform.position = new Vector3(1.5f * 1.7320508f, 10f, 1.5f);
+        cam.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+        new GameObject("editor").AddComponent<HexMapEditor>().hexGrid = grid;
+        Input.Tap(new Vector2(Screen.width / 2, Screen.height / 2));
+        Engine.RunFrames(1);
+        Assert.Equal(new List<int> { 1 | 1 << 16 }, grid.selecteds);
+        Assert.Equal(10 * 6 * 3, mesh.vertices.Length);
+
+        var ray = cam.GetComponent<Camera>().ScreenPointToRay(new Vector3(Screen.width / 2, Screen.height / 2));
+        Assert.True(grid.HandleEditorInput(ray, true));
+        Assert.Empty(grid.selecteds);
+        Assert.False(grid.HandleEditorInput(new Ray(new Vector3(50f, 10f, 50f), new Vector3(0f, -1f, 0f)), false));
+    }
+
+    [Fact]
+    public void CompanionLevelsUpAndFetchesItems()
+    {
+        StartGame();
+        var sprites = GameUtils.GetModule<SpriteManager>();
+        sprites.OnCollect(110101);
+        sprites.OnCollect(110101);
+        sprites.OnCollect(110102); // already at the top level of its type
+        Assert.Equal(110102, sprites.CurrentData.Id);
+        Assert.Equal(new[] { 20102 }, sprites.CurrentData.CurLevel.skillIds);
+        // The next start reads the saved sprite back; quitting drops it.
+        var next = new SpriteManager();
+        next.OnModuleInit(GameManager.Instance);
+        Assert.Equal(110102, next.CurrentData.Id);
+        GameManager.Instance.QuitModule<SpriteManager>();
+        Assert.Null(sprites.CurrentData);
+        Assert.False(DataManager.HasKey(SpriteManager.keyCurSprite));
+
+        // The assistant (tagged Pet) touches a coin that sprites may fetch; it stays the target
+        // until it is gone.
+        var pet = new GameObject("assistant") { tag = TagMgr.Pet };
+        pet.AddComponent<Spine.Unity.SkeletonAnimation>();
+        pet.AddComponent<BoxCollider2D>().isTrigger = true;
+        var assistant = pet.AddComponent<SpriteAssistant>();
+        assistant.skel = pet.GetComponent<Spine.Unity.SkeletonAnimation>();
+        assistant.SpriteData = new SpriteData(110101);
+        var coin = new GameObject("coin");
+        coin.AddComponent<BoxCollider2D>().isTrigger = true;
+        coin.transform.position = new Vector3(0.5f, 0f, 0f);
+        coin.AddComponent<ItemBase>().SetData(CSV.item.getline("1"), coin.transform.position, false);
+        Engine.RunFrames(2);
+        Assert.Null(assistant.GetCollectGo(5f)); // too near to be fetched
+        Assert.Same(coin, assistant.GetCollectGo(0f));
+        Assert.Same(coin, assistant.GetCollectGo(0f));
+        Object.Destroy(coin);
+        Engine.RunFrames(1);
+        Assert.Null(assistant.GetCollectGo(0f));
+        Assert.Equal(Time.time, assistant.LastCollectTime, 2);
+    }
+
+    [Fact]
+    public void GuideStepsSendTheirEventsAndSaveProgress()
+    {
+        StartGame();
+        Assert.True(GuideManager.IsGuidLevel());
+        // The guide level's FSM, as Guid_level_1 holds it: wait for a screen, then a button under
+        // the canvas, then save the step and end the guide.
+        var btn = new GameObject("GuideBtn").AddComponent<UnityEngine.UI.Button>();
+        btn.transform.SetParent(GameManager.Instance.transform);
+        var go = new GameObject("Guid_level_1");
+        var fsm = go.AddComponent<PlayMakerFSM>().Fsm;
+        fsm.Name = "main";
+        fsm.AddState("ui", new MonitorUIUpAction { MonitorUI = new[] { new MonitorUIUpAction.MonitorUIInfoAction { UiName = "TipsUI", UpEvent = FsmEvent.GetFsmEvent("UP") } } });
+        fsm.AddState("button", new MonitorUIButtonAction { MonitorButton = new[] { new MonitorUIButtonAction.MonitorUIButtonInfoAction { UiButtonPath = "GuideBtn", ClickedEvent = FsmEvent.GetFsmEvent("CLICKED") } } });
+        fsm.AddState("save", new GuidStepsOverAction { SaveType = new FsmEnum { Value = GuideManager.GuidSave.level_1_BasicOperation } });
+        fsm.AddState("over", new GuidOverAction());
+        fsm.AddTransition("ui", "UP", "button");
+        fsm.AddTransition("button", "CLICKED", "save");
+        fsm.AddTransition("save", "FINISHED", "over");
+        Engine.RunFrames(1);
+        Singleton<UIManager>.Instance.LoadUI(GlobalConfig.TipsUI, "ui");
+        Assert.Equal("button", fsm.ActiveStateName);
+        Click("GameManager/GuideBtn");
+        Assert.Equal("over", fsm.ActiveStateName);
+        Assert.True(Singleton<SaveManager>.Instance.GetGuid(101));
+        Assert.Null(GameObject.Find("GameManager/GuideManager"));
+
+        // Skipping the guide marks every step done.
+        GameManager.Instance.SkipGuide = true;
+        GuideManager.CreateGuid("100");
+        Assert.True(Singleton<SaveManager>.Instance.GetGuid(202));
+        Assert.False(GuideManager.IsGuidLevel());
+    }
+
+    // A seller as a room holds it: its skeleton with the talk trigger and stands of goods.
+    const string SellerPrefab = @"
+Seller
+  + Seller infos.0.sellerId=1 infos.0.weight=1 skel=@Skel goodsBase=@Goods
+  Skel
+    + Spine.Unity.SkeletonAnimation
+    + BoxCollider2D isTrigger=true
+  Goods
+    A
+      + BoxCollider2D isTrigger=true
+      + Goods spRen=@Goods/A/Icon costIcon=@Goods/A/Cost costTxt=@Goods/A/Cost/Text
+      Icon
+        + SpriteRenderer
+      Cost
+        + SpriteRenderer
+        Text
+          + TextMesh
+      jiapai
+    B
+      + BoxCollider2D isTrigger=true
+      + Goods spRen=@Goods/B/Icon costIcon=@Goods/B/Cost costTxt=@Goods/B/Cost/Text
+      Icon
+        + SpriteRenderer
+      Cost
+        + SpriteRenderer
+        Text
+          + TextMesh
+      jiapai
+    C
+      + BoxCollider2D isTrigger=true
+      + Goods spRen=@Goods/C/Icon costIcon=@Goods/C/Cost costTxt=@Goods/C/Cost/Text
+      Icon
+        + SpriteRenderer
+      Cost
+        + SpriteRenderer
+        Text
+          + TextMesh
+      jiapai
+    D
+      + BoxCollider2D isTrigger=true
+      + Goods spRen=@Goods/D/Icon costIcon=@Goods/D/Cost costTxt=@Goods/D/Cost/Text
+      Icon
+        + SpriteRenderer
+      Cost
+        + SpriteRenderer
+        Text
+          + TextMesh
+      jiapai
+";
+
+    [Fact]
+    public void SellerStocksOneGoodsPerStandAndKeepsItsStock()
+    {
+        StartGame();
+        var template = PrefabReader.Read(SellerPrefab, "Seller");
+        var seller = Object.Instantiate(template);
+        Engine.RunFrames(1);
+        // Seller 1 has three goods groups: potions (50, or 80 for two), magic (100) and crystals (90).
+        var prices = new List<string>();
+        foreach (var goods in seller.GetComponentsInChildren<Goods>())
+            prices.Add(goods.costTxt.text);
+        Assert.Contains(prices[0], new[] { "50", "80" });
+        Assert.Equal(new[] { "100", "90" }, prices.GetRange(1, 2));
+        Assert.False(seller.transform.Find("Goods/D").gameObject.activeSelf);
+        var saved = Singleton<SaveManager>.Instance.GetSellerData();
+        Assert.Equal(3, saved.Count);
+
+        // The next visit in this run restores the same stock.
+        var again = Object.Instantiate(template);
+        Engine.RunFrames(1);
+        Assert.Equal(prices[0], again.transform.Find("Goods/A/Cost/Text").GetComponent<TextMesh>().text);
+        Assert.Equal(saved[1].GoodsId, Singleton<SaveManager>.Instance.GetSellerData()[1].GoodsId);
+    }
+
+    [Fact]
+    public void HeroPropsComeFromTalentsAndEquipment()
+    {
+        StartGame();
+        var hero = GameUtils.Hero.battleObj;
+        // Talents 100 hp, 10 atk, 2 def; Rusty Sword +10 atk, Cloth Armor +20 hp +3 def.
+        Assert.Equal(120f, hero.GetProp(PropType.hp));
+        Assert.Equal(20f, hero.GetProp(PropType.atk));
+        Assert.Equal(5f, hero.GetProp(PropType.def));
+        Assert.Equal(10f, hero.GetProp(PropType.weight));
+        Assert.Equal(3100f, hero.GetProp(PropType.mspd));
+        Assert.Equal(120, hero.CurHp);
+        // The Chain Mail (+50 hp, +8 def) replaces the Cloth Armor; props refresh at full HP.
+        GameUtils.GetModule<EquipManager>().ChangeSingleEquip(new EquipData("5012"), false);
+        Assert.Equal(150f, hero.GetProp(PropType.hp));
+        Assert.Equal(10f, hero.GetProp(PropType.def));
+        Assert.Equal(150, hero.CurHp);
+    }
+
+    [Fact]
+    public void SkillsCastAndCoolDownOnTheBattleScreen()
+    {
+        StartGame();
+        var hero = GameUtils.Hero;
+        var slot = GameObject.Find("GameManager/BattleUI/BattleView/Skills/Attack").transform;
+        Assert.True(hero.CastSkill(10011)); // the sword's attack skill, cd 4 s
+        Assert.False(hero.CastSkill(10011));
+        Assert.False(hero.CanUseSkill(10011, 0));
+        Engine.RunFrames(1);
+        Assert.Equal("4", slot.Find("Text").GetComponent<UnityEngine.UI.Text>().text);
+        // A ready skill interrupts a cast only with at least the same priority.
+        Assert.True(hero.CanUseSkill(10021, 10001));
+        Assert.False(hero.CanUseSkill(10001, 10021));
+        Engine.RunFrames(4 * 30);
+        Assert.False(slot.Find("Mask").gameObject.activeSelf);
+        Assert.True(hero.CastSkill(10011));
+    }
+
+    [Fact]
+    public void HeroJumpsFallsAndLands()
+    {
+        StartGame();
+        var hero = GameUtils.Hero;
+        var fsm = hero.gameObject.AddComponent<PlayMakerFSM>().Fsm;
+        fsm.Name = "jump";
+        fsm.AddState("jump", new PlayerJump { gameObject = new FsmOwnerDefault(), jumpVelocity = 6f, gavityDelta = 12f, attackMinHeight = 1f,
+            attackVelocity = -9f, attackGravity = 0f, attackTimer = 1f, finishEvent = FsmEvent.GetFsmEvent("FALL"), attackEvent = FsmEvent.GetFsmEvent("ATTACK") });
+        fsm.AddState("fall", new PlayerJumpEnd { gameObject = new FsmOwnerDefault(), finishEvent = FsmEvent.GetFsmEvent("LAND") });
+        fsm.AddState("landed");
+        fsm.AddTransition("jump", "FALL", "fall");
+        fsm.AddTransition("jump", "ATTACK", "fall");
+        fsm.AddTransition("fall", "LAND", "landed");
+        fsm.AddGlobalTransition("JUMP", "jump");
+        // Velocity 6 against gravity 12 tops out at 1.5 after half a second, then falls back.
+        Engine.RunFrames(18);
+        Assert.Equal("fall", fsm.ActiveStateName);
+        Assert.InRange(hero.CurJumpHeight, 1.4f, 1.6f);
+        Engine.RunFrames(20);
+        Assert.Equal("landed", fsm.ActiveStateName);
+        Assert.True(hero.OnTheGround());
+
+        // A jump attack asked for dives once the hero is 1 high, and lands sooner.
+        var attack = new FsmBool("isJumpAttack") { Value = true };
+        fsm.Variables.AddVariable(attack);
+        fsm.Event("JUMP");
+        Engine.RunFrames(8);
+        Assert.Equal("fall", fsm.ActiveStateName);
+        Assert.False(attack.Value);
+        Assert.InRange(hero.CurJumpHeight, 0.01f, 1f);
+        Engine.RunFrames(4);
+        Assert.Equal("landed", fsm.ActiveStateName);
+
+        // RoleJump lifts a role by exactly jumpHigh and brings it down again.
+        var box = new GameObject("box");
+        var boxFsm = box.AddComponent<PlayMakerFSM>().Fsm;
+        boxFsm.AddState("up", new RoleJump { gameObject = new FsmOwnerDefault(), jumpType = JumpType.Up, jumpHigh = 1f, jumpSpeed = 15f,
+            jumpMoveValue = new FsmVector2(), finishEvent = FsmEvent.GetFsmEvent("TOP") });
+        boxFsm.AddState("down", new RoleJump { gameObject = new FsmOwnerDefault(), jumpType = JumpType.Down, jumpHigh = 1f, jumpSpeed = 15f,
+            jumpMoveValue = new FsmVector2(), finishEvent = FsmEvent.GetFsmEvent("GROUND") });
+        boxFsm.AddState("still");
+        boxFsm.AddTransition("up", "TOP", "down");
+        boxFsm.AddTransition("down", "GROUND", "still");
+        Engine.RunFrames(3);
+        Assert.Equal("down", boxFsm.ActiveStateName);
+        Assert.Equal(1f, box.transform.localPosition.y, 3);
+        Engine.RunFrames(20);
+        Assert.Equal("still", boxFsm.ActiveStateName);
+        Assert.Equal(0f, box.transform.localPosition.y, 3);
+    }
+
+    [Fact]
+    public void DeadHeroRevivesForDiamonds()
+    {
+        StartGame();
+        var hero = GameUtils.Hero;
+        // The hero's main FSM, as its graph holds it: the dying state settles the death, Revive
+        // brings it back.
+        var main = hero.gameObject.AddComponent<PlayMakerFSM>().Fsm;
+        main.Name = "main";
+        main.AddState("alive");
+        main.AddState("die", new SceneLevelComplete());
+        main.AddGlobalTransition("Die", "die");
+        main.AddGlobalTransition("Revive", "alive");
+        Engine.RunFrames(1);
+        hero.battleObj.CurHp = 0;
+        main.Event("Die");
+        Engine.RunFrames(90); // 1.5 s to the panel, 1 s of fade
+        const string relive = "GameManager/BattleUI/ReliveLayer/View/";
+        // The first death tells its story, page by page.
+        var page = GameObject.Find(relive + "Dialogue/Content").GetComponent<UnityEngine.UI.Text>();
+        Assert.Equal("So you have fallen. Death is not the end here.", page.text);
+        Click(relive + "Dialogue/Next");
+        Assert.Equal("Each time you rise, the forest changes.", page.text);
+        var diamonds = GameUtils.GetModule<ItemManager>().GetItemEntity(2);
+        Assert.Equal(10, diamonds.Count);
+        Click(relive + "Confirm"); // 5 diamonds
+        Assert.Equal(5, diamonds.Count);
+        Assert.Equal(120, hero.battleObj.CurHp);
+        Assert.Equal("alive", main.ActiveStateName);
+        Assert.Equal(1, hero.gamingDataMgr.stasticsData.DeadCount);
+        Assert.Null(GameObject.Find("GameManager/BattleUI/ReliveLayer"));
+
+        // The second death counts down instead; the next revive costs 10, more than is left.
+        main.Event("Die");
+        Engine.RunFrames(90);
+        Assert.False(GameObject.Find(relive + "Dialogue") != null);
+        Assert.Equal("(29)", GameObject.Find(relive + "Time").GetComponent<UnityEngine.UI.Text>().text);
+        Click(relive + "Confirm");
+        Assert.Equal(5, diamonds.Count);
+        Assert.Equal(1, GameUtils.GetModule<LevelManager>().CurLevelRelieveCount);
+        Assert.NotNull(GameObject.Find("GameManager/BattleUI/ReliveLayer"));
+    }
+
+    [Fact]
+    public void NpcOpensItsScreenFromTheInteractButton()
+    {
+        StartGame();
+        // An NPC that opens a screen (here the tips screen, closed first), standing where the hero is.
+        Singleton<UIManager>.Instance.CloseUI(GlobalConfig.TipsUI);
+        var npc = Object.Instantiate(PrefabReader.Read(@"
+Npc
+  + BoxCollider2D isTrigger=true size=2,2
+  + Npc enableTouch=true type=OpenUI uiInfo.uiName=TipsUI", "Npc"));
+        npc.transform.position = GameUtils.Hero.transform.position;
+        Engine.RunFrames(2);
+        var button = GameObject.Find("GameManager/BattleUI/BattleView/NpcEventBtn");
+        Assert.NotNull(button);
+        Assert.Null(GameObject.Find("GameManager/TipsUI"));
+        Click("GameManager/BattleUI/BattleView/NpcEventBtn");
+        Assert.NotNull(GameObject.Find("GameManager/TipsUI"));
+        // Walking away hides the button.
+        npc.transform.position += new Vector3(10f, 0f, 0f);
+        Engine.RunFrames(2);
+        Assert.False(button.activeSelf);
+    }
+}
