@@ -56,7 +56,7 @@ public class EquipView : MonoBehaviour {
         // since GetChild throws when the index is out of range.
         for (int i = 0; i < list.Count; i++) {
             Transform element = this.m_propGroup.GetChild(i);
-            element.GetComponentInChildren<Text>().text =GameUtils.GetModule<EquipManager>().GetPropTxt(list[i].Item1,list[i].Item2)
+            element.GetComponentInChildren<Text>(true).text =GameUtils.GetModule<EquipManager>().GetPropTxt(list[i].Item1,list[i].Item2)
                 ;
                    element.gameObject.SetActive(true);
         }

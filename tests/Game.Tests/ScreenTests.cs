@@ -1,21 +1,164 @@
 using System.Collections.Generic;
+using System.Linq;
+using HutongGames.PlayMaker;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
 public class ScreenTests : World
 {
-    [Fact]
-    public void Smoke()
+    const string Pause = "PauseUI/";
+
+    // The object at the path under GameManager, shown or not.
+    static GameObject At(string path)
     {
-        var errors = new List<string>();
+        return GameManager.Instance.transform.Find(path).gameObject;
+    }
+
+    static T Find<T>(string path) where T : Component
+    {
+        return At(path).GetComponent<T>();
+    }
+
+    static int Coins()
+    {
+        return GameUtils.GetModule<ItemManager>().GetItemEntity(AssetType.COIN).Count;
+    }
+
+    [Fact]
+    public void ConfirmBoxCallsBackYesAndNo()
+    {
         StartGame();
-        Debug.Logged += (t, m) => { if (t != "Log") errors.Add(m); };
-        foreach (var n in new[] { "ConfirmBox", "StoryUI", "SubmitUI", "PauseUI", "DebugUI" })
-        {
-            Singleton<UIManager>.Instance.LoadUI(n, "ui");
-            Engine.RunFrames(2);
-        }
-        Assert.Equal("", string.Join("\n", errors));
+        var answers = new List<bool>();
+        Singleton<UIManager>.Instance.LoadUI<ConfirmBox>(GlobalConfig.ConfirmBox, ui => ui.OnShow(new ConfirmInfo("Sure?", answers.Add, "", "Yes")));
+        // A button shows its label, or its image when it has none.
+        Assert.Equal("Sure?", Find<Text>("ConfirmBox/Box/Text").text);
+        Assert.True(At("ConfirmBox/Box/Cancel/Image").activeSelf);
+        Assert.False(At("ConfirmBox/Box/Cancel/Text").activeSelf);
+        Assert.True(At("ConfirmBox/Box/Confirm/Text").activeSelf);
+        Click("GameManager/ConfirmBox/Box/Confirm");
+        Assert.Equal(new[] { true }, answers);
+        Assert.False(Singleton<UIManager>.Instance.GetUI<ConfirmBox>().gameObject.activeSelf);
+
+        // Shown again, each button calls back once: the last show's listeners went with the close.
+        Singleton<UIManager>.Instance.LoadUI<ConfirmBox>(GlobalConfig.ConfirmBox, ui => ui.OnShow(new ConfirmInfo("Again?", answers.Add)));
+        Click("GameManager/ConfirmBox/Box/Cancel");
+        Assert.Equal(new[] { true, false }, answers);
+    }
+
+    [Fact]
+    public void PauseStopsTimeAndGoOnResumes()
+    {
+        StartGame();
+        Click("GameManager/BattleUI/BattleView/PauseBtn");
+        Assert.Equal(0f, Time.timeScale);
+        Assert.True(At(Pause + "Views/SettingUI").activeSelf);
+        Assert.False(At("BattleUI/BattleView").activeSelf);
+
+        // The equipment tab shows one view per equipped item, with its props.
+        Find<Toggle>(Pause + "Btns/Equip").isOn = true;
+        Engine.RunFrames(1);
+        Assert.False(At(Pause + "Views/SettingUI").activeSelf);
+        var shown = At(Pause + "Views/BodyEquipView/Content").GetComponentsInChildren<EquipView>();
+        var equips = GameUtils.GetModule<EquipManager>().PlayerEquips.Values.ToList();
+        Assert.Equal(equips.Count, shown.Length);
+        Assert.Equal(equips[0].Data.name, shown[0].transform.Find("name").GetComponent<Text>().text);
+        Assert.NotEqual("", shown[0].transform.Find("props").GetChild(0).GetComponentInChildren<Text>().text);
+
+        Click("GameManager/" + Pause + "GoOnBtn");
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(At("PauseUI").activeSelf);
+        Assert.True(At("BattleUI/BattleView").activeSelf);
+
+        // Back (give up the run) asks first; cancelling resumes the game where it was.
+        Click("GameManager/BattleUI/BattleView/PauseBtn");
+        Click("GameManager/" + Pause + "BackBtn");
+        Assert.Equal(0f, Time.timeScale);
+        Assert.Equal(CSV.scenario.getline("18").content, Find<Text>("ConfirmBox/Box/Text").text);
+        Click("GameManager/ConfirmBox/Box/Cancel");
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
+    public void SettingsKeepTheVolumes()
+    {
+        var game = StartGame();
+        Click("GameManager/BattleUI/BattleView/PauseBtn");
+        var music = Find<Slider>(Pause + "Views/SettingUI/musicVol");
+        Assert.Equal(1f, music.value);
+        music.value = 0.3f;
+        Find<Slider>(Pause + "Views/SettingUI/audioVol").value = 0.6f;
+        // The music volume applies at once; both are kept when the panel closes.
+        Assert.Equal(0.3f, game.audioInstance.volume);
+        Assert.Equal(1f, game.audioVol);
+        Click("GameManager/" + Pause + "GoOnBtn");
+        Assert.Equal((0.3f, 0.6f), (game.musicVol, game.audioVol));
+
+        Click("GameManager/BattleUI/BattleView/PauseBtn");
+        Assert.Equal(0.3f, Find<Slider>(Pause + "Views/SettingUI/musicVol").value);
+        Assert.Equal(0.6f, Find<Slider>(Pause + "Views/SettingUI/audioVol").value);
+    }
+
+    [Fact]
+    public void StoryDialogAndItsOption()
+    {
+        StartGame();
+        GameUtils.GetModule<ItemManager>().AddItemCount(1, 50);
+        int coins = Coins();
+        // The room's globals declare the monsters array; an NPC of story 1 (story.csv rows 1-5).
+        PlayMakerGlobals.Instance.Variables.AddVariable(new FsmArray("monsters"));
+        var npc = new GameObject("Elder");
+        npc.AddComponent<Role>();
+        var story = npc.AddComponent<StoryRole>();
+        story.Init(new NpcSpawn { npcId = 1, name = "Elder", defaultTalkId = 1, defaultTalk = "Help!" });
+
+        story.StartNewTalk();
+        Assert.Equal("Welcome to the camp, traveller.", Find<Text>("StoryUI/content").text);
+        Assert.Equal("Elder", Find<Text>("StoryUI/name/Text").text);
+        Assert.True(At("StoryUI/portrait").activeSelf);
+        Engine.RunFrames(50);
+        Assert.Equal("Who are you?", Find<Text>("StoryUI/content").text);
+        Assert.Equal(GlobalConfig.PlayerName, Find<Text>("StoryUI/name/Text").text);
+        Assert.True(At("StoryUI/player").activeSelf);
+        Engine.RunFrames(50);
+
+        // The option line asks; "Pay" takes 10 coins and goes on to line 4.
+        Assert.Equal("Pay", Find<Text>("ConfirmBox/Box/Confirm/Text").text);
+        Click("GameManager/ConfirmBox/Box/Confirm");
+        Assert.Equal(coins - 10, Coins());
+        Assert.Equal("The excavator fears fire. Good luck!", Find<Text>("StoryUI/content").text);
+        Engine.RunFrames(50);
+        Assert.False(At("StoryUI").activeSelf);
+
+        // Line 4 leads back to the start (next 1): talking again, "No thanks" keeps the coins and goes to line 5.
+        story.StartNewTalk();
+        Assert.Equal("Welcome to the camp, traveller.", Find<Text>("StoryUI/content").text);
+        Engine.RunFrames(100);
+        Click("GameManager/ConfirmBox/Box/Cancel");
+        Assert.Equal(coins - 10, Coins());
+        Assert.Equal("Come back when you are ready.", Find<Text>("StoryUI/content").text);
+    }
+
+    [Fact]
+    public void GMPanelAddsGold()
+    {
+        StartGame(debug: true);
+        Click("GameManager/BattleUI/BattleView/DebugBtn");
+        Assert.StartsWith("生命: ", Find<Text>("DebugUI/playerInfoPanel/hp").text);
+        int coins = Coins();
+        Click("GameManager/DebugUI/BtnList/addGoldButton");
+        Assert.Equal(coins + 10000, Coins());
+        Assert.Equal((coins + 10000).ToString(), At("BattleUI/BattleView/Coin").GetComponentInChildren<Text>().text);
+
+        // The open-screen commands: the type button shows them, one click opens the screen.
+        Click("GameManager/DebugUI/BtnList/SendGMButton");
+        var types = At("DebugUI/GMPanel/typeGrid").transform;
+        types.GetChild(5).GetComponent<Button>().onClick.Invoke();
+        var command = At("DebugUI/GMPanel/Grid").GetComponentsInChildren<Button>()
+            .Single(b => b.transform.Find("Instructions").GetComponent<Text>().text == "暂停界面");
+        command.onClick.Invoke();
+        Engine.RunFrames(1);
+        Assert.False(At("DebugUI").activeSelf);
+        Assert.True(At("PauseUI").activeSelf);
     }
 }
