@@ -70,13 +70,9 @@ public class ScreenTests : World
         Assert.False(At("PauseUI").activeSelf);
         Assert.True(At("BattleUI/BattleView").activeSelf);
 
-        // Back (give up the run) asks first; cancelling resumes the game where it was.
+        // Back (give up the run) is clickable only in battle, not in the first (guide) room.
         Click("GameManager/BattleUI/BattleView/PauseBtn");
-        Click("GameManager/" + Pause + "BackBtn");
-        Assert.Equal(0f, Time.timeScale);
-        Assert.Equal(CSV.scenario.getline("18").content, Find<Text>("ConfirmBox/Box/Text").text);
-        Click("GameManager/ConfirmBox/Box/Cancel");
-        Assert.Equal(1f, Time.timeScale);
+        Assert.False(Find<Button>(Pause + "BackBtn").interactable);
     }
 
     [Fact]
