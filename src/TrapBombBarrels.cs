@@ -37,10 +37,28 @@ public class TrapBombBarrels : TrapActivity
     }
 
     /// <summary>
-    /// Left empty, so hits add nothing here and the base shake and break steps are never run.
+    /// On the hit that reaches MaxHitNum the barrel waits time seconds, then explodes once: the
+    /// explosion sprite shows, every target role standing in boxCollider2D is hurt, and the barrel
+    /// goes when the sprite has faded.
     /// </summary>
     protected override void AddHitNum()
     {
-          
+        base.AddHitNum();
+        if (curHitNum < MaxHitNum || isRun) return;
+        isRun = true;
+        Observable.Timer(System.TimeSpan.FromSeconds(time)).Subscribe(_ =>
+        {
+            sprite.gameObject.SetActive(true);
+            OverlapCollider overlap = boxCollider2D.OverlapColliderTrap();
+            for (int i = 0; i < overlap.num; i++)
+            {
+                if (!CheckJumpLayer(overlap.result[i].gameObject)) continue;
+                var role = overlap.result[i].GetComponentInParent<Role>();
+                if (!IsRoleTarget(role) || !CheckDepth(role.transform) || role.battleObj.trapImmune) continue;
+                role.battleObj.CurHp -= damage;
+                role.battleObj.SendDamage(damage, BeatenType.Skill);
+            }
+            sprite.DOFade(0, 0.5f).OnComplete(() => Destroy());
+        }).AddTo(gameObject);
     }
 }

@@ -10,7 +10,7 @@ public class TrapQuagmire : TrapBase
 	public float speed = -0.4f;
 
 	/// <summary>
-	/// Enter and exit pass only the layer and camp checks; no speed change is applied in this code.
+	/// A role entering gets speed added to its move speed percent; leaving takes it back.
 	/// </summary>
 	private void Start()
 	{
@@ -27,6 +27,7 @@ public class TrapQuagmire : TrapBase
 				{
 					return;
 				}
+				_monster.battleObj.AddProp(PropType.mspd, 0, speed);
 			}).AddTo(gameObject);
 
 		_observableTrigger2DTrigger.OnTriggerExit2DAsObservable().
@@ -41,6 +42,7 @@ public class TrapQuagmire : TrapBase
 				{
 					return;
 				}
+				_monster.battleObj.AddProp(PropType.mspd, 0, -speed);
             }).AddTo(gameObject);
 	}
 }

@@ -47,6 +47,10 @@ public class TrapRollingStone : TrapBase
 				{
 					return;
 				}
+				var role = collision.GetComponentInParent<Role>();
+				if (!IsRoleTarget(role) || !CheckDepth(role.transform) || role.battleObj.trapImmune) return;
+				role.battleObj.CurHp -= damage;
+				role.battleObj.SendDamage(damage, BeatenType.Skill);
 			}).AddTo(gameObject);
 		Trigger();
 	}

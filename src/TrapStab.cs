@@ -154,6 +154,9 @@ public class TrapStab : TrapBase
                             // Recording the hit keeps the same role from counting again within
                             // damageLoopTime.
                             rolsTimes[role] = Time.time;
+                            if (role.battleObj.trapImmune) continue;
+                            role.battleObj.CurHp -= damage;
+                            role.battleObj.SendDamage(damage, BeatenType.Skill);
                         }
                     });
                 trap.AddTo(gameObject);
