@@ -14,13 +14,13 @@ public class CombatTests : World
         public override void OnEnter() { Fsm.GetFsmInt("hits").Value++; Finish(); }
     }
 
-    static int Hits(Role role) { return role.m_beatenfsm.Fsm.GetFsmInt("hits").Value; }
-    static DamageArgs LastHit(Role role) { return role.m_beatenfsm.Fsm.GetFsmObject("damageArgs").Value as DamageArgs; }
+    static Fsm Beaten(Role role) { return PlayMakerFSM.FindFsmOnGameObject(role.gameObject, "beaten").Fsm; }
+    static int Hits(Role role) { return Beaten(role).GetFsmInt("hits").Value; }
+    static DamageArgs LastHit(Role role) { return Beaten(role).GetFsmObject("damageArgs").Value as DamageArgs; }
 
-    // A fighter as a room holds one: Role with its Avatar, BattleObject and a "beaten" FSM.
-    static Role Fighter(string name, float hp, float atk = 0, float def = 0)
+    // The "beaten" FSM (its graph is engine content): here it only counts the hits.
+    static void AddBeaten(GameObject go)
     {
-        var go = new GameObject(name);
         var beaten = go.AddComponent<PlayMakerFSM>();
         beaten.FsmName = "beaten";
         beaten.Fsm.Variables.AddVariable(new FsmObject("damageArgs"));
@@ -29,15 +29,59 @@ public class CombatTests : World
         beaten.Fsm.AddState("Idle");
         beaten.Fsm.AddState("Hit", new Count());
         beaten.Fsm.AddGlobalTransition("beaten", "Hit");
-        var role = go.AddComponent<Role>();
+    }
+
+    // What a room's fighter holds: a body box, a skeleton under its Avatar, its Role and the
+    // "beaten" FSM its hits go to.
+    static T Body<T>(string name, float x) where T : Role
+    {
+        var go = new GameObject(name);
+        go.transform.position = new Vector3(x, 0, 0);
+        go.AddComponent<BoxCollider2D>().size = new Vector2(0.8f, 1);
+        AddBeaten(go);
+        new GameObject("Skeleton").AddComponent<Spine.Unity.SkeletonAnimation>().transform.SetParent(go.transform, false);
+        var role = go.AddComponent<T>();
         role.avatar = go.AddComponent<Avatar>();
         role.boneAttachments = new Role.BoneAttachment[0];
+        return role;
+    }
+
+    static Role Fighter(string name, float hp)
+    {
+        var role = Body<Role>(name, 0);
         var props = new float[GameUtils.GetEnumCount<PropType>()];
         props[(int)PropType.hp] = hp;
-        props[(int)PropType.atk] = atk;
-        props[(int)PropType.def] = def;
         role.Init(props);
         return role;
+    }
+
+    // A slime (monster 1001) on the hit layer, as the room's spawner makes it.
+    static Monster Slime(float x)
+    {
+        var slime = Body<Monster>("Slime", x);
+        slime.gameObject.layer = LayersMgr.HitLayer;
+        slime.tag = TagMgr.Monsters;
+        slime.SelfInit(1001);
+        return slime;
+    }
+
+    // Gives the object an "attack" FSM whose Attack state runs the action (entered on "attack").
+    static PlayMakerFSM AttackFsm(GameObject go, FsmStateAction action)
+    {
+        var fsm = go.AddComponent<PlayMakerFSM>();
+        fsm.FsmName = "attack";
+        fsm.Fsm.AddState("Idle");
+        fsm.Fsm.AddState("Attack", action);
+        fsm.Fsm.AddGlobalTransition("attack", "Attack");
+        return fsm;
+    }
+
+    static AttackSkill Skill(int id)
+    {
+        var skill = ScriptableObject.CreateInstance<AttackSkill>();
+        skill.id = id;
+        skill.attacks = new[] { new AttackArgs() };
+        return skill;
     }
 
     // The hero of the trap tests: a Player-tagged fighter whose feet box stands on the feet layer.
@@ -64,6 +108,131 @@ public class CombatTests : World
         }
         holder.AddComponent<BoxCollider2D>().isTrigger = true;
         return go.AddComponent<T>();
+    }
+
+    // The hero's swing: its attack box (Avatar/AttackBox) runs AttackTrigger2dEvent against
+    // monsters' hit boxes; the box is on only while swinging.
+    static PlayMakerFSM HeroAttack()
+    {
+        var box = GameUtils.Hero.avatar.attackBox;
+        box.enabled = false;
+        var fsm = AttackFsm(box.gameObject, new HutongGames.PlayMaker.Actions.AttackTrigger2dEvent
+        {
+            gameObject = new FsmOwnerDefault(),
+            collideTags = new FsmString[] { TagMgr.Monsters },
+            collideLayers = new FsmInt[] { LayersMgr.HitLayer },
+            faceDirection = new FsmEnum { Value = FaceDirection.RIGHT },
+            battleObj = new FsmObject(),
+            findFsmName = "beaten",
+            skill = Skill(10001),
+        });
+        Engine.RunFrames(1);
+        fsm.SendEvent("attack");
+        return fsm;
+    }
+
+    static void Swing()
+    {
+        GameUtils.Hero.avatar.attackBox.enabled = true;
+        Engine.RunFrames(1);
+        GameUtils.Hero.avatar.attackBox.enabled = false;
+        Engine.RunFrames(1);
+    }
+
+    [Fact]
+    public void HeroSwingHitsAMonsterThroughDefenceCritAndLifeSteal()
+    {
+        StartGame();
+        var hero = GameUtils.Hero.battleObj;
+        float atk = hero.GetProp(PropType.atk);
+        HeroAttack();
+        var slime = Slime(1);
+        slime.battleObj.AddProp(PropType.hp, 970);
+        slime.battleObj.AddProp(PropType.def, 100);
+        slime.battleObj.level = 10;
+
+        // Def 100 at level 10 lets 1 - 10000 / 21000 * 0.8 = 62% of the attack through, plus up to 10%.
+        Swing();
+        int first = 1000 - slime.battleObj.CurHp;
+        Assert.InRange(first, (int)(atk * 0.619f), (int)(atk * 0.62f * 1.1f));
+        Assert.Equal(first, LastHit(slime).damage);
+        Assert.False(LastHit(slime).crit);
+        Assert.Same(hero, Beaten(slime).GetFsmObject("attackObject").Value);
+        Assert.Equal(first, GameUtils.Hero.gamingDataMgr.stasticsData.AttackTotal);
+
+        // A sure crit multiplies by 1 + crtv; life-steal 0.2 heals a fifth of the damage.
+        hero.AddProp(PropType.crtr, 1);
+        hero.AddProp(PropType.suck, 0.2f);
+        float crit = 1 + hero.GetProp(PropType.crtv);
+        hero.CurHp = 1;
+        Swing();
+        int second = 1000 - first - slime.battleObj.CurHp;
+        Assert.InRange(second, (int)(atk * 0.619f * crit), (int)(atk * 0.62f * 1.1f * crit));
+        Assert.True(LastHit(slime).crit);
+        Assert.InRange(hero.CurHp, 1 + second / 5 - 1, 1 + second / 5 + 1);
+        Assert.Equal(2, Hits(slime));
+
+        // The killing blow stops hp at 0 and the slime dies.
+        slime.battleObj.CurHp = 3;
+        Swing();
+        Assert.Equal(0, slime.battleObj.CurHp);
+        Assert.True(slime.IsDeath);
+    }
+
+    // A monster's attack box (child of the slime, on the attack layer) checks once per "attack"
+    // with OverlapColliderEvent for the hero's hit box.
+    static PlayMakerFSM SlimeAttack(Monster slime)
+    {
+        var box = new GameObject("AttackBox");
+        box.layer = LayersMgr.AttackLayer;
+        box.transform.SetParent(slime.transform, false);
+        var col = box.AddComponent<BoxCollider2D>();
+        col.isTrigger = true;
+        col.offset = new Vector2(0.5f, 0.5f);
+        var fsm = AttackFsm(box, new HutongGames.PlayMaker.Actions.OverlapColliderEvent
+        {
+            gameObject = new FsmOwnerDefault(),
+            collideTags = new FsmString[] { TagMgr.Player },
+            collideLayers = new FsmInt[] { LayersMgr.HitLayer },
+            faceDirection = new FsmEnum { Value = FaceDirection.RIGHT },
+            checkingTime = new FsmFloat(),
+            findFsmName = "beaten",
+            battleObj = new FsmObject(),
+            skill = Skill(2001),
+        });
+        Engine.RunFrames(1);
+        return fsm;
+    }
+
+    [Fact]
+    public void MonsterHitsTheHeroUnlessTheHeroBlocksFacingIt()
+    {
+        StartGame();
+        var hero = GameUtils.Hero;
+        AddBeaten(hero.gameObject);
+        var slime = Slime(-1);
+        slime.avatar.faceDirection = FaceDirection.RIGHT;
+        var attack = SlimeAttack(slime);
+        int hp = hero.battleObj.CurHp;
+
+        attack.SendEvent("attack");
+        int damage = hp - hero.battleObj.CurHp;
+        Assert.True(damage > 0);
+        Assert.Equal(damage, LastHit(hero).damage);
+        Assert.Equal(damage, hero.gamingDataMgr.stasticsData.HitTotal);
+        Assert.Same(slime.battleObj, Beaten(hero).GetFsmObject("attackObject").Value);
+
+        // Blocking, facing the slime (left): the hit is taken on the block, no damage.
+        hero.battleObj.canBlock = true;
+        hero.avatar.faceDirection = FaceDirection.LEFT;
+        attack.SendEvent("attack");
+        Assert.Equal(hp - damage, hero.battleObj.CurHp);
+        Assert.Equal(0, LastHit(hero).damage);
+        // Turned away, the block does not help.
+        hero.avatar.faceDirection = FaceDirection.RIGHT;
+        attack.SendEvent("attack");
+        Assert.True(hero.battleObj.CurHp < hp - damage);
+        Assert.Equal(3, Hits(hero));
     }
 
     [Fact]
