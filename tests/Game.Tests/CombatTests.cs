@@ -1,13 +1,9 @@
 using HutongGames.PlayMaker;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 public class CombatTests : World
 {
-    readonly ITestOutputHelper output;
-    public CombatTests(ITestOutputHelper o) { output = o; }
-
     // Counts the "beaten" events a fighter's beaten FSM receives in its "hits" variable.
     class Count : FsmStateAction
     {
@@ -236,6 +232,168 @@ public class CombatTests : World
     }
 
     [Fact]
+    public void EquipmentTriggersFireOnTheHerosHitsAndOnHitsTaken()
+    {
+        StartGame();
+        var hero = GameUtils.Hero;
+        AddBeaten(hero.gameObject);
+        HeroAttack();
+        var slime = Slime(1);
+        slime.battleObj.AddProp(PropType.hp, 5000);
+        var equips = GameUtils.GetModule<EquipManager>();
+
+        // The dagger's Venom Edge: a basic attack poisons the target 30% of the time.
+        equips.ChangeSingleEquip(new EquipData("5002"), false); // no room to drop the old one in
+        for (int i = 0; i < 60 && !slime.battleObj.HasSign(BuffSignType.Poison); i++)
+            Swing();
+        Assert.True(slime.battleObj.HasSign(BuffSignType.Poison));
+
+        // The chain mail's Iron Will: a monster's hit gives the hero Iron Skin (buff 5) 20% of the time.
+        equips.ChangeSingleEquip(new EquipData("5012"), false);
+        hero.battleObj.AddProp(PropType.hp, 5000);
+        slime.transform.position = new Vector3(-1, 0, 0); // its attack box now reaches the hero
+        var attack = SlimeAttack(slime);
+        for (int i = 0; i < 80 && hero.battleBuff.Buffs.Count == 0; i++)
+            attack.SendEvent("attack");
+        Assert.Equal("5", Assert.Single(hero.battleBuff.Buffs).GetBuffData().id);
+    }
+
+    [Fact]
+    public void DevilsAreUnlockedLearnedSavedAndGiveTheirBuffOnAKill()
+    {
+        StartGame();
+        var devils = GameUtils.GetModule<DevilManager>();
+        // The first start unlocks the rows with unlock 1; learning needs room under the limit.
+        Assert.True(devils.GetData("1").Unlocked && devils.GetData("2").Unlocked);
+        Assert.False(devils.CheckLimit());
+        devils.LimitCount = 1;
+        Assert.True(devils.CheckLimit());
+        devils.Learn("1"); // Bloodlust: a kill grants Might (buff 3, atk +5)
+        Assert.False(devils.CheckLimit());
+        var again = new DevilManager();
+        again.OnModuleInit(GameManager.Instance);
+        Assert.True(again.GetData("1").Learned);
+        Assert.False(again.GetData("2").Learned);
+
+        var hero = GameUtils.Hero.battleObj;
+        float atk = hero.GetProp(PropType.atk);
+        HeroAttack();
+        var slime = Slime(1);
+        slime.battleObj.CurHp = 1;
+        Swing();
+        Assert.Equal(0, slime.battleObj.CurHp);
+        Assert.Equal(atk + 5, hero.GetProp(PropType.atk));
+    }
+
+    [Fact]
+    public void AttackTrapHurtsTheHeroOnceASecondWhileTouching()
+    {
+        StartGame();
+        var hero = GameUtils.Hero;
+        AddBeaten(hero.gameObject);
+        int hp = hero.battleObj.CurHp;
+        var trap = new GameObject("Blade");
+        trap.transform.position = new Vector3(5, 0, 0);
+        trap.AddComponent<BoxCollider2D>().isTrigger = true;
+        var skill = Skill(3001);
+        skill.attacks[0].damage = 8;
+        trap.AddComponent<AttackTrap>().skill = skill;
+        Engine.RunFrames(1);
+
+        hero.transform.position = new Vector3(5, 0, 0);
+        Engine.RunFrames(45);
+        Assert.Equal(hp - 16, hero.battleObj.CurHp);
+        Assert.Equal(2, Hits(hero));
+        Assert.Equal(8, LastHit(hero).damage);
+        // No hit while jumping or trap-immune.
+        hero.StartJump(15, 20); // 1.5 s in the air
+        Engine.RunFrames(40);
+        Assert.Equal(hp - 16, hero.battleObj.CurHp);
+        hero.battleObj.trapImmune = true;
+        Engine.RunFrames(40);
+        Assert.Equal(hp - 16, hero.battleObj.CurHp);
+    }
+
+    // The barrel's hit counting (TrapActivity) is what calls AddHitNum; here the hit is handed on
+    // directly. Its damage is the prefab's value.
+    class HitBarrel : TrapBombBarrels
+    {
+        public HitBarrel() { damage = 30; }
+        public void Hit() { AddHitNum(); }
+    }
+
+    [Fact]
+    public void BombBarrelExplodesOnTheHeroInRangeAndGoes()
+    {
+        StartGame();
+        var hero = Hero(100);
+        var far = Hero(100);
+        far.transform.position = new Vector3(10, 0, 0);
+        var barrel = Trap<HitBarrel>("Barrel", 1);
+        barrel.time = 0.5f;
+        barrel.boxCollider2D = barrel.GetComponent<BoxCollider2D>();
+        barrel.boxCollider2D.size = new Vector2(3, 1);
+        barrel.sprite = new GameObject("Boom").AddComponent<SpriteRenderer>();
+        barrel.sprite.transform.SetParent(barrel.transform, false);
+        barrel.sprite.gameObject.SetActive(false);
+        Engine.RunFrames(1);
+
+        barrel.Hit();
+        Engine.RunFrames(10);
+        Assert.Equal(100, hero.battleObj.CurHp);
+        Engine.RunFrames(10);
+        Assert.True(barrel.sprite.gameObject.activeSelf);
+        Assert.Equal(70, hero.battleObj.CurHp);
+        Assert.Equal(100, far.battleObj.CurHp);
+        barrel.Hit();
+        Engine.RunFrames(30);
+        Assert.Equal(70, hero.battleObj.CurHp);
+        Assert.True(barrel == null);
+    }
+
+    [Fact]
+    public void BuffsApplyTickStackAndWearOff()
+    {
+        StartGame();
+        var foe = Fighter("Foe", 100);
+        var bo = foe.battleObj;
+        bo.AddProp(PropType.def, 10);
+        Engine.RunFrames(1);
+
+        // Iron Skin (sustained, 6 s): def +5 and +10% while it lasts.
+        bo.AddBuff(5);
+        Assert.Equal(16.5f, bo.GetProp(PropType.def), 3);
+        // Poison (interval 1 s for 3 s, sign Poison): -5 on the next frame and then each second,
+        // through the beaten FSM.
+        bo.AddBuff(2);
+        Assert.True(bo.HasSign(BuffSignType.Poison));
+        Engine.RunFrames(2);
+        Assert.Equal(95, bo.CurHp);
+        Assert.Equal(-5, LastHit(foe).damage);
+        Engine.RunFrames(100);
+        Assert.Equal(85, bo.CurHp);
+        Assert.Equal(3, Hits(foe));
+        Assert.False(bo.HasSign(BuffSignType.Poison));
+
+        // Burn stacks by charges up to 3: three at once tick 3 x -3.
+        bo.AddBuff(4);
+        bo.AddBuff(4);
+        bo.AddBuff(4);
+        Engine.RunFrames(2);
+        Assert.Equal(76, bo.CurHp);
+        Assert.True(bo.HasSign(BuffSignType.Burn));
+        Assert.Equal(2, foe.battleBuff.Buffs.Count);
+
+        // Iron Skin has worn off; a poison-immune fighter takes no poison.
+        Engine.RunFrames(90);
+        Assert.Equal(10, bo.GetProp(PropType.def), 3);
+        bo.immueSign = BuffSignType.Poison;
+        bo.AddBuff(2);
+        Assert.False(bo.HasSign(BuffSignType.Poison));
+        Assert.Single(foe.battleBuff.Buffs);
+    }
+
+    [Fact]
     public void SpikesCaltropsAndMudActOnTheHeroStandingOnThem()
     {
         StartGame(frames: 70); // past the first damageLoopTime of the game, before which spikes never hit
@@ -293,6 +451,4 @@ public class CombatTests : World
         Assert.Equal(1, Hits(hero));
         Assert.True(stone == null);
     }
-
-    static System.Collections.Generic.IEnumerable<string> LogLines() { yield break; }
 }
