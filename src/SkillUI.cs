@@ -70,7 +70,7 @@ public class SkillUI : UIBase {
     }
 
     private void SubmitBlueprints() {
-        var blueprints = Singleton<SaveManager>.Instance.GetNewBluePrint(ItemType.Skill);
+        var blueprints = Singleton<SaveManager>.Instance.GetNewBluePrint(ItemType.SkillBluePrint);
         if (blueprints.Count > 0) {
             var blueprintTexts = new List<string>();
             foreach (var item in blueprints) {
@@ -84,7 +84,7 @@ public class SkillUI : UIBase {
             Singleton<UIManager>.Instance.LoadUI<SubmitUI>(GlobalConfig.SubmitUI, (ui) => {
                 ui.SetData(new UniRx.Tuple<string, List<string>>("成功提交技能图纸", blueprintTexts));
             });
-            Singleton<SaveManager>.Instance.DeleteNewBluePrints(ItemType.Skill);
+            Singleton<SaveManager>.Instance.DeleteNewBluePrints(ItemType.SkillBluePrint);
         }
     }
 

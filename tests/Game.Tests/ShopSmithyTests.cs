@@ -1,0 +1,126 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The screens between runs (smithy, talents, element altar, shop) and the pickup popups, opened by
+// name through UIManager and driven by clicks on their views' buttons.
+public class ShopSmithyTests : World
+{
+    static UIManager UI { get { return Singleton<UIManager>.Instance; } }
+    static ItemManager Items { get { return GameUtils.GetModule<ItemManager>(); } }
+
+    // Engine content that a swap or a forge drops into: the camp room the start enters, and the drop
+    // objects of equipment and skills, put beside the project's own bundles.
+    public ShopSmithyTests()
+    {
+        string bundles = Path.Combine(Path.GetTempPath(), "GameTests", "shopbundles");
+        if (Directory.Exists(bundles))
+            Directory.Delete(bundles, true);
+        Directory.CreateDirectory(bundles);
+        foreach (var dir in Directory.GetDirectories(Path.Combine(Root, "StreamingAssets")))
+            Directory.CreateSymbolicLink(Path.Combine(bundles, Path.GetFileName(dir)), dir);
+        Directory.CreateDirectory(Path.Combine(bundles, "scenes"));
+        File.WriteAllText(Path.Combine(bundles, "scenes", "Camp.prefab"), "Camp\n  + GameScene\n");
+        Directory.CreateDirectory(Path.Combine(bundles, "battleitem"));
+        foreach (var name in new[] { "EquipItem", "SkillItem" })
+            File.WriteAllText(Path.Combine(bundles, "battleitem", name + ".prefab"), name + "\n  + BoxCollider2D isTrigger=true\n  + ItemBase\n");
+        Engine.StreamingAssetsPath = bundles;
+        Debug.Logged += (k, m) => File.AppendAllText("/tmp/v2log.txt", k + ": " + m + "\n");
+        // The tutorial is done, so the start enters the camp.
+        foreach (var step in new[] { 100, 101, 200, 201, 202 })
+            Singleton<SaveManager>.Instance.SaveGuid(step);
+        var cam = new GameObject("Main Camera");
+        cam.tag = "MainCamera";
+        cam.SetActive(false);
+        cam.AddComponent<Camera>();
+        cam.AddComponent<CameraFollow>().flashRen = new GameObject("Flash").AddComponent<SpriteRenderer>();
+        cam.SetActive(true);
+        Object.DontDestroyOnLoad(cam);
+    }
+
+    // The hero touches a drop: its popup opens, and the battle screen's interact button runs the trigger.
+    static void PickUp(ItemType type, int id, INpcTrigger trigger)
+    {
+        Singleton<ItemUiPopmgr>.Instance.popUi(type, id, null);
+        Engine.RunFrames(15);
+        trigger.Trigger();
+        Engine.RunFrames(1);
+    }
+
+    [Fact]
+    public void ForgingFromABlueprintSpendsTheMaterialsAndUnlocksTheEquipment()
+    {
+        StartGame();
+        PickUp(ItemType.EquipBluePrint, 5102, new BlueprintTrigger());
+        var dagger = GameUtils.GetModule<EquipManager>().AllOwnedEquips;
+        Items.AddItemCount(10002, 2);
+
+        // The Iron Dagger costs 3 crystals, paid one a click: the third click finds none left.
+        UI.LoadUI<SmithyUI>("SmithyUI", null);
+        Assert.False(dagger["5002"].Unlocked);
+        for (int i = 0; i < 3; i++)
+            Click("GameManager/SmithyUI/equipPanel/submitBtn");
+        Assert.Equal(2, dagger["5002"].Progress);
+        Assert.Equal(0, Items.GetItemCount(10002));
+        Assert.False(dagger["5002"].Unlocked);
+
+        // The paid share is kept over closing; the last crystal unlocks it.
+        Click("GameManager/SmithyUI/closeBtn");
+        Items.AddItemCount(10002, 1);
+        UI.LoadUI<SmithyUI>("SmithyUI", null);
+        Click("GameManager/SmithyUI/equipPanel/submitBtn");
+        Assert.True(dagger["5002"].Unlocked);
+        Assert.Equal(0, Items.GetItemCount(10002));
+        Assert.True(Singleton<SaveManager>.Instance.IsItemUnlocked("5002"));
+    }
+
+    [Fact]
+    public void LevellingATalentSpendsItsMaterials()
+    {
+        StartGame();
+        Items.SetItemCount(3, 25);
+        UI.LoadUI<TalentUI>(GlobalConfig.TalentUI, null);
+        var talents = GameUtils.GetModule<TalentManager>().Talents[TalentType.Combat];
+
+        // Level 1 costs 10 energy, level 2 costs 20: the second upgrade is refused.
+        Click("GameManager/TalentUI/talentPanel/talentItem0/pic");
+        Click("GameManager/TalentUI/levelUpPanel/levelUpBtn");
+        Assert.Equal(1, talents[101].Level);
+        Assert.Equal(15, Items.GetItemCount(3));
+        Assert.True(talents[102].Activated);
+        Click("GameManager/TalentUI/levelUpPanel/levelUpBtn");
+        Assert.Equal(1, talents[101].Level);
+        Assert.Equal(15, Items.GetItemCount(3));
+    }
+
+    [Fact]
+    public void TheAltarSubmitsPickedUpSkillBlueprints()
+    {
+        StartGame();
+        PickUp(ItemType.SkillBluePrint, 3102, new BlueprintTrigger());
+        var skills = GameUtils.GetModule<SkillManager>();
+        Assert.True(skills.NeedBlueprint("3102"));
+
+        UI.LoadUI(GlobalConfig.SkillUI, "ui");
+        Assert.False(skills.NeedBlueprint("3102"));
+        Assert.Contains(skills.GetAllActivedSkills(), s => s.Id == "3002");
+        Assert.False(Singleton<SaveManager>.Instance.HasNewBluePrint(ItemType.SkillBluePrint));
+    }
+
+    [Fact]
+    public void PickingUpFromThePopups()
+    {
+        StartGame();
+        Assert.NotNull(GameUtils.Scene);
+        PickUp(ItemType.Magic, 8001, new MagicTrigger());
+        Assert.NotNull(GameUtils.GetModule<MagicManager>().GetData("8001"));
+
+        // A skill goes into the first empty element slot.
+        PickUp(ItemType.Skill, 3003, new SkillTrigger());
+        Assert.Equal(3003, GameUtils.GetModule<SkillManager>().ElementSkills[0]);
+
+        PickUp(ItemType.Equipment, 5002, new EquipTrigger());
+        Assert.Equal("5002", GameUtils.GetModule<EquipManager>().PlayerEquips[EquipType.Weapon].Id);
+        Assert.False(Singleton<ItemUiPopmgr>.Instance.IsshowUi);
+    }
+}
