@@ -47,7 +47,7 @@ public class SmithyUI : UIBase
     private List<ForgeItem> m_curLockedList;
     private List<EquipItem> m_unlockedList;
 
-    private EquipType m_curShowType;
+    private EquipType m_curShowType = EquipType.Weapon;
     private EquipData m_curData;
     private List<EquipData> m_changedEquips;
 

@@ -25,7 +25,6 @@ public class ShopSmithyTests : World
         foreach (var name in new[] { "EquipItem", "SkillItem" })
             File.WriteAllText(Path.Combine(bundles, "battleitem", name + ".prefab"), name + "\n  + BoxCollider2D isTrigger=true\n  + ItemBase\n");
         Engine.StreamingAssetsPath = bundles;
-        Debug.Logged += (k, m) => File.AppendAllText("/tmp/v2log.txt", k + ": " + m + "\n");
         // The tutorial is done, so the start enters the camp.
         foreach (var step in new[] { 100, 101, 200, 201, 202 })
             Singleton<SaveManager>.Instance.SaveGuid(step);
@@ -42,7 +41,7 @@ public class ShopSmithyTests : World
     static void PickUp(ItemType type, int id, INpcTrigger trigger)
     {
         Singleton<ItemUiPopmgr>.Instance.popUi(type, id, null);
-        Engine.RunFrames(15);
+        Engine.RunFrames(1);
         trigger.Trigger();
         Engine.RunFrames(1);
     }
@@ -51,6 +50,11 @@ public class ShopSmithyTests : World
     public void ForgingFromABlueprintSpendsTheMaterialsAndUnlocksTheEquipment()
     {
         StartGame();
+        // With nothing to forge, the smithy says so.
+        UI.LoadUI<SmithyUI>("SmithyUI", null);
+        Assert.True(GameObject.Find("GameManager/SmithyUI/forgePanel/noticeTxt").activeSelf);
+        Click("GameManager/SmithyUI/closeBtn");
+
         PickUp(ItemType.EquipBluePrint, 5102, new BlueprintTrigger());
         var dagger = GameUtils.GetModule<EquipManager>().AllOwnedEquips;
         Items.AddItemCount(10002, 2);
@@ -111,16 +115,48 @@ public class ShopSmithyTests : World
     public void PickingUpFromThePopups()
     {
         StartGame();
-        Assert.NotNull(GameUtils.Scene);
         PickUp(ItemType.Magic, 8001, new MagicTrigger());
         Assert.NotNull(GameUtils.GetModule<MagicManager>().GetData("8001"));
 
-        // A skill goes into the first empty element slot.
-        PickUp(ItemType.Skill, 3003, new SkillTrigger());
-        Assert.Equal(3003, GameUtils.GetModule<SkillManager>().ElementSkills[0]);
-
         PickUp(ItemType.Equipment, 5002, new EquipTrigger());
         Assert.Equal("5002", GameUtils.GetModule<EquipManager>().PlayerEquips[EquipType.Weapon].Id);
+        // The old weapon drops beside the hero.
+        Assert.NotNull(Object.FindObjectOfType<ItemBase>());
         Assert.False(Singleton<ItemUiPopmgr>.Instance.IsshowUi);
+
+        // A skill goes into the first empty element slot; with both taken, the popup shows them and
+        // the one clicked is replaced.
+        var skills = GameUtils.GetModule<SkillManager>();
+        PickUp(ItemType.Skill, 3003, new SkillTrigger());
+        PickUp(ItemType.Skill, 3001, new SkillTrigger());
+        Assert.Equal(new[] { 3003, 3001 }, skills.ElementSkills);
+        PickUp(ItemType.Skill, 3002, new SkillTrigger());
+        Click("GameManager/SkillView/BodySkillView/Skills/Skill0");
+        Assert.Equal(new[] { 3002, 3001 }, skills.ElementSkills);
+    }
+
+    [Fact]
+    public void BuyingFromTheShopSpendsTheDiamonds()
+    {
+        StartGame();
+        Items.SetItemCount(2, 25);
+        int coins = Items.GetItemCount(1);
+        UI.LoadUI<ShopUI>("ShopUI", null);
+        Engine.RunFrames(1);
+
+        // 1000 coins for 10 diamonds, once confirmed.
+        Click("GameManager/ShopUI/Items/CoinItem");
+        Click("GameManager/ConfirmBox/Box/Confirm");
+        Assert.Equal(15, Items.GetItemCount(2));
+        Assert.Equal(coins + 1000, Items.GetItemCount(1));
+        Assert.Equal("15", GameObject.Find("GameManager/ShopUI/Diamond/Text").GetComponent<UnityEngine.UI.Text>().text);
+
+        // Cancelled, nothing is spent; 100 energy for 20 diamonds is refused without asking.
+        Click("GameManager/ShopUI/Items/CoinItem");
+        Click("GameManager/ConfirmBox/Box/Cancel");
+        Click("GameManager/ShopUI/Items/EnergyItem");
+        Assert.Null(GameObject.Find("GameManager/ConfirmBox"));
+        Assert.Equal(15, Items.GetItemCount(2));
+        Assert.Equal(coins + 1000, Items.GetItemCount(1));
     }
 }
