@@ -48,12 +48,30 @@ static class Program
         Input.SetAxis(parts[0], parts.Length > 1 ? float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture) : 0f);
     }
 
+    // A path names objects from a root down; a number picks a child by index (rows cloned from
+    // one template share a name).
+    static GameObject Resolve(string path)
+    {
+        Transform t = null;
+        foreach (var part in path.Split('/'))
+        {
+            if (t == null)
+                t = Engine.AllGameObjects.Where(g => g.transform.parent == null && g.name == part).Select(g => g.transform).FirstOrDefault();
+            else
+                t = int.TryParse(part, out int i) && i < t.childCount ? t.GetChild(i) : t.Find(part);
+            if (t == null) return null;
+        }
+        return t == null ? null : t.gameObject;
+    }
+
     static void Click(string path)
     {
-        var go = GameObject.Find(path);
+        var go = Resolve(path);
         var button = go == null ? null : go.GetComponent<UnityEngine.UI.Button>();
         if (button == null) { Console.WriteLine("no button at " + path); return; }
-        button.onClick.Invoke();
+        // As in Unity, an exception in a click handler is logged and the game goes on.
+        try { button.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null)); }
+        catch (Exception e) { Debug.LogException(e); }
         Engine.RunFrames(1);
     }
 
@@ -69,7 +87,7 @@ static class Program
         if (!t.gameObject.activeSelf) return;
         var text = t.GetComponent<UnityEngine.UI.Text>();
         string extra = (text != null ? " \"" + text.text + "\"" : "") + (t.GetComponent<UnityEngine.UI.Button>() != null ? " [button]" : "");
-        Console.WriteLine(new string(' ', depth * 2) + t.name + extra);
+        Console.WriteLine(new string(' ', depth * 2) + t.GetSiblingIndex() + " " + t.name + extra);
         for (int i = 0; i < t.childCount; i++) Print(t.GetChild(i), depth + 1);
     }
 }
