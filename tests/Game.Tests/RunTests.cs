@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using HutongGames.PlayMaker;
+using HutongGames.PlayMaker.Actions;
 using UnityEngine;
 using Xunit;
 
@@ -42,5 +44,54 @@ public class RunTests : World
             Assert.Equal("1099", second.Last().Id);
             Assert.Equal("Excavator Pit", second.Last().Name);
         }
+    }
+
+    // A monster's "main" FSM as its graph would hold it: a ready state that rolls the way to move,
+    // a path state for each way, and PosMove walking the path.
+    static GameObject AiMonster(GameObject hero, params float[] weights)
+    {
+        var monster = new GameObject("Monster");
+        var fsm = monster.AddComponent<PlayMakerFSM>().Fsm;
+        fsm.Name = "main";
+        var posList = new FsmArray("posList");
+        fsm.Variables.AddVariable(posList);
+        var target = new FsmGameObject { Value = hero };
+        var none = new FsmVector3 { UseVariable = true };
+        fsm.AddState("Ready", new AIReadyMove { probabilitys = weights.Select(w => (FsmFloat)w).ToArray(),
+            restEvent = FsmEvent.GetFsmEvent("rest"), findPathEvent = FsmEvent.GetFsmEvent("find"),
+            aroundForTargetEvent = FsmEvent.GetFsmEvent("around"), aroundForTargetAnotherSideEvent = FsmEvent.GetFsmEvent("side") });
+        fsm.AddState("Find", new FindPath { target = target, targetPosition = none, distanceOffset = new FsmVector2(), posList = posList, finishEvent = FsmEvent.GetFsmEvent("go") });
+        fsm.AddState("Around", new MoveAroundForTarget { target = target, pos = none, finishEvent = FsmEvent.GetFsmEvent("go") });
+        fsm.AddState("Side", new AroundForTargetAnotherSide { target = target, pos = none, posList = posList, finishEvent = FsmEvent.GetFsmEvent("go") });
+        fsm.AddState("Move", new PosMove { gameObject = new FsmOwnerDefault(), holdTime = 0, speed = 4, posList = posList, singlePos = none,
+            isNav = false, isPointIsValid = false, finishEvent = FsmEvent.GetFsmEvent("arrived") });
+        fsm.AddState("Idle");
+        fsm.AddTransition("Ready", "rest", "Idle");
+        fsm.AddTransition("Ready", "find", "Find");
+        fsm.AddTransition("Ready", "around", "Around");
+        fsm.AddTransition("Ready", "side", "Side");
+        foreach (var state in new[] { "Find", "Around", "Side" })
+            fsm.AddTransition(state, "go", "Move");
+        fsm.AddTransition("Move", "arrived", "Idle");
+        return monster;
+    }
+
+    [Fact]
+    public void AiMoveActionsWalkTheMonster()
+    {
+        var hero = new GameObject("Hero");
+        hero.transform.position = new Vector3(6, 3, 0);
+        var finder = AiMonster(hero, 0, 100, 0, 0);
+        var around = AiMonster(hero, 0, 0, 100, 0);
+        var side = AiMonster(hero, 0, 0, 0, 100);
+        var rest = AiMonster(hero, 100, 0, 0, 0);
+        Engine.RunFrames(200);
+        foreach (var m in new[] { finder, around, side, rest })
+            Assert.Equal("Idle", PlayMakerFSM.FindFsmOnGameObject(m, "main").ActiveStateName);
+        Assert.InRange(Vector2.Distance(finder.transform.position, hero.transform.position), 0, 0.2f);
+        Assert.InRange(Vector2.Distance(around.transform.position, hero.transform.position), 1.3f, 3.2f);
+        // The other-side path ends level with the hero, 1.6 past it.
+        Assert.InRange(Vector2.Distance(side.transform.position, new Vector2(7.6f, 3)), 0, 0.2f);
+        Assert.Equal(Vector3.zero, rest.transform.position);
     }
 }
