@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using HutongGames.PlayMaker;
 using HutongGames.PlayMaker.Actions;
@@ -8,6 +9,118 @@ using Xunit;
 // Gameplay of a run: chapter layout, rooms and doors, saving and resuming, monsters and loot.
 public class RunTests : World
 {
+    // Engine content a test puts in place, as the bundles would hold it: the camp with its chapter
+    // door, every room of the map table (a GameScene with its left door and the three right ones),
+    // and the monsters. The other bundles are the project's own.
+    const string Door = @"
+  {0} position={1},{2},0
+    + Door pos={0}
+    Obstacle
+    Item
+    Anim
+      + Spine.Unity.SkeletonAnimation
+    EnterPos
+      + BoxCollider2D isTrigger=true size=1,1";
+    const string Monster = "{0}\n  + PrefabConfig\n  + Monster avatar=@Avatar hpBar=@Hp boneAttachments=[]\n  Avatar\n    + Avatar\n    Skeleton\n      + Spine.Unity.SkeletonAnimation\n  Hp\n    + SpriteRenderer\n";
+
+    public RunTests()
+    {
+        string bundles = Path.Combine(Path.GetTempPath(), "GameTests", "runbundles");
+        if (Directory.Exists(bundles))
+            Directory.Delete(bundles, true);
+        Directory.CreateDirectory(bundles);
+        foreach (var dir in Directory.GetDirectories(Path.Combine(Root, "StreamingAssets")))
+            Directory.CreateSymbolicLink(Path.Combine(bundles, Path.GetFileName(dir)), dir);
+        Directory.CreateDirectory(Path.Combine(bundles, "scenes"));
+        Directory.CreateDirectory(Path.Combine(bundles, "monsters"));
+        string room = "{0}\n  + GameScene\n";
+        for (var pos = DoorPos.LeftUp; pos <= DoorPos.RightDown; pos++)
+            room += string.Format(Door, pos, pos < DoorPos.RightUp ? -8 : 8, 4 - 4 * (((int)pos - 1) % 3));
+        foreach (var name in CSV.map.Instance().Datadic.Keys.Select(id => CSV.map.getline(id).prefab))
+            File.WriteAllText(Path.Combine(bundles, "scenes", name + ".prefab"), string.Format(room + "\n", name));
+        File.WriteAllText(Path.Combine(bundles, "scenes", "Camp.prefab"),
+            "Camp\n  + GameScene defaultPos=0,0\n  ChapterDoor position=5,0,0\n    + ChapterDoor chapter=1\n    + BoxCollider2D isTrigger=true size=1,1\n");
+        foreach (var id in CSV.monster.Instance().Datadic.Keys)
+            File.WriteAllText(Path.Combine(bundles, "monsters", CSV.monster.getline(id).model + ".prefab"), string.Format(Monster, CSV.monster.getline(id).model));
+        Engine.StreamingAssetsPath = bundles;
+        Debug.Logged += (k, m) => File.AppendAllText("/tmp/jobs1log.txt", k + ": " + m + "\n");
+        // The tutorial is done; the game scene's follow camera stays from room to room.
+        foreach (var step in new[] { 100, 101, 200, 201, 202 })
+            Singleton<SaveManager>.Instance.SaveGuid(step);
+        var cam = new GameObject("Main Camera");
+        cam.tag = "MainCamera";
+        cam.SetActive(false);
+        cam.AddComponent<Camera>();
+        cam.AddComponent<CameraFollow>().flashRen = new GameObject("Flash").AddComponent<SpriteRenderer>();
+        cam.SetActive(true);
+        Object.DontDestroyOnLoad(cam);
+        Object.DontDestroyOnLoad(cam.GetComponent<CameraFollow>().flashRen.gameObject);
+    }
+
+    // The hero comes with the first room's scene; its SceneInit action points the follow camera at him.
+    static GameManager Start()
+    {
+        var manager = StartGame();
+        Camera.main.GetComponent<CameraFollow>().Init(GameUtils.Hero.transform, Camera.main, Vector2.zero, new Vector2(20, 12));
+        return manager;
+    }
+
+    // The hero walks onto a door (or an item): the trigger fires on the next physics step.
+    static void Walk(Vector3 to, int frames = 5)
+    {
+        GameUtils.Hero.transform.position = to;
+        Engine.RunFrames(frames);
+    }
+
+    [Fact]
+    public void DoorsTakeTheHeroThroughTheChapter()
+    {
+        Start();
+        var levels = GameUtils.GetModule<LevelManager>();
+        Assert.Equal(RoomType.Camp, levels.GetCurRoomInfo().SelfType);
+        // The chapter door in the camp starts the run in the first room.
+        Walk(GameObject.Find("Camp/ChapterDoor").transform.position, 10);
+        Assert.Equal(RoomType.Normal, levels.GetCurRoomInfo().SelfType);
+        Assert.Equal((0, 0), (levels.GetCurLevel(), levels.GetCurRoom()));
+        var room = levels.GetCurRoomInfo();
+        Assert.Equal(Part(DoorPos.LeftMiddle, "EnterPos").transform.position, GameUtils.Hero.transform.position);
+        // The entry door closes behind the hero; of the right doors only the room's out doors show, closed.
+        // (The floor map shows first and holds the game for up to 3.5 s.)
+        Engine.RunFrames(200);
+        Assert.True(Part(DoorPos.LeftMiddle, "Obstacle").activeSelf);
+        for (var pos = DoorPos.RightUp; pos <= DoorPos.RightDown; pos++)
+            Assert.Equal(room.RandomOutDoors.Contains(pos), Part(pos, "Anim").activeSelf);
+        Assert.All(room.RandomOutDoors, pos => Assert.True(Part(pos, "Obstacle").activeSelf));
+
+        // The room's FSM calls OnOpenDoor when its last monster dies: the out doors open, the room is saved cleared.
+        GameUtils.Scene.OnOpenDoor(Vector3.zero);
+        Engine.RunFrames(2);
+        Assert.All(room.RandomOutDoors, pos => Assert.False(Part(pos, "Obstacle").activeSelf));
+        Assert.True(levels.IsCurRoomSuccess());
+        Walk(Part(room.RandomOutDoors[0], "EnterPos").transform.position, 10);
+        if (room.HasBonus)
+        {
+            // The first door taken from a room with a reward room leads there; its entry door leads back.
+            Assert.True(levels.InBonusRoom());
+            Assert.Equal(room.BonusRoomId, levels.GetCurRoomInfo().Id);
+            Engine.RunFrames(200);
+            Walk(Part(levels.GetOppositeDoor(room.RandomOutDoors[0]), "EnterPos").transform.position, 10);
+            Assert.False(levels.InBonusRoom());
+            Assert.Same(room, levels.GetCurRoomInfo());
+            // Cleared already: its out doors stand open; another one moves on.
+            Assert.False(Part(room.RandomOutDoors[1], "Obstacle").activeSelf);
+            Walk(Part(room.RandomOutDoors[1], "EnterPos").transform.position, 10);
+        }
+        Assert.Equal((0, 1), (levels.GetCurLevel(), levels.GetCurRoom()));
+        Assert.Equal(levels.GetCurChapterData()[0][1], levels.GetCurRoomInfo());
+        Assert.Equal(1, Singleton<SaveManager>.Instance.GetCurRoomInfo().Room);
+    }
+
+    static GameObject Part(DoorPos door, string part)
+    {
+        return GameUtils.Scene.transform.Find(door + "/" + part).gameObject;
+    }
+
     [Fact]
     public void ChapterLayoutFollowsLevelTable()
     {
