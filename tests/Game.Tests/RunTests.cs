@@ -86,7 +86,7 @@ public class RunTests : World
         Assert.Equal(Part(DoorPos.LeftMiddle, "EnterPos").transform.position, GameUtils.Hero.transform.position);
         // The entry door closes behind the hero; of the right doors only the room's out doors show, closed.
         // (The floor map shows first and holds the game for up to 3.5 s.)
-        Engine.RunFrames(200);
+        Walk(Vector3.zero, 200);
         Assert.True(Part(DoorPos.LeftMiddle, "Obstacle").activeSelf);
         for (var pos = DoorPos.RightUp; pos <= DoorPos.RightDown; pos++)
             Assert.Equal(room.RandomOutDoors.Contains(pos), Part(pos, "Anim").activeSelf);
@@ -103,10 +103,11 @@ public class RunTests : World
             // The first door taken from a room with a reward room leads there; its entry door leads back.
             Assert.True(levels.InBonusRoom());
             Assert.Equal(room.BonusRoomId, levels.GetCurRoomInfo().Id);
-            Engine.RunFrames(200);
+            Walk(Vector3.zero, 200);
             Walk(Part(levels.GetOppositeDoor(room.RandomOutDoors[0]), "EnterPos").transform.position, 10);
             Assert.False(levels.InBonusRoom());
             Assert.Same(room, levels.GetCurRoomInfo());
+            Walk(Vector3.zero, 200);
             // Cleared already: its out doors stand open; another one moves on.
             Assert.False(Part(room.RandomOutDoors[1], "Obstacle").activeSelf);
             Walk(Part(room.RandomOutDoors[1], "EnterPos").transform.position, 10);
