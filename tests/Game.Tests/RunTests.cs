@@ -42,11 +42,21 @@ public class RunTests : World
             "Camp\n  + GameScene defaultPos=0,0\n  ChapterDoor position=5,0,0\n    + ChapterDoor chapter=1\n    + BoxCollider2D isTrigger=true size=1,1\n");
         foreach (var id in CSV.monster.Instance().Datadic.Keys)
             File.WriteAllText(Path.Combine(bundles, "monsters", CSV.monster.getline(id).model + ".prefab"), string.Format(Monster, CSV.monster.getline(id).model));
+        Directory.CreateDirectory(Path.Combine(bundles, "battleitem"));
+        foreach (var id in CSV.item.Instance().Datadic.Keys)
+            File.WriteAllText(Path.Combine(bundles, "battleitem", CSV.item.getline(id).dropPrefab + ".prefab"),
+                CSV.item.getline(id).dropPrefab + "\n  + ItemBase\n  + ItemSuck speed=10\n  + BoxCollider2D isTrigger=true size=0.5,0.5\n");
         Engine.StreamingAssetsPath = bundles;
         Debug.Logged += (k, m) => File.AppendAllText("/tmp/jobs1log.txt", k + ": " + m + "\n");
-        // The tutorial is done; the game scene's follow camera stays from room to room.
+        // The tutorial is done.
         foreach (var step in new[] { 100, 101, 200, 201, 202 })
             Singleton<SaveManager>.Instance.SaveGuid(step);
+    }
+
+    // The game scene's follow camera stays from room to room; the first room's SceneInit action
+    // points it at the hero.
+    static GameManager Start()
+    {
         var cam = new GameObject("Main Camera");
         cam.tag = "MainCamera";
         cam.SetActive(false);
@@ -55,11 +65,6 @@ public class RunTests : World
         cam.SetActive(true);
         Object.DontDestroyOnLoad(cam);
         Object.DontDestroyOnLoad(cam.GetComponent<CameraFollow>().flashRen.gameObject);
-    }
-
-    // The hero comes with the first room's scene; its SceneInit action points the follow camera at him.
-    static GameManager Start()
-    {
         var manager = StartGame();
         Camera.main.GetComponent<CameraFollow>().Init(GameUtils.Hero.transform, Camera.main, Vector2.zero, new Vector2(20, 12));
         return manager;
@@ -120,6 +125,64 @@ public class RunTests : World
     static GameObject Part(DoorPos door, string part)
     {
         return GameUtils.Scene.transform.Find(door + "/" + part).gameObject;
+    }
+
+    // From the camp through the chapter door into the first room, and past the floor map.
+    static LevelManager EnterChapter()
+    {
+        Start();
+        Walk(GameObject.Find("Camp/ChapterDoor").transform.position, 10);
+        Walk(Vector3.zero, 200);
+        return GameUtils.GetModule<LevelManager>();
+    }
+
+    [Fact]
+    public void LootDropsArePickedUpAndTheRunPoolSettles()
+    {
+        var levels = EnterChapter();
+        var items = GameUtils.GetModule<ItemManager>();
+        int coins = items.GetItemCount(1), crystals = items.GetItemCount(10002);
+        // An elite's drop: 2-3 coin piles always, a crystal half the time, each pile a pickup thrown nearby.
+        ItemCollect.AddDrop(2, new Vector3(2, 0, 0));
+        Engine.RunFrames(30);
+        var drops = GameUtils.Scene.GetComponentsInChildren<ItemBase>();
+        Assert.InRange(drops.Count(d => d.name == "CoinPile"), 2, 3);
+        int crystalDrops = drops.Count(d => d.name == "Crystal");
+        foreach (var drop in drops.Where(d => d != null))
+            Walk(drop.transform.position);
+        Walk(GameUtils.Hero.transform.position, 60); // coins fly to the hero first
+        Assert.Empty(GameUtils.Scene.GetComponentsInChildren<ItemBase>());
+        Assert.True(items.GetItemCount(1) >= coins + 2 * drops.Count(d => d.name == "CoinPile"));
+        // Crystals wait in the run's pool and reach the bag when the run ends.
+        Assert.Equal(crystals, items.GetItemCount(10002));
+        Assert.Equal(crystalDrops, Singleton<SaveManager>.Instance.GetTempItemList().Count);
+        levels.Quit(true);
+        Engine.RunFrames(5);
+        Assert.Equal(crystals + crystalDrops, items.GetItemCount(10002));
+        Assert.Empty(Singleton<SaveManager>.Instance.GetTempItemList());
+    }
+
+    [Fact]
+    public void RoomWavesSpawnMonstersFromTheTable()
+    {
+        EnterChapter();
+        // Room_1001's map info holds one wave with a slime at (4,0,0).
+        EnemyBornMgr.InitCurSceneEnemy(GameManager.Instance.GetMapDic()["Room_1001"], "Room_1001");
+        Assert.Equal(-1, EnemyBornMgr.CurEnemyWave);
+        var slime = EnemyBornMgr.CurrentEnemies[0].enemies[0].obj;
+        Assert.False(slime.activeSelf);
+        Assert.Equal(new Vector3(4, 0, 0), slime.transform.position);
+        Assert.Equal(1001, slime.GetComponent<PrefabConfig>().ID);
+        var monster = slime.GetComponent<Monster>();
+        Assert.Equal((30f, 5f, 1000f), (monster.battleObj.GetProp(PropType.hp), monster.battleObj.GetProp(PropType.atk), monster.battleObj.GetProp(PropType.mspd)));
+        Assert.Equal((1, 1, 30), (monster.dropId, monster.battleObj.level, monster.battleObj.CurHp));
+        // A boss: immunity from the sign bits "5|7", its own bar hidden for the battle screen's boss bar.
+        var boss = AssetBundleMgr.LoadAssetBundle("monsters", "GoblinExcavator").GetComponent<Monster>();
+        boss.SelfInit(1003);
+        Assert.Equal((BuffSignType)(1 << 5 | 1 << 7), boss.battleObj.immueSign);
+        Assert.Equal(800f, boss.battleObj.GetProp(PropType.aspd));
+        Assert.False(boss.hpBar.gameObject.activeSelf);
+        Assert.True(GameUtils.BattleUi.BossHpBarP.activeSelf);
     }
 
     [Fact]

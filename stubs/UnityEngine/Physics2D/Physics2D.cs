@@ -222,7 +222,7 @@ namespace UnityEngine
                 Send(p.a, "OnTriggerExit2D", p.b);
                 Send(p.b, "OnTriggerExit2D", p.a);
             }
-            foreach (var p in now)
+            foreach (var p in now.ToArray())
             {
                 string message = before.Contains(p) ? "OnTriggerStay2D" : "OnTriggerEnter2D";
                 Send(p.a, message, p.b);
