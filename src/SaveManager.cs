@@ -96,6 +96,7 @@ public class SaveManager : Singleton<SaveManager>
         DeleteCurRoomInfo();
         ClearSellerData();
         DeleteFinalRoomPos();
+        DataManager.DeleteKey(SaveManager.key_tempItemList);
     }
 
     /// <summary>

@@ -141,24 +141,32 @@ public class RunTests : World
     {
         var levels = EnterChapter();
         var items = GameUtils.GetModule<ItemManager>();
-        int coins = items.GetItemCount(1), crystals = items.GetItemCount(10002);
-        // An elite's drop: 2-3 coin piles always, a crystal half the time, each pile a pickup thrown nearby.
-        ItemCollect.AddDrop(2, new Vector3(2, 0, 0));
-        Engine.RunFrames(30);
-        var drops = GameUtils.Scene.GetComponentsInChildren<ItemBase>();
-        Assert.InRange(drops.Count(d => d.name == "CoinPile"), 2, 3);
+        System.Func<int, int> bag = id => items.GetItemEntity(id)?.Count ?? 0;
+        int coins = bag(1), crystals = bag(10002);
+        // An elite's drop: 2-3 coin piles always, a crystal half the time, each a pickup thrown nearby.
+        // Elites fall until a crystal shows.
+        int elites = 0;
+        ItemBase[] drops;
+        do
+        {
+            ItemCollect.AddDrop(2, new Vector3(2, 0, 0));
+            Engine.RunFrames(30);
+            drops = GameUtils.Scene.GetComponentsInChildren<ItemBase>();
+        } while (++elites < 20 && !drops.Any(d => d.name == "Crystal"));
+        Assert.InRange(drops.Count(d => d.name == "CoinPile"), 2 * elites, 3 * elites);
         int crystalDrops = drops.Count(d => d.name == "Crystal");
         foreach (var drop in drops.Where(d => d != null))
             Walk(drop.transform.position);
         Walk(GameUtils.Hero.transform.position, 60); // coins fly to the hero first
         Assert.Empty(GameUtils.Scene.GetComponentsInChildren<ItemBase>());
-        Assert.True(items.GetItemCount(1) >= coins + 2 * drops.Count(d => d.name == "CoinPile"));
+        Assert.True(bag(1) >= coins + 2 * drops.Count(d => d.name == "CoinPile"));
         // Crystals wait in the run's pool and reach the bag when the run ends.
-        Assert.Equal(crystals, items.GetItemCount(10002));
+        Assert.Equal(crystals, bag(10002));
         Assert.Equal(crystalDrops, Singleton<SaveManager>.Instance.GetTempItemList().Count);
         levels.Quit(true);
         Engine.RunFrames(5);
-        Assert.Equal(crystals + crystalDrops, items.GetItemCount(10002));
+        Assert.Equal(crystals + crystalDrops, bag(10002));
+        // Settled, the pool leaves the save too, or a resumed later run would settle it again.
         Assert.Empty(Singleton<SaveManager>.Instance.GetTempItemList());
     }
 
