@@ -46,8 +46,10 @@ public class RunTests : World
         foreach (var id in CSV.item.Instance().Datadic.Keys)
             File.WriteAllText(Path.Combine(bundles, "battleitem", CSV.item.getline(id).dropPrefab + ".prefab"),
                 CSV.item.getline(id).dropPrefab + "\n  + ItemBase\n  + ItemSuck speed=10\n  + BoxCollider2D isTrigger=true size=0.5,0.5\n");
+        Directory.CreateDirectory(Path.Combine(bundles, "sceneitem"));
+        File.WriteAllText(Path.Combine(bundles, "sceneitem", "EndChapterDoor.prefab"),
+            "EndChapterDoor\n  + FinalDoor\n  + BoxCollider2D isTrigger=true size=1,1\n");
         Engine.StreamingAssetsPath = bundles;
-        Debug.Logged += (k, m) => File.AppendAllText("/tmp/jobs1log.txt", k + ": " + m + "\n");
         // The tutorial is done.
         foreach (var step in new[] { 100, 101, 200, 201, 202 })
             Singleton<SaveManager>.Instance.SaveGuid(step);
@@ -102,24 +104,41 @@ public class RunTests : World
         Engine.RunFrames(2);
         Assert.All(room.RandomOutDoors, pos => Assert.False(Part(pos, "Obstacle").activeSelf));
         Assert.True(levels.IsCurRoomSuccess());
-        Walk(Part(room.RandomOutDoors[0], "EnterPos").transform.position, 10);
-        if (room.HasBonus)
+        // Room after room to the chapter's end: each cleared and left by an out door. The first door
+        // taken from a room with a reward room leads there, and its entry door leads back.
+        while (!levels.IsChapterEnd() || levels.InBonusRoom())
         {
-            // The first door taken from a room with a reward room leads there; its entry door leads back.
-            Assert.True(levels.InBonusRoom());
-            Assert.Equal(room.BonusRoomId, levels.GetCurRoomInfo().Id);
+            room = levels.GetCurRoomInfo();
+            if (levels.InBonusRoom())
+            {
+                var host = levels.GetCurChapterData()[levels.GetCurLevel()][levels.GetCurRoom()];
+                Assert.Equal(host.BonusRoomId, room.Id);
+                Walk(Part(levels.CurRoomEnterDoor, "EnterPos").transform.position, 10);
+                Assert.Same(host, levels.GetCurRoomInfo());
+                Walk(Vector3.zero, 200);
+                continue;
+            }
+            if (!room.Succeess)
+                GameUtils.Scene.OnOpenDoor(Vector3.zero);
+            var exit = room.RandomOutDoors.Last(d => !room.HasBonus || room.BonusPos == DoorPos.None || d != room.BonusPos);
+            Walk(Part(exit, "EnterPos").transform.position, 10);
             Walk(Vector3.zero, 200);
-            Walk(Part(levels.GetOppositeDoor(room.RandomOutDoors[0]), "EnterPos").transform.position, 10);
-            Assert.False(levels.InBonusRoom());
-            Assert.Same(room, levels.GetCurRoomInfo());
-            Walk(Vector3.zero, 200);
-            // Cleared already: its out doors stand open; another one moves on.
-            Assert.False(Part(room.RandomOutDoors[1], "Obstacle").activeSelf);
-            Walk(Part(room.RandomOutDoors[1], "EnterPos").transform.position, 10);
+            if (!levels.InBonusRoom())
+                Assert.Equal(exit, Singleton<SaveManager>.Instance.GetCurRoomInfo().LastRoomOutDoor);
         }
-        Assert.Equal((0, 1), (levels.GetCurLevel(), levels.GetCurRoom()));
-        Assert.Equal(levels.GetCurChapterData()[0][1], levels.GetCurRoomInfo());
-        Assert.Equal(1, Singleton<SaveManager>.Instance.GetCurRoomInfo().Room);
+        Assert.Equal(RoomType.Final, levels.GetCurRoomInfo().SelfType);
+        Assert.True(levels.IsChapterEnd());
+        for (var pos = DoorPos.RightUp; pos <= DoorPos.RightDown; pos++)
+            Assert.False(Part(pos, "Anim").activeSelf);
+        // Cleared, the room puts the end door where the last monster fell, and saves the spot.
+        GameUtils.Scene.OnOpenDoor(new Vector3(3, 1, 0));
+        Engine.RunFrames(3);
+        var end = GameUtils.Scene.GetComponentInChildren<FinalDoor>();
+        Assert.Equal(new Vector3(3, 1, 0), end.transform.position);
+        Assert.Equal(new Vector3(3, 1, 0), Singleton<SaveManager>.Instance.GetFinalRoomPos());
+        // The hero takes it: the game holds for the way-back-to-camp question.
+        Walk(end.transform.position);
+        Assert.Equal(0f, Time.timeScale);
     }
 
     static GameObject Part(DoorPos door, string part)
@@ -134,6 +153,52 @@ public class RunTests : World
         Walk(GameObject.Find("Camp/ChapterDoor").transform.position, 10);
         Walk(Vector3.zero, 200);
         return GameUtils.GetModule<LevelManager>();
+    }
+
+    // A new session on the same save (as in StartTests): the world emptied as at quit, the prefs
+    // file put back, the plain singletons anew.
+    static void Restart()
+    {
+        PlayerPrefs.Save();
+        string saved = File.ReadAllText(PlayerPrefs.FilePath);
+        Engine.Reset();
+        File.WriteAllText(PlayerPrefs.FilePath, saved);
+        PlayerPrefs.Reload();
+        foreach (var type in typeof(GameManager).Assembly.GetTypes())
+            if (type.BaseType != null && type.BaseType.IsGenericType && type.BaseType.GetGenericTypeDefinition() == typeof(Singleton<>))
+                type.BaseType.GetField("_instance", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
+    }
+
+    [Fact]
+    public void SavedRunComesBackOnTheNextStartAndQuitEndsIt()
+    {
+        var levels = EnterChapter();
+        var layout = levels.GetCurChapterData().SelectMany(l => l).Select(r => r.Id + r.BonusRoomId).ToList();
+        var room = levels.GetCurRoomInfo().Id;
+        GameUtils.GetModule<ItemManager>().AddGeneralItem(CSV.item.getline("10002"));
+        GameUtils.Scene.OnOpenDoor(Vector3.zero);
+
+        Restart();
+        Start();
+        levels = GameUtils.GetModule<LevelManager>();
+        Engine.RunFrames(200);
+        // The same chapter layout, the same room, still cleared, and the crystal still in the run's pool.
+        Assert.Equal(layout, levels.GetCurChapterData().SelectMany(l => l).Select(r => r.Id + r.BonusRoomId));
+        Assert.Equal((room, 0, 0), (levels.GetCurRoomInfo().Id, levels.GetCurLevel(), levels.GetCurRoom()));
+        Assert.True(levels.IsCurRoomSuccess());
+        Assert.All(levels.GetCurRoomInfo().RandomOutDoors, pos => Assert.False(Part(pos, "Obstacle").activeSelf));
+        var items = GameUtils.GetModule<ItemManager>();
+        Assert.Equal(new[] { 10002 }, Singleton<SaveManager>.Instance.GetTempItemList());
+        int crystals = items.GetItemEntity(10002)?.Count ?? 0;
+
+        // Quit (the settle panel's way out): the pool is settled, the saved run cleared, back to camp.
+        levels.Quit(false);
+        Engine.RunFrames(5);
+        Assert.Equal(crystals + 1, items.GetItemEntity(10002).Count);
+        Assert.False(Singleton<SaveManager>.Instance.GetGamingStatus());
+        Assert.Null(Singleton<SaveManager>.Instance.GetCurChapterData());
+        Assert.Null(Singleton<SaveManager>.Instance.GetCurRoomInfo());
+        Assert.Equal(RoomType.Camp, levels.GetCurRoomInfo().SelfType);
     }
 
     [Fact]
