@@ -9,9 +9,9 @@ using Xunit;
 // Gameplay of a run: chapter layout, rooms and doors, saving and resuming, monsters and loot.
 public class RunTests : World
 {
-    // Engine content a test puts in place, as the bundles would hold it: the camp with its chapter
-    // door, every room of the map table (a GameScene with its left door and the three right ones),
-    // and the monsters. The other bundles are the project's own.
+    // Engine content put in place as the bundles would hold it: the camp with its chapter door,
+    // every room of the map table (a GameScene with three left and three right doors), the
+    // monsters, the pickups and the chapter's end door. The other bundles are the project's own.
     const string Door = @"
   {0} position={1},{2},0
     + Door pos={0}
