@@ -1,0 +1,347 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using HutongGames.PlayMaker;
+using HutongGames.PlayMaker.Actions;
+using UnityEngine;
+using Xunit;
+
+// Gameplay of a run: chapter layout, rooms and doors, saving and resuming, monsters and loot.
+public class RunTests : World
+{
+    // Engine content put in place as the bundles would hold it: the camp with its chapter door,
+    // every room of the map table (a GameScene with three left and three right doors), the
+    // monsters, the pickups and the chapter's end door. The other bundles are the project's own.
+    const string Door = @"
+  {0} position={1},{2},0
+    + Door pos={0}
+    Obstacle
+    Item
+    Anim
+      + Spine.Unity.SkeletonAnimation
+    EnterPos
+      + BoxCollider2D isTrigger=true size=1,1";
+    const string Monster = "{0}\n  + PrefabConfig\n  + Monster avatar=@Avatar hpBar=@Hp boneAttachments=[]\n  Avatar\n    + Avatar\n    Skeleton\n      + Spine.Unity.SkeletonAnimation\n  Hp\n    + SpriteRenderer\n";
+
+    public RunTests()
+    {
+        string bundles = Path.Combine(Path.GetTempPath(), "GameTests", "runbundles");
+        if (Directory.Exists(bundles))
+            Directory.Delete(bundles, true);
+        Directory.CreateDirectory(bundles);
+        foreach (var dir in Directory.GetDirectories(Path.Combine(Root, "StreamingAssets")))
+            Directory.CreateSymbolicLink(Path.Combine(bundles, Path.GetFileName(dir)), dir);
+        Directory.CreateDirectory(Path.Combine(bundles, "scenes"));
+        Directory.CreateDirectory(Path.Combine(bundles, "monsters"));
+        string room = "{0}\n  + GameScene\n";
+        for (var pos = DoorPos.LeftUp; pos <= DoorPos.RightDown; pos++)
+            room += string.Format(Door, pos, pos < DoorPos.RightUp ? -8 : 8, 4 - 4 * (((int)pos - 1) % 3));
+        foreach (var name in CSV.map.Instance().Datadic.Keys.Select(id => CSV.map.getline(id).prefab))
+            File.WriteAllText(Path.Combine(bundles, "scenes", name + ".prefab"), string.Format(room + "\n", name));
+        File.WriteAllText(Path.Combine(bundles, "scenes", "Camp.prefab"),
+            "Camp\n  + GameScene defaultPos=0,0\n  ChapterDoor position=5,0,0\n    + ChapterDoor chapter=1\n    + BoxCollider2D isTrigger=true size=1,1\n");
+        foreach (var id in CSV.monster.Instance().Datadic.Keys)
+            File.WriteAllText(Path.Combine(bundles, "monsters", CSV.monster.getline(id).model + ".prefab"), string.Format(Monster, CSV.monster.getline(id).model));
+        Directory.CreateDirectory(Path.Combine(bundles, "battleitem"));
+        foreach (var id in CSV.item.Instance().Datadic.Keys)
+            File.WriteAllText(Path.Combine(bundles, "battleitem", CSV.item.getline(id).dropPrefab + ".prefab"),
+                CSV.item.getline(id).dropPrefab + "\n  + ItemBase\n  + ItemSuck speed=10\n  + BoxCollider2D isTrigger=true size=0.5,0.5\n");
+        Directory.CreateDirectory(Path.Combine(bundles, "sceneitem"));
+        File.WriteAllText(Path.Combine(bundles, "sceneitem", "EndChapterDoor.prefab"),
+            "EndChapterDoor\n  + FinalDoor\n  + BoxCollider2D isTrigger=true size=1,1\n");
+        Engine.StreamingAssetsPath = bundles;
+        // The tutorial is done.
+        foreach (var step in new[] { 100, 101, 200, 201, 202 })
+            Singleton<SaveManager>.Instance.SaveGuid(step);
+    }
+
+    // The game scene's follow camera stays from room to room; the first room's SceneInit action
+    // points it at the hero.
+    static GameManager Start()
+    {
+        var cam = new GameObject("Main Camera");
+        cam.tag = "MainCamera";
+        cam.SetActive(false);
+        cam.AddComponent<Camera>();
+        cam.AddComponent<CameraFollow>().flashRen = new GameObject("Flash").AddComponent<SpriteRenderer>();
+        cam.SetActive(true);
+        Object.DontDestroyOnLoad(cam);
+        Object.DontDestroyOnLoad(cam.GetComponent<CameraFollow>().flashRen.gameObject);
+        var manager = StartGame();
+        Camera.main.GetComponent<CameraFollow>().Init(GameUtils.Hero.transform, Camera.main, Vector2.zero, new Vector2(20, 12));
+        return manager;
+    }
+
+    // The hero walks onto a door (or an item): the trigger fires on the next physics step.
+    static void Walk(Vector3 to, int frames = 5)
+    {
+        GameUtils.Hero.transform.position = to;
+        Engine.RunFrames(frames);
+    }
+
+    [Fact]
+    public void DoorsTakeTheHeroThroughTheChapter()
+    {
+        Start();
+        var levels = GameUtils.GetModule<LevelManager>();
+        Assert.Equal(RoomType.Camp, levels.GetCurRoomInfo().SelfType);
+        // The chapter door in the camp starts the run in the first room.
+        Walk(GameObject.Find("Camp/ChapterDoor").transform.position, 10);
+        Assert.Equal(RoomType.Normal, levels.GetCurRoomInfo().SelfType);
+        Assert.Equal((0, 0), (levels.GetCurLevel(), levels.GetCurRoom()));
+        var room = levels.GetCurRoomInfo();
+        Assert.Equal(Part(DoorPos.LeftMiddle, "EnterPos").transform.position, GameUtils.Hero.transform.position);
+        // The entry door closes behind the hero; of the right doors only the room's out doors show, closed.
+        // (The floor map shows first and holds the game for up to 3.5 s.)
+        Walk(Vector3.zero, 200);
+        Assert.True(Part(DoorPos.LeftMiddle, "Obstacle").activeSelf);
+        for (var pos = DoorPos.RightUp; pos <= DoorPos.RightDown; pos++)
+            Assert.Equal(room.RandomOutDoors.Contains(pos), Part(pos, "Anim").activeSelf);
+        Assert.All(room.RandomOutDoors, pos => Assert.True(Part(pos, "Obstacle").activeSelf));
+
+        // The room's FSM calls OnOpenDoor when its last monster dies: the out doors open, the room is saved cleared.
+        GameUtils.Scene.OnOpenDoor(Vector3.zero);
+        Engine.RunFrames(2);
+        Assert.All(room.RandomOutDoors, pos => Assert.False(Part(pos, "Obstacle").activeSelf));
+        Assert.True(levels.IsCurRoomSuccess());
+        // Room after room to the chapter's end: each cleared and left by an out door. The first door
+        // taken from a room with a reward room leads there, and its entry door leads back.
+        while (!levels.IsChapterEnd() || levels.InBonusRoom())
+        {
+            room = levels.GetCurRoomInfo();
+            if (levels.InBonusRoom())
+            {
+                var host = levels.GetCurChapterData()[levels.GetCurLevel()][levels.GetCurRoom()];
+                Assert.Equal(host.BonusRoomId, room.Id);
+                Walk(Part(levels.CurRoomEnterDoor, "EnterPos").transform.position, 10);
+                Assert.Same(host, levels.GetCurRoomInfo());
+                Walk(Vector3.zero, 200);
+                continue;
+            }
+            if (!room.Succeess)
+                GameUtils.Scene.OnOpenDoor(Vector3.zero);
+            var exit = room.RandomOutDoors.Last(d => !room.HasBonus || room.BonusPos == DoorPos.None || d != room.BonusPos);
+            Walk(Part(exit, "EnterPos").transform.position, 10);
+            Walk(Vector3.zero, 200);
+            if (!levels.InBonusRoom())
+                Assert.Equal(exit, Singleton<SaveManager>.Instance.GetCurRoomInfo().LastRoomOutDoor);
+        }
+        Assert.Equal(RoomType.Final, levels.GetCurRoomInfo().SelfType);
+        Assert.True(levels.IsChapterEnd());
+        for (var pos = DoorPos.RightUp; pos <= DoorPos.RightDown; pos++)
+            Assert.False(Part(pos, "Anim").activeSelf);
+        // Cleared, the room puts the end door where the last monster fell, and saves the spot.
+        GameUtils.Scene.OnOpenDoor(new Vector3(3, 1, 0));
+        Engine.RunFrames(3);
+        var end = GameUtils.Scene.GetComponentInChildren<FinalDoor>();
+        Assert.Equal(new Vector3(3, 1, 0), end.transform.position);
+        Assert.Equal(new Vector3(3, 1, 0), Singleton<SaveManager>.Instance.GetFinalRoomPos());
+        // The hero takes it: the game holds for the way-back-to-camp question.
+        Walk(end.transform.position);
+        Assert.Equal(0f, Time.timeScale);
+    }
+
+    static GameObject Part(DoorPos door, string part)
+    {
+        return GameUtils.Scene.transform.Find(door + "/" + part).gameObject;
+    }
+
+    // From the camp through the chapter door into the first room, and past the floor map.
+    static LevelManager EnterChapter()
+    {
+        Start();
+        Walk(GameObject.Find("Camp/ChapterDoor").transform.position, 10);
+        Walk(Vector3.zero, 200);
+        return GameUtils.GetModule<LevelManager>();
+    }
+
+    // A new session on the same save (as in StartTests): the world emptied as at quit, the prefs
+    // file put back, the plain singletons anew.
+    static void Restart()
+    {
+        PlayerPrefs.Save();
+        string saved = File.ReadAllText(PlayerPrefs.FilePath);
+        Engine.Reset();
+        File.WriteAllText(PlayerPrefs.FilePath, saved);
+        PlayerPrefs.Reload();
+        foreach (var type in typeof(GameManager).Assembly.GetTypes())
+            if (type.BaseType != null && type.BaseType.IsGenericType && type.BaseType.GetGenericTypeDefinition() == typeof(Singleton<>))
+                type.BaseType.GetField("_instance", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
+    }
+
+    [Fact]
+    public void SavedRunComesBackOnTheNextStartAndQuitEndsIt()
+    {
+        var levels = EnterChapter();
+        var layout = levels.GetCurChapterData().SelectMany(l => l).Select(r => r.Id + r.BonusRoomId).ToList();
+        var room = levels.GetCurRoomInfo().Id;
+        GameUtils.GetModule<ItemManager>().AddGeneralItem(CSV.item.getline("10002"));
+        GameUtils.Scene.OnOpenDoor(Vector3.zero);
+
+        Restart();
+        Start();
+        levels = GameUtils.GetModule<LevelManager>();
+        Engine.RunFrames(200);
+        // The same chapter layout, the same room, still cleared, and the crystal still in the run's pool.
+        Assert.Equal(layout, levels.GetCurChapterData().SelectMany(l => l).Select(r => r.Id + r.BonusRoomId));
+        Assert.Equal((room, 0, 0), (levels.GetCurRoomInfo().Id, levels.GetCurLevel(), levels.GetCurRoom()));
+        Assert.True(levels.IsCurRoomSuccess());
+        Assert.All(levels.GetCurRoomInfo().RandomOutDoors, pos => Assert.False(Part(pos, "Obstacle").activeSelf));
+        var items = GameUtils.GetModule<ItemManager>();
+        Assert.Equal(new[] { 10002 }, Singleton<SaveManager>.Instance.GetTempItemList());
+        int crystals = items.GetItemEntity(10002)?.Count ?? 0;
+
+        // Quit (the settle panel's way out): the pool is settled, the saved run cleared, back to camp.
+        levels.Quit(false);
+        Engine.RunFrames(5);
+        Assert.Equal(crystals + 1, items.GetItemEntity(10002).Count);
+        Assert.False(Singleton<SaveManager>.Instance.GetGamingStatus());
+        Assert.Null(Singleton<SaveManager>.Instance.GetCurChapterData());
+        Assert.Null(Singleton<SaveManager>.Instance.GetCurRoomInfo());
+        Assert.Equal(RoomType.Camp, levels.GetCurRoomInfo().SelfType);
+    }
+
+    [Fact]
+    public void LootDropsArePickedUpAndTheRunPoolSettles()
+    {
+        var levels = EnterChapter();
+        var items = GameUtils.GetModule<ItemManager>();
+        System.Func<int, int> bag = id => items.GetItemEntity(id)?.Count ?? 0;
+        int coins = bag(1), crystals = bag(10002);
+        // An elite's drop: 2-3 coin piles always, a crystal half the time, each a pickup thrown nearby.
+        // Elites fall until a crystal shows.
+        int elites = 0;
+        ItemBase[] drops;
+        do
+        {
+            ItemCollect.AddDrop(2, new Vector3(2, 0, 0));
+            Engine.RunFrames(30);
+            drops = GameUtils.Scene.GetComponentsInChildren<ItemBase>();
+        } while (++elites < 20 && !drops.Any(d => d.name == "Crystal"));
+        Assert.InRange(drops.Count(d => d.name == "CoinPile"), 2 * elites, 3 * elites);
+        int crystalDrops = drops.Count(d => d.name == "Crystal");
+        foreach (var drop in drops.Where(d => d != null))
+            Walk(drop.transform.position);
+        Walk(GameUtils.Hero.transform.position, 60); // coins fly to the hero first
+        Assert.Empty(GameUtils.Scene.GetComponentsInChildren<ItemBase>());
+        Assert.True(bag(1) >= coins + 2 * drops.Count(d => d.name == "CoinPile"));
+        // Crystals wait in the run's pool and reach the bag when the run ends.
+        Assert.Equal(crystals, bag(10002));
+        Assert.Equal(crystalDrops, Singleton<SaveManager>.Instance.GetTempItemList().Count);
+        levels.Quit(true);
+        Engine.RunFrames(5);
+        Assert.Equal(crystals + crystalDrops, bag(10002));
+        // Settled, the pool leaves the save too, or a resumed later run would settle it again.
+        Assert.Empty(Singleton<SaveManager>.Instance.GetTempItemList());
+    }
+
+    [Fact]
+    public void RoomWavesSpawnMonstersFromTheTable()
+    {
+        EnterChapter();
+        // Room_1001's map info holds one wave with a slime at (4,0,0).
+        EnemyBornMgr.InitCurSceneEnemy(GameManager.Instance.GetMapDic()["Room_1001"], "Room_1001");
+        Assert.Equal(-1, EnemyBornMgr.CurEnemyWave);
+        var slime = EnemyBornMgr.CurrentEnemies[0].enemies[0].obj;
+        Assert.False(slime.activeSelf);
+        Assert.Equal(new Vector3(4, 0, 0), slime.transform.position);
+        Assert.Equal(1001, slime.GetComponent<PrefabConfig>().ID);
+        var monster = slime.GetComponent<Monster>();
+        Assert.Equal((30f, 5f, 1000f), (monster.battleObj.GetProp(PropType.hp), monster.battleObj.GetProp(PropType.atk), monster.battleObj.GetProp(PropType.mspd)));
+        Assert.Equal((1, 1, 30), (monster.dropId, monster.battleObj.level, monster.battleObj.CurHp));
+        // A boss: immunity from the sign bits "5|7", its own bar hidden for the battle screen's boss bar.
+        var boss = AssetBundleMgr.LoadAssetBundle("monsters", "GoblinExcavator").GetComponent<Monster>();
+        boss.SelfInit(1003);
+        Assert.Equal((BuffSignType)(1 << 5 | 1 << 7), boss.battleObj.immueSign);
+        Assert.Equal(800f, boss.battleObj.GetProp(PropType.aspd));
+        Assert.False(boss.hpBar.gameObject.activeSelf);
+        Assert.True(GameUtils.BattleUi.BossHpBarP.activeSelf);
+    }
+
+    [Fact]
+    public void ChapterLayoutFollowsLevelTable()
+    {
+        StartGame();
+        var levels = GameUtils.GetModule<LevelManager>();
+        // The layout is random: roll it a number of times and check the table's rules each time.
+        for (int n = 0; n < 30; n++)
+        {
+            levels.CalcSingleLevel(0);
+            var chapter = levels.GetAllChapterData()[0];
+            Assert.Equal(2, chapter.Count);
+            foreach (var level in chapter)
+            {
+                var normal = level.Where(r => r.SelfType == RoomType.Normal).ToList();
+                Assert.All(normal, r => Assert.InRange(r.RandomOutDoors.Count, r.HasBonus ? 2 : 1, 3));
+                Assert.All(normal, r => Assert.All(r.RandomOutDoors, d => Assert.True(d >= DoorPos.RightUp)));
+                Assert.All(level.Where(r => r.SelfType != RoomType.Normal), r => Assert.Empty(r.RandomOutDoors));
+                Assert.Single(level, r => r.SelfType == RoomType.Final);
+            }
+            // Level 1: 2-3 rooms with fixed 1001, one reward room, a random final room, then the rest room.
+            var first = chapter[0];
+            Assert.InRange(first.Count, 4, 5);
+            Assert.Contains(first, r => r.Id == "1001");
+            Assert.Contains(first.Single(r => r.HasBonus).BonusRoomId, new[] { "1201", "1202" });
+            Assert.Contains(first[first.Count - 2].Id, new[] { "1091", "1092" });
+            Assert.Equal(RoomType.Final, first[first.Count - 2].SelfType);
+            Assert.Equal(RoomType.Rest, first.Last().SelfType);
+            Assert.Equal("Campfire", first.Last().Name);
+            // Level 2: two rooms, the puzzle room always on one, the fixed final room, no rest room.
+            var second = chapter[1];
+            Assert.Equal(3, second.Count);
+            Assert.Contains(second, r => r.Id == "1005");
+            Assert.Contains(second, r => r.BonusRoomId == "1301");
+            Assert.Equal("1099", second.Last().Id);
+            Assert.Equal("Excavator Pit", second.Last().Name);
+        }
+    }
+
+    // A monster's "main" FSM as its graph would hold it: a ready state that rolls the way to move,
+    // a path state for each way, and PosMove walking the path.
+    static GameObject AiMonster(GameObject hero, params float[] weights)
+    {
+        var monster = new GameObject("Monster");
+        var fsm = monster.AddComponent<PlayMakerFSM>().Fsm;
+        fsm.Name = "main";
+        var posList = new FsmArray("posList");
+        fsm.Variables.AddVariable(posList);
+        var target = new FsmGameObject { Value = hero };
+        var none = new FsmVector3 { UseVariable = true };
+        fsm.AddState("Ready", new AIReadyMove { probabilitys = weights.Select(w => (FsmFloat)w).ToArray(),
+            restEvent = FsmEvent.GetFsmEvent("rest"), findPathEvent = FsmEvent.GetFsmEvent("find"),
+            aroundForTargetEvent = FsmEvent.GetFsmEvent("around"), aroundForTargetAnotherSideEvent = FsmEvent.GetFsmEvent("side") });
+        fsm.AddState("Find", new FindPath { target = target, targetPosition = none, distanceOffset = new FsmVector2(), posList = posList, finishEvent = FsmEvent.GetFsmEvent("go") });
+        fsm.AddState("Around", new MoveAroundForTarget { target = target, pos = none, finishEvent = FsmEvent.GetFsmEvent("go") });
+        fsm.AddState("Side", new AroundForTargetAnotherSide { target = target, pos = none, posList = posList, finishEvent = FsmEvent.GetFsmEvent("go") });
+        fsm.AddState("Move", new PosMove { gameObject = new FsmOwnerDefault(), holdTime = 0, speed = 4, posList = posList, singlePos = none,
+            isNav = false, isPointIsValid = false, finishEvent = FsmEvent.GetFsmEvent("arrived") });
+        fsm.AddState("Idle");
+        fsm.AddTransition("Ready", "rest", "Idle");
+        fsm.AddTransition("Ready", "find", "Find");
+        fsm.AddTransition("Ready", "around", "Around");
+        fsm.AddTransition("Ready", "side", "Side");
+        foreach (var state in new[] { "Find", "Around", "Side" })
+            fsm.AddTransition(state, "go", "Move");
+        fsm.AddTransition("Move", "arrived", "Idle");
+        return monster;
+    }
+
+    [Fact]
+    public void AiMoveActionsWalkTheMonster()
+    {
+        var hero = new GameObject("Hero");
+        hero.transform.position = new Vector3(6, 3, 0);
+        var finder = AiMonster(hero, 0, 100, 0, 0);
+        var around = AiMonster(hero, 0, 0, 100, 0);
+        var side = AiMonster(hero, 0, 0, 0, 100);
+        var rest = AiMonster(hero, 100, 0, 0, 0);
+        Engine.RunFrames(200);
+        foreach (var m in new[] { finder, around, side, rest })
+            Assert.Equal("Idle", PlayMakerFSM.FindFsmOnGameObject(m, "main").ActiveStateName);
+        Assert.InRange(Vector2.Distance(finder.transform.position, hero.transform.position), 0, 0.2f);
+        Assert.InRange(Vector2.Distance(around.transform.position, hero.transform.position), 1.3f, 3.2f);
+        // The other-side path ends level with the hero, 1.6 past it.
+        Assert.InRange(Vector2.Distance(side.transform.position, new Vector2(7.6f, 3)), 0, 0.2f);
+        Assert.Equal(Vector3.zero, rest.transform.position);
+    }
+}
