@@ -22,7 +22,12 @@ namespace UnityEngine
             if (!hooked)
             {
                 hooked = true;
-                Engine.OnReset += () => loadedBundles.Clear();
+                Engine.OnReset += () =>
+                {
+                    // A fresh world has no bundle loaded: the old ones read as destroyed.
+                    foreach (var bundle in new List<AssetBundle>(loadedBundles.Values))
+                        bundle.Unload(false);
+                };
             }
             string full = Path.GetFullPath(path);
             if (!Directory.Exists(full))
