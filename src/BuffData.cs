@@ -196,7 +196,7 @@ public class BaseBuffData
         var itr = Props.GetEnumerator();
         while (itr.MoveNext())
         {
-            bObj.AddProp(itr.Current.Value.type, -itr.Current.Value.value + value, -itr.Current.Value.percent*pileRate);
+            bObj.AddProp(itr.Current.Value.type, -itr.Current.Value.value - value, -itr.Current.Value.percent*pileRate);
         }
     }
 }
@@ -371,9 +371,8 @@ public class BattleBuff : MonoBehaviour
 
     public void RemoveAllBuffSign(BuffSignType types)
     {
-        // XOR removes the bits only if they are set. If two active buffs share a bit, removing one
-        // clears it for both.
-        m_BuffSign ^= types;
+        // If two active buffs share a bit, removing one clears it for both.
+        m_BuffSign &= ~types;
     }
 
     public void RemoveBuff<T>(T buffLogic) where T : IBuffLogic

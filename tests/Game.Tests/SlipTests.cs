@@ -1,0 +1,54 @@
+using System.Collections.Generic;
+using HutongGames.PlayMaker;
+using Spine.Unity;
+using UnityEngine;
+using Xunit;
+
+// Slips of issue 11: each test fails without its mend.
+public class SlipTests : World
+{
+    readonly List<string> exceptions = new List<string>();
+
+    public SlipTests() { Debug.Logged += OnLog; }
+
+    void OnLog(string type, string text) { if (type == "Exception") exceptions.Add(text); }
+
+    public override void Dispose()
+    {
+        Debug.Logged -= OnLog;
+        base.Dispose();
+    }
+
+    // A fighter as its prefab holds it: Role, Avatar on a Spine skeleton; Role.Init adds the battle parts.
+    static Role MakeRole(string name, CampType camp)
+    {
+        var go = new GameObject(name);
+        go.AddComponent<SkeletonAnimation>();
+        var role = go.AddComponent<Role>();
+        role.avatar = go.AddComponent<Avatar>();
+        role.boneAttachments = new Role.BoneAttachment[0];
+        role.roleCamp = camp;
+        var props = new float[GameUtils.GetEnumCount<PropType>()];
+        props[(int)PropType.hp] = 100;
+        props[(int)PropType.atk] = 10;
+        role.Init(props);
+        return role;
+    }
+
+    [Fact]
+    public void EndedBuffsGiveBackTheirStatsAndSigns()
+    {
+        // The Potion of Warding (magic 8002) adds 2 to the stat changes of poison buffs 2, 4 and 6.
+        DataManager.SetKey("magics", JsonArrayHelper.arrayToJson(new[] { "8002" }));
+        StartGame();
+        var role = MakeRole("Monster", CampType.MONSTER);
+        role.battleObj.AddBuff(2); // Poison: interval, 3 s, sign Poison
+        role.battleObj.AddBuff(6); // Venom: sustained, 5 s, atk -3, sign Poison
+        Assert.Equal(9, role.battleObj.GetProp(PropType.atk));
+        Assert.True(role.battleObj.HasSign(BuffSignType.Poison));
+        Engine.RunFrames(200);
+        Assert.Empty(role.battleBuff.Buffs);
+        Assert.Equal(10, role.battleObj.GetProp(PropType.atk));
+        Assert.False(role.battleObj.HasSign(BuffSignType.Poison));
+    }
+}
