@@ -108,8 +108,8 @@ public class AvatarAttacher : MonoBehaviour {
 			} else {
 				go.transform.setRotateY(0);
 			}
-			_evtIndex++;
 		}
+		_evtIndex++;
 	}
 
 	public void StopAllEffect() {

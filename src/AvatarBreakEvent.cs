@@ -76,7 +76,6 @@ public class AvatarBreakEvent:HutongGames.PlayMaker.Actions.ComponentAction<Avat
 			{
 				Fsm.GetFsmBool("isContinuousAttack").Value = false;
 				Fsm.GetFsmBool("isHoldAttack").Value = false;
-				avatar.onComplete += this.OnComplete;
 				return;
 			}
 			// No continue input queued: play the break animation and record the attack's track

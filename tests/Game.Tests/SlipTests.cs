@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using HutongGames.PlayMaker;
 using Spine.Unity;
 using UnityEngine;
@@ -50,5 +51,46 @@ public class SlipTests : World
         Assert.Empty(role.battleBuff.Buffs);
         Assert.Equal(10, role.battleObj.GetProp(PropType.atk));
         Assert.False(role.battleObj.HasSign(BuffSignType.Poison));
+    }
+
+    [Fact]
+    public void AvatarEventsStepOncePerEventAndBreakOnce()
+    {
+        // The hero's skeleton with an attacher: two "fx" events of the attack show two effects, then one.
+        var go = new GameObject("Hero");
+        go.SetActive(false);
+        var skel = go.AddComponent<SkeletonAnimation>();
+        var avatar = go.AddComponent<Avatar>();
+        var attacher = go.AddComponent<AvatarAttacher>();
+        AvatarAttacher.AttachInfo.Event Fx(params string[] names) => new AvatarAttacher.AttachInfo.Event
+        {
+            attachments = names.Select(n => new AvatarAttacher.AttachInfo.Attachment { boneName = "hand", attachment = new GameObject(n) }).ToArray()
+        };
+        attacher.avatar = avatar;
+        attacher.evtName = "fx";
+        attacher.attachments = new[] { new AvatarAttacher.AttachInfo { aniName = "attack", events = new[] { Fx("slash", "spark"), Fx("wave") } } };
+        // Its FSM: the break action's event leaves for idle; a second one would go on to stale.
+        var fsm = go.AddComponent<PlayMakerFSM>().Fsm;
+        var skill = ScriptableObject.CreateInstance<AttackSkill>();
+        skill.breaks = new BreakArgs[0];
+        fsm.AddState("attack", new AvatarBreakEvent { gameObject = new FsmOwnerDefault(), breakEvent = FsmEvent.GetFsmEvent("break"), skill = skill });
+        fsm.AddState("idle");
+        fsm.AddState("stale");
+        fsm.AddTransition("attack", "break", "idle");
+        fsm.AddTransition("idle", "break", "stale");
+        go.SetActive(true);
+        Engine.RunFrames(1);
+
+        skel.timeScale = 0; // the attack starts but holds until the events are sent
+        avatar.Play("attack", false, false, 0);
+        Engine.RunFrames(1);
+        skel.AnimationState.FireEvent(0, "fx");
+        skel.AnimationState.FireEvent(0, "fx");
+        Assert.NotNull(avatar.GetOrCreateBone("hand").Find("wave(Clone)"));
+
+        skel.AnimationState.FireEvent(0, "break");
+        skel.timeScale = 1;
+        Engine.RunFrames(1);
+        Assert.Equal("idle", fsm.ActiveStateName);
     }
 }
