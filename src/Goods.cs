@@ -17,7 +17,7 @@ public class Goods : MonoBehaviour
         //点击返回触发函数
         public void Trigger()
         {
-            ItemEntity ie= GameUtils.GetModule<ItemManager>().GetItemEntity(goodsInfo.costItemId);
+            ItemEntity ie= GameUtils.GetModule<ItemManager>().GetOrAddItemEntity(goodsInfo.costItemId);
             // Equal counts are enough, so a player holding exactly the price can buy.
             if (ie.Count>=price)
             {

@@ -186,7 +186,7 @@ public class ItemManager : GameModule
 
         if (_totalNum > 0)
         {
-            AddItemCount(_id, -_num);
+            AddItemCount(_id, -_totalNum);
         }
         return GetItemCount(_id);
     }

@@ -6,21 +6,21 @@ using UnityEngine;
 /// </summary>
 public struct StasticsData
 {
-    private int playTime;  // 游戏时间（秒）
-    private int enegy;  // 经验
+    [SerializeField] private int playTime;  // 游戏时间（秒）
+    [SerializeField] private int enegy;  // 经验
 
-    private int attackTotal; // 攻击总数
-    private int hitTotal;  // 命中总数
-    private int killCount; // 杀怪数量
-    private int reliveCount;  // 复活次数
+    [SerializeField] private int attackTotal; // 攻击总数
+    [SerializeField] private int hitTotal;  // 命中总数
+    [SerializeField] private int killCount; // 杀怪数量
+    [SerializeField] private int reliveCount;  // 复活次数
 
-    private int deadCount;  // 死亡次数
-    private int useItemCount; // 使用道具次数
-    private int foundRoomCount;  // 发现房间数量
-    private int goldNum;   // 金币数量
+    [SerializeField] private int deadCount;  // 死亡次数
+    [SerializeField] private int useItemCount; // 使用道具次数
+    [SerializeField] private int foundRoomCount;  // 发现房间数量
+    [SerializeField] private int goldNum;   // 金币数量
 
-    private int treasureNum;  // 福袋数量
-    private int enegyNum;  // 精力球数量
+    [SerializeField] private int treasureNum;  // 福袋数量
+    [SerializeField] private int enegyNum;  // 精力球数量
 
     public int PlayTime { get { return playTime; } set { playTime = value; } }
     public int Enegy { get { return enegy; } set { enegy = value; } }
@@ -62,8 +62,6 @@ public struct StasticsData
     /// </summary>
     public StasticsData Best(StasticsData data, LevelFinishedType type)
     {
-        // A stored best with PlayTime 0 always wins Min, so a record starting at zero never gets a
-        // higher best time.
         data.PlayTime = Mathf.Min(PlayTime, data.PlayTime);
         data.Enegy = Mathf.Max(Enegy, data.Enegy);
         data.AttackTotal = Mathf.Max(AttackTotal, data.AttackTotal);
@@ -97,7 +95,8 @@ public struct StasticsData
         Debug.Log("总统计数据更新: \n");
         GameUtils.LogFields(StasticsData.GetTotalStastics());
 
-        StasticsData bestData = StasticsData.GetBestStastics();
+        // The first run is the first best, so Min does not keep the empty record's zeros.
+        StasticsData bestData = DataManager.HasKey(BestStastics) ? StasticsData.GetBestStastics() : this;
         DataManager.SetKey(BestStastics, Best(bestData, type));
         Debug.Log("最佳统计数据更新: \n");
         GameUtils.LogFields(StasticsData.GetBestStastics());

@@ -93,4 +93,32 @@ public class SlipTests : World
         Engine.RunFrames(1);
         Assert.Equal("idle", fsm.ActiveStateName);
     }
+
+    [Fact]
+    public void PoolUnitsStatisticsAndUnownedCurrencyCountRight()
+    {
+        StartGame();
+        var items = GameUtils.GetModule<ItemManager>();
+        // 5 crystals in the bag and 2 in this run's pool: spending 3 takes the 2 and one from the bag.
+        items.AddItemCount(10002, 5);
+        Singleton<SaveManager>.Instance.SaveTempItemList(new List<int> { 10002, 10002 });
+        items.GetStoredTempListData();
+        Assert.Equal(4, items.DeductItem(10002, 3));
+
+        // Two finished runs: the totals add up, the bests keep the shorter time and the more kills.
+        new StasticsData { PlayTime = 100, KillCount = 3 }.OnLevelFinished(LevelFinishedType.Win);
+        new StasticsData { PlayTime = 80, KillCount = 2 }.OnLevelFinished(LevelFinishedType.Win);
+        Assert.Equal(180, StasticsData.GetTotalStastics().PlayTime);
+        Assert.Equal(80, StasticsData.GetBestStastics().PlayTime);
+        Assert.Equal(3, StasticsData.GetBestStastics().KillCount);
+
+        // A stand priced in soul stones, which the player never had: the purchase is refused.
+        Assert.Null(items.GetItemEntity(10001));
+        bool? bought = null;
+        vp_GlobalEvent<bool>.Register("MonitorSellerBuy", b => bought = b);
+        var stand = new GameObject("Goods").AddComponent<Goods>();
+        var goods = new CSV.goods.line { costItemId = 10001, itemId = 4, count = 1 };
+        new Goods.GoodsTrigger { go = stand, goodsInfo = goods, price = 1 }.Trigger();
+        Assert.False(bought);
+    }
 }
