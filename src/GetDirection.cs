@@ -52,7 +52,7 @@ public class GetDirection : FsmStateAction
         Vector2 targetPos = Vector2.zero;
         if (!pos.IsNone)
         {
-            pos = pos.Value;
+            targetPos = pos.Value;
         }
 
         if (target.Value != null)

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using HutongGames.PlayMaker;
+using HutongGames.PlayMaker.Actions;
 using Spine.Unity;
 using UnityEngine;
 using Xunit;
@@ -120,5 +121,58 @@ public class SlipTests : World
         var goods = new CSV.goods.line { costItemId = 10001, itemId = 4, count = 1 };
         new Goods.GoodsTrigger { go = stand, goodsInfo = goods, price = 1 }.Trigger();
         Assert.False(bought);
+    }
+
+    // An FSM on go whose first state runs the actions; FINISHED leads to "done".
+    static Fsm RunState(GameObject go, string name, params FsmStateAction[] actions)
+    {
+        var pm = go.AddComponent<PlayMakerFSM>();
+        pm.FsmName = name;
+        pm.Fsm.AddState("run", actions);
+        pm.Fsm.AddState("done");
+        pm.Fsm.AddTransition("run", "FINISHED", "done");
+        return pm.Fsm;
+    }
+
+    [Fact]
+    public void ActionsUseTheirInputsAndStopAtFinish()
+    {
+        // A role whose battle parts are not set up yet: both actions finish without reading them.
+        var goblin = new GameObject("Goblin");
+        goblin.AddComponent<Role>();
+        var saved = new FsmInt { Value = -1 };
+        var status = RunState(goblin, "main", new UpdateBattleObject { gameObject = new FsmOwnerDefault(), propertyType = "atk", saveValue = saved },
+            new UpdateBattleStatus { gameObject = new FsmOwnerDefault() });
+
+        // GetDirection faces its target, and the pos input once the target is gone.
+        var target = new GameObject("Target");
+        target.transform.position = new Vector3(-5, 0, 0);
+        var dir = new FsmEnum { Value = FaceDirection.Not };
+        RunState(new GameObject("Bat"), "main", new GetDirection { gameObject = new FsmOwnerDefault(), target = new FsmGameObject { Value = target },
+            pos = new FsmVector3 { Value = new Vector3(10, 0, 0) }, directionValue = dir, isUpdate = true });
+
+        // An attack box set to the skill's second attack touches a hero's hit box.
+        var skill = ScriptableObject.CreateInstance<AttackSkill>();
+        skill.attacks = new[] { new AttackArgs { damage = 1 }, new AttackArgs { damage = 7 } };
+        var box = new GameObject("AttackBox");
+        box.AddComponent<BoxCollider2D>().isTrigger = true;
+        RunState(box, "attack", new AttackTrigger2dEvent { gameObject = new FsmOwnerDefault(), trigger = Trigger2DType.OnTriggerEnter2D,
+            collideTags = new FsmString[] { "Player" }, collideLayers = new FsmInt[] { 0 }, faceDirection = new FsmEnum { Value = FaceDirection.LEFT },
+            battleObj = new FsmObject(), findFsmName = "beaten", skillDataIndex = 1, skill = skill });
+        var hero = new GameObject("Hero") { tag = "Player" };
+        hero.AddComponent<BoxCollider2D>();
+        var beaten = RunState(hero, "beaten");
+        beaten.Variables.AddVariable(new FsmObject("damageArgs"));
+        beaten.Variables.AddVariable(new FsmObject("attackObject"));
+
+        Engine.RunFrames(2);
+        Assert.Empty(exceptions);
+        Assert.Equal("done", status.ActiveStateName);
+        Assert.Equal(-1, saved.Value);
+        Assert.Equal(FaceDirection.RIGHT, dir.Value);
+        Assert.Equal(7, ((DamageArgs)beaten.GetFsmObject("damageArgs").Value).damage);
+        Object.Destroy(target);
+        Engine.RunFrames(2);
+        Assert.Equal(FaceDirection.LEFT, dir.Value);
     }
 }

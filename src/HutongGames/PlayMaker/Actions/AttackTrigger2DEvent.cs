@@ -83,9 +83,6 @@ namespace HutongGames.PlayMaker.Actions
                     disposable = go.OnTriggerExit2DAsObservable().Subscribe(TryDoAttack);
                 }
             }
-            // Resets the Inspector value on every entry, so every hit of this state reads
-            // attacks[0] regardless of what was configured.
-            skillDataIndex = 0;
         }
 
         private void TryDoAttack(Collider2D collider2D)

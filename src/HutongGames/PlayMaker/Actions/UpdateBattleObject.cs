@@ -42,10 +42,10 @@ namespace HutongGames.PlayMaker.Actions
                 role = Fsm.GetOwnerDefaultTarget(gameObject).GetComponent<Role>();
             }
         
-            // Finish does not return, so the lookups below still run with a null battleObj.
             if (role.battleObj == null)
             {
                 Finish();
+                return;
             }
             int index =Array.IndexOf(naems, propertyType);
             // An unknown or empty name falls back to current HP.

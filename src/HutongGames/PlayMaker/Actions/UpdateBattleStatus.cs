@@ -42,6 +42,7 @@ namespace HutongGames.PlayMaker.Actions
             if (role.battleObj == null)
             {
                 Finish();
+                return;
             }
 
             Call();
