@@ -445,7 +445,8 @@ public class BattleObject : MonoBehaviour
             {
                 float blockCenX = _hitObj.role.avatar.blockPoint.position.x;
                 bool hitfa = _hitObj.role.avatar.faceDirection == FaceDirection.LEFT;
-                bool attackfa = _curBattle.role.avatar.faceDirection == FaceDirection.LEFT;
+                // A hit with no attacker (AttackTrap) faces RIGHT, as the trap's DamageArgs say.
+                bool attackfa = _curBattle != null && _curBattle.role.avatar.faceDirection == FaceDirection.LEFT;
 
                 if (!hitfa)
                 {

@@ -107,14 +107,15 @@ public class TrapActivity : TrapBase
 		}
 	}
 
+	// Sent by the trap's beaten FSM for each hit.
 	protected virtual void OnDamage(DamageArgs obj)
 	{
-		
+		AddHitNum();
 	}
 
 	protected virtual void AddHitNum()
 	{
-		
+		curHitNum++;
 	}
 
 	public virtual void HitComplete()

@@ -28,13 +28,12 @@ public class TrapGroupTrigger : MonoBehaviour
         _observableTrigger2DTrigger.OnTriggerEnter2DAsObservable().
                 Subscribe(d => 
                 {
-                    // A null entry, or a null component array, ends the whole pass with return, so
-                    // traps after it in the list are not reached.
+                    // A null entry is skipped, as in TrapTrigger.
                     for (int i = 0; i < traps.Length; i++)
                     {
                         GameObject go = traps[i];
                         if (go == null)
-                            return;
+                            continue;
                         // Every TrapBase in the children is called, so nested traps are included.
                         TrapBase[] tbs = go.GetComponentsInChildren<TrapBase>();
                         if (tbs == null)

@@ -175,4 +175,54 @@ public class SlipTests : World
         Engine.RunFrames(2);
         Assert.Equal(FaceDirection.LEFT, dir.Value);
     }
+
+    [Fact]
+    public void TrapsHitTheHeroAndBreakAsTheirRulesSay()
+    {
+        // The hero, facing left with its block point, blocking, with its beaten FSM.
+        var hero = MakeRole("Hero", CampType.PLAYER);
+        hero.tag = TagMgr.Player;
+        hero.gameObject.AddComponent<BoxCollider2D>();
+        hero.avatar.blockPoint = new GameObject("BlockPoint").transform;
+        hero.avatar.blockPoint.SetParent(hero.transform, false);
+        hero.avatar.blockPoint.localPosition = new Vector3(-0.5f, 0, 0);
+        hero.battleObj.canBlock = true;
+        var beaten = RunState(hero.gameObject, "beaten");
+        beaten.Variables.AddVariable(new FsmObject("damageArgs"));
+        beaten.Variables.AddVariable(new FsmObject("attackObject"));
+
+        // Spikes on the hero's left (the side it blocks) and a group trigger over a list with an empty slot.
+        var skill = ScriptableObject.CreateInstance<AttackSkill>();
+        skill.attacks = new[] { new AttackArgs { damage = 5 } };
+        var spikes = new GameObject("Spikes");
+        spikes.transform.position = new Vector3(-1, 0, 0);
+        spikes.AddComponent<BoxCollider2D>().isTrigger = true;
+        spikes.AddComponent<AttackTrap>().skill = skill;
+        var stone = new GameObject("Stone").AddComponent<TrapBase>();
+        var group = new GameObject("Group");
+        group.AddComponent<BoxCollider2D>().isTrigger = true;
+        var groupTrigger = group.AddComponent<TrapGroupTrigger>();
+        groupTrigger.traps = new GameObject[] { null, stone.gameObject };
+        groupTrigger.trapTriggerType = TrapTriggerType.Destroy;
+
+        // A barrel that breaks on its second hit; its beaten FSM hands each hit on as the message OnDamage.
+        var barrel = Object.Instantiate(PrefabReader.Read(@"Barrel
+  + SkeletonAnimation
+  + TrapBarrels MaxHitNum=2 trapActivityType=Hit skeletonAnimation=@.:SkeletonAnimation sprite=@Sprite:SpriteRenderer
+  Sprite
+    + SpriteRenderer", "Barrel"));
+        barrel.transform.position = new Vector3(50, 0, 0);
+        var hit = new DamageArgs(3, 0, Vector3.zero, Vector3.zero, FaceDirection.LEFT, BeatenAnimation.Ordinary, BeatenType.Skill);
+
+        Engine.RunFrames(2);
+        Assert.Empty(exceptions);
+        Assert.Equal(5, ((DamageArgs)beaten.GetFsmObject("damageArgs").Value).damage);
+        Assert.True(stone == null);
+        barrel.SendMessage("OnDamage", hit);
+        Engine.RunFrames(2);
+        Assert.True(barrel != null);
+        barrel.SendMessage("OnDamage", hit);
+        Engine.RunFrames(2);
+        Assert.True(barrel == null);
+    }
 }
