@@ -114,8 +114,8 @@ public class BattleUI : UIBase
             battleView.SetActive(false);
         });
 
-        // Every ChangeBattleItemNum event reruns RefreshItem, which adds another click listener
-        // and count subscription per slot on each call.
+        // Every ChangeBattleItemNum event reruns RefreshItem, which replaces each slot's click
+        // listener and adds another count subscription per slot.
         GameMessageBroker.Receive(GameEventType.ChangeBattleItemNum).Subscribe(RefreshItem).AddTo(this);
         RefreshCurrency();
         RefreshItem(new Unit());
@@ -262,6 +262,7 @@ public class BattleUI : UIBase
             // Copied so each closure keeps its own slot index instead of the loop variable's last
             // value.
             int btnindex = i;
+            icon.GetComponent<Button>().onClick.RemoveAllListeners();
             icon.GetComponent<Button>().AddListenerPlayAudio(delegate ()
             {
                 Player player = Player.current;
@@ -365,8 +366,8 @@ public class BattleUI : UIBase
         go.transform.SetParent(transform);
         go.transform.localScale = Vector3.one;
         go.transform.localPosition = pickup.position;
-        // Every pickup other than a coin flies to the energy counter.
-        Transform target = assetType == AssetType.COIN ? coin : enegy;
+        // Coins and diamonds fly to their own counters, every other pickup to the energy counter.
+        Transform target = assetType == AssetType.COIN ? coin : assetType == AssetType.DIAMOND ? diamond : enegy;
         // Flight time scales with distance, so speed is screen units per second, e.g. 600 units at
         // speed 300 takes 2 s.
         float duration = Vector2.Distance(target.position, go.transform.position) / speed;

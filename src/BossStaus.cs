@@ -24,7 +24,7 @@ public class BossStaus : MonoBehaviour
         BossHpBarP.gameObject.SetActive(true);
         BossHpBar.value = 1;
         BossName.text = monster.monsterData.monster;
-        if (monster.monsterData.Icon.Length > 0)
+        if (GameUtils.CsvFieldNotEmpty(monster.monsterData.Icon))
             BossIcon.sprite =  IconManager.GetSpriteByAtlas(GlobalConfig.Atlas_Icon_Boss,monster.monsterData.Icon);
         monster.battleObj.ObserveEveryValueChanged(s => s.CurHp).Subscribe(hp =>
         {

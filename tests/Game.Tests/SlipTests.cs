@@ -4,6 +4,7 @@ using HutongGames.PlayMaker;
 using HutongGames.PlayMaker.Actions;
 using Spine.Unity;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 // Slips of issue 11: each test fails without its mend.
@@ -224,5 +225,41 @@ public class SlipTests : World
         barrel.SendMessage("OnDamage", hit);
         Engine.RunFrames(2);
         Assert.True(barrel == null);
+    }
+
+    [Fact]
+    public void BattleScreenUsesOnePotionPerClickAndShowsWhatWasPickedUp()
+    {
+        StartGame();
+        var ui = GameUtils.BattleUi;
+        var items = GameUtils.GetModule<ItemManager>();
+
+        // The potion slots are refreshed twice, then one click on the potion asks for one use.
+        GameUtils.Hero.battleObj.CurHp = 1;
+        items.SetItemCount(GlobalConfig.HpPotionId, 2);
+        int uses = 0;
+        vp_GlobalEvent<int, System.Action<bool>>.Register("OnUseItem", (slot, done) => uses++);
+        GameMessageBroker.Publish(GameEventType.ChangeBattleItemNum);
+        GameMessageBroker.Publish(GameEventType.ChangeBattleItemNum);
+        Click("GameManager/BattleUI/BattleView/UseItemBg/HpPotion/Icon");
+        Assert.Equal(1, uses);
+
+        // Picked-up diamonds land on the diamond counter; the energy counter is left alone.
+        var diamonds = items.GetItemEntity(AssetType.DIAMOND);
+        string energy = ui.enegy.GetComponentInChildren<Text>().text;
+        ui.OnPickupItem(new PickupInfo(diamonds, 5, Vector2.zero));
+        Engine.RunFrames(60);
+        Assert.Equal(diamonds.Count.ToString(), ui.diamond.GetComponentInChildren<Text>().text);
+        Assert.Equal(energy, ui.enegy.GetComponentInChildren<Text>().text);
+
+        // A boss whose table row has no icon keeps the bar's icon.
+        var boss = new GameObject("Goblin").AddComponent<Monster>();
+        boss.monsterData = CSV.monster.getline("1002");
+        boss.battleObj = boss.gameObject.AddComponent<BattleObject>();
+        boss.battleObj.Init(new float[GameUtils.GetEnumCount<PropType>()]);
+        var icon = Sprite.Create(null, new Rect(0, 0, 1, 1), Vector2.zero);
+        ui.BossHpBarP.GetComponent<BossStaus>().BossIcon.sprite = icon;
+        ui.ShowBossUi(boss);
+        Assert.Same(icon, ui.BossHpBarP.GetComponent<BossStaus>().BossIcon.sprite);
     }
 }
