@@ -137,9 +137,9 @@ public class BattleObject : MonoBehaviour
                     else if (trigger.target == TargetType.ENEMYS)
                     {
                         var _scene = GameUtils.Scene;
-                        // ENEMYS collects roles of this object's own camp; enemy may be null only
+                        // ENEMYS collects roles of the enemy's camp; enemy may be null only
                         // when the target is SELF.
-                        List<Role> _enemys = _scene.GetCampRole(_camp);
+                        List<Role> _enemys = _scene.GetCampRole(enemy._camp);
                             for (int j = 0; j < _enemys.Count; j++)
                             {
                                 BattleObject bo = _enemys[j].GetComponent<BattleObject>();
@@ -165,8 +165,7 @@ public class BattleObject : MonoBehaviour
             else if (info.target == TargetType.ENEMYS)
             {
                 var _scene = GameUtils.Scene;
-                // Here the camp is taken from the enemy, unlike HandleTriggers, which uses its own
-                // camp.
+                // The camp is taken from the enemy, as in HandleTriggers.
                 List<Role> _enemys = _scene.GetCampRole(enemy._camp);
                     for (int j = 0; j < _enemys.Count; j++)
                     {

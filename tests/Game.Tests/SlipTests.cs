@@ -262,4 +262,24 @@ public class SlipTests : World
         ui.ShowBossUi(boss);
         Assert.Same(icon, ui.BossHpBarP.GetComponent<BossStaus>().BossIcon.sprite);
     }
+
+    [Fact]
+    public void TriggeredBuffForAllEnemiesLandsOnTheEnemies()
+    {
+        StartGame();
+        // The camp room: its scene (under the main camera) and one goblin in the room's monster list.
+        new GameObject("Main Camera") { tag = "MainCamera" };
+        var scene = new GameObject("Camp").AddComponent<GameScene>();
+        var levels = GameUtils.GetModule<LevelManager>();
+        levels.SetGameScene(scene, scene.Init(DoorPos.LeftMiddle, new RoomInfo(RoomType.Camp, 1)));
+        var goblin = MakeRole("Goblin", CampType.MONSTER);
+        PlayMakerGlobals.Instance.Variables.AddVariable(new FsmArray("monsters") { Values = new object[] { goblin.gameObject } });
+
+        // The hero's sure trigger on hitting an enemy: Might (buff 3) for all enemies.
+        var hero = GameUtils.Hero.battleObj;
+        hero.triggers = new[] { new AffectTrigger { triggerType = AffectTriggerType.ON_ATTACK_ENEMY, target = TargetType.ENEMYS, buffId = 3, prop = 1000 } };
+        hero.HandleTriggers(AffectTriggerType.ON_ATTACK_ENEMY, goblin.battleObj);
+        Assert.Single(goblin.battleBuff.Buffs);
+        Assert.Empty(GameUtils.Hero.battleBuff.Buffs);
+    }
 }
