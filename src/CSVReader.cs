@@ -243,7 +243,7 @@ public class CSVReader
 		}
 		catch
 		{
-			UnityEngine.Debug.Log(id+" "+typeName+" "+num1);
+			UnityEngine.Debug.Log(id+" "+typeName+" "+num);
 		}
 		return num1;
 	}

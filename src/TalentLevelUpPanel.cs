@@ -136,6 +136,7 @@ public class TalentLevelUpPanel : MonoBehaviour
         }
         m_matEnough = true;
         m_materials.Clear();
+        HideItems();
         for (int i = 0; i < m_data.LevelMaterials[m_data.Level + 1].Count; i++)
         {
             var item = m_selfGrid.GetChild(i);
@@ -157,8 +158,6 @@ public class TalentLevelUpPanel : MonoBehaviour
             {
                 item.Find("num").GetComponent<Text>().text = $"<color=#ffffff>{data.Num}</color>";
             }
-            // Rows from an earlier talent with more materials stay active, since HideItems runs
-            // only on close.
             item.gameObject.SetActive(true);
         }
     }

@@ -11,10 +11,11 @@ using Xunit;
 public class SlipTests : World
 {
     readonly List<string> exceptions = new List<string>();
+    readonly List<string> logs = new List<string>();
 
     public SlipTests() { Debug.Logged += OnLog; }
 
-    void OnLog(string type, string text) { if (type == "Exception") exceptions.Add(text); }
+    void OnLog(string type, string text) { (type == "Exception" ? exceptions : logs).Add(text); }
 
     public override void Dispose()
     {
@@ -281,5 +282,64 @@ public class SlipTests : World
         hero.HandleTriggers(AffectTriggerType.ON_ATTACK_ENEMY, goblin.battleObj);
         Assert.Single(goblin.battleBuff.Buffs);
         Assert.Empty(GameUtils.Hero.battleBuff.Buffs);
+    }
+
+    [Fact]
+    public void PanelsAndTablesShowWhatTheyRead()
+    {
+        StartGame();
+        // A float read from a cell that holds text logs that text.
+        CSV.map.Instance().getfloatById("100", "prefab");
+        Assert.Contains("100 prefab Camp", logs);
+
+        // The talent upgrade panel for a talent whose first level costs two materials, the second one.
+        var panel = Object.Instantiate(PrefabReader.Read(@"Panel
+  + TalentLevelUpPanel
+  talentItem
+    pic
+      + Image
+    level
+      + Text
+  name
+    + Text
+  desc
+    + Text
+  before
+    + Text
+  after
+    + RectTransform
+    + Text
+  levelUpBtn
+    + Button
+  closeBtn
+    + Button
+  arrow
+  materialGroup
+    material
+      pic
+        + Image
+      num
+        + Text", "Panel")).GetComponent<TalentLevelUpPanel>();
+        var cost = new TalentManager.TalentData.MaterialInfo { Id = 3, Num = 1 };
+        var talent = new TalentManager.TalentData
+        {
+            TalentId = 102, LevelLimt = 2, Data = CSV.talent.getline("3"),
+            LevelUpDesc = new Dictionary<int, string> { { 1, "+20%" }, { 2, "+40%" } },
+            LevelArgs = new Dictionary<int, string> { { 1, "0.2" }, { 2, "0.4" } },
+            LevelMaterials = new Dictionary<int, List<TalentManager.TalentData.MaterialInfo>>
+            {
+                { 1, new List<TalentManager.TalentData.MaterialInfo> { cost, new TalentManager.TalentData.MaterialInfo { Id = 10002, Num = 1 } } },
+                { 2, new List<TalentManager.TalentData.MaterialInfo> { cost } },
+            },
+        };
+        GameUtils.GetModule<ItemManager>().SetItemCount(10002, 1);
+        panel.OnGetComp();
+        panel.OnShow(talent);
+        var rows = panel.transform.Find("materialGroup");
+        Assert.True(rows.GetChild(1).gameObject.activeSelf);
+        panel.transform.Find("levelUpBtn").GetComponent<Button>().onClick.Invoke();
+        Assert.Equal(1, talent.Level);
+        Assert.True(rows.GetChild(0).gameObject.activeSelf);
+        Assert.False(rows.GetChild(1).gameObject.activeSelf);
     }
 }
