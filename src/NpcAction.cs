@@ -16,6 +16,13 @@ public class NpcAction : FsmStateAction
 		base.OnEnter();
 		// OpenUIInfo is a struct, so this stores a boxed copy.
 		_trigger = uiInfo;
+		// Handed on to the battle screen's npc button as Npc hands on its own, with a menu's priority.
+		InteractTriggers.RegisterTrigger(Owner.GetComponent<Collider2D>(), 2, () => GameUtils.BattleUi.OnEnterNpc(_trigger, NpcBtnDisplayType.Talk), () => GameUtils.BattleUi.OnExitNpc());
+	}
+
+	public override void OnExit()
+	{
+		InteractTriggers.UnRegisterTrigger(Owner.GetComponent<Collider2D>());
 	}
 
 	#endregion

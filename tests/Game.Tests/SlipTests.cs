@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using HutongGames.PlayMaker;
 using HutongGames.PlayMaker.Actions;
 using Spine.Unity;
@@ -341,5 +342,30 @@ public class SlipTests : World
         Assert.Equal(1, talent.Level);
         Assert.True(rows.GetChild(0).gameObject.activeSelf);
         Assert.False(rows.GetChild(1).gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void NpcActionOffersItsScreenOnTheNpcButton()
+    {
+        StartGame();
+        Singleton<UIManager>.Instance.CloseUI(GlobalConfig.LoadingScreen);
+        // The NPC's FSM: near the hero it runs NpcAction, whose inspector names the screen to open.
+        var action = new NpcAction();
+        var field = typeof(NpcAction).GetField("uiInfo", BindingFlags.Instance | BindingFlags.NonPublic);
+        object info = field.GetValue(action);
+        info.GetType().GetField("uiName", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(info, new FsmString { Value = GlobalConfig.LoadingScreen });
+        field.SetValue(action, info);
+        var npc = new GameObject("Smith");
+        npc.AddComponent<BoxCollider2D>().isTrigger = true;
+        var fsm = RunState(npc, "main", action);
+        fsm.AddTransition("run", "leave", "done");
+        Engine.RunFrames(1);
+
+        var button = GameUtils.BattleUi.npcEventBtn.gameObject;
+        Assert.True(button.activeSelf);
+        Click("GameManager/BattleUI/BattleView/NpcEventBtn");
+        Assert.True(Singleton<UIManager>.Instance.GetUI<LoadingScreen>().gameObject.activeSelf);
+        fsm.Event("leave");
+        Assert.False(button.activeSelf);
     }
 }
