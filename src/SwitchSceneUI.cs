@@ -77,11 +77,10 @@ public class SwitchSceneUI : UIBase
                 item.transform.localScale = Vector3.one;
                 item.transform.setLocalPosZ(0);
             }
-            // Lines are created only alongside new nodes, so this assumes the line pool already
-            // holds one fewer child than the node pool.
-            if (loadItemNum > 1)
+            // Lines are topped up to one fewer than the rooms.
+            if (m_lineGrid.childCount < m_levelData.Count - 1)
             {
-                for (int i = 0; i < loadItemNum - 1; i++)
+                for (int i = m_lineGrid.childCount; i < m_levelData.Count - 1; i++)
                 {
                     var line = Instantiate(m_line);
                     line.transform.SetParent(m_lineGrid);

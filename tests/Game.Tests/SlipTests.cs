@@ -368,4 +368,23 @@ public class SlipTests : World
         fsm.Event("leave");
         Assert.False(button.activeSelf);
     }
+
+    [Fact]
+    public void FloorMapDrawsALineBetweenEveryTwoRooms()
+    {
+        StartGame();
+        var levels = GameUtils.GetModule<LevelManager>();
+        levels.EnterRoom(); // the first room of chapter 1 opens the floor map
+        Engine.RunFrames(1);
+        var map = Singleton<UIManager>.Instance.GetUI<SwitchSceneUI>();
+        map.Close();
+        // The map is shown again, for a floor two normal rooms longer.
+        var floor = levels.GetCurChapterData()[levels.GetCurLevel()];
+        floor.Add(new RoomInfo(RoomType.Normal, 1, floor[0].Id));
+        floor.Add(new RoomInfo(RoomType.Normal, 1, floor[0].Id));
+        Singleton<UIManager>.Instance.LoadUI(GlobalConfig.SwitchSceneUI, "ui");
+        int nodes = map.m_grid.Cast<Transform>().Count(t => t.gameObject.activeSelf);
+        int lines = map.transform.Find("lineGrid").Cast<Transform>().Count(t => t.gameObject.activeSelf);
+        Assert.Equal(nodes - 1, lines);
+    }
 }
