@@ -354,7 +354,7 @@ public class GameScene : MonoBehaviour {
         {
             for (int i = 0; i < outDoors.Count - 1; i++)
             {
-                if (outDoors[i + 1].transform.position.x < outDoors[i].transform.position.x)
+                if (outDoors[i + 1].transform.position.x < outDoors[_tempIndex].transform.position.x)
                     _tempIndex = i + 1;
             }
             // With no out doors the previous threshold is kept.

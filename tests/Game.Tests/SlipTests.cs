@@ -387,4 +387,52 @@ public class SlipTests : World
         int lines = map.transform.Find("lineGrid").Cast<Transform>().Count(t => t.gameObject.activeSelf);
         Assert.Equal(nodes - 1, lines);
     }
+
+    [Fact]
+    public void ClearedRoomShowsTheArrowOnlyLeftOfTheLeftmostOutDoor()
+    {
+        StartGame();
+        var levels = GameUtils.GetModule<LevelManager>();
+        levels.EnterRoom();
+        Engine.RunFrames(5);
+        exceptions.Clear(); // the room's own scene is engine content and does not load
+        // The follow camera on the hero at x 0 sees up to x 1.78.
+        var cam = Object.Instantiate(PrefabReader.Read(@"Camera tag=MainCamera
+  + Camera orthographicSize=1
+  + CameraFollow flashRen=@Flash:SpriteRenderer
+  Flash
+    + SpriteRenderer", "Camera"));
+        GameUtils.Hero.transform.position = Vector3.zero;
+        cam.GetComponent<CameraFollow>().Init(GameUtils.Hero.transform, cam.GetComponent<Camera>(), new Vector2(-100, -100), new Vector2(100, 100));
+        // A cleared room whose out doors stand at x 1, 5 and 3.
+        var scene = Object.Instantiate(PrefabReader.Read(@"Room
+  + GameScene
+  DoorUp position=1,0,0
+    + Door pos=RightUp
+    Obstacle
+    Item
+    Anim
+      + SkeletonAnimation
+    EnterPos
+  DoorMiddle position=5,0,0
+    + Door pos=RightMiddle
+    Obstacle
+    Item
+    Anim
+      + SkeletonAnimation
+    EnterPos
+  DoorDown position=3,0,0
+    + Door pos=RightDown
+    Obstacle
+    Item
+    Anim
+      + SkeletonAnimation
+    EnterPos
+", "Room")).GetComponent<GameScene>();
+        var outDoors = new List<DoorPos> { DoorPos.RightUp, DoorPos.RightMiddle, DoorPos.RightDown };
+        scene.Init(DoorPos.RightMiddle, new RoomInfo(RoomType.Normal, 1, levels.GetCurRoomInfo().Id, true) { RandomOutDoors = outDoors });
+        Engine.RunFrames(2);
+        Assert.Empty(exceptions);
+        Assert.False(GameUtils.BattleUi.yellowArrow.activeSelf);
+    }
 }
