@@ -65,7 +65,7 @@ public class DataTests : World
         // magics: the props and the debuff changers "ids/type/value".
         var warding = new MagicData("8002");
         Assert.Equal(20f, warding.Props[PropType.hp]);
-        Assert.Equal(new[] { "2", "4" }, warding.buffChangers[0].buffIds);
+        Assert.Equal(new[] { "2", "4", "6" }, warding.buffChangers[0].buffIds);
         Assert.Equal(2, warding.buffChangers[0].value);
         // sprite: a sprite levels up while the next level's row exists.
         var wisp = new SpriteData(110101);
