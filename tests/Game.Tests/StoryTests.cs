@@ -60,4 +60,38 @@ Altar position=0,-3,0
         Assert.False(GameObject.Find(button) != null && GameObject.Find(button).activeSelf);
         Assert.All(altar.transform.Find("Skills").GetComponentsInChildren<Collider2D>(), c => Assert.False(c.enabled));
     }
+
+    [Fact]
+    public void SettlePanelEndsTheRunAndReturnsToTheCamp()
+    {
+        var levels = EnterChapter();
+        var items = GameUtils.GetModule<ItemManager>();
+        int crystals = items.GetItemEntity(10002)?.Count ?? 0;
+        GameUtils.GetModule<ItemManager>().AddGeneralItem(CSV.item.getline("10002")); // in the run's pool
+        GameUtils.Hero.gamingDataMgr.stasticsData.AttackTotal = 42;
+        const string settle = "GameManager/BattleUI/SettlePanel/";
+        // The chapter's end door asks "Leave this place?": no goes on with the run.
+        GameUtils.BattleUi.ShowSwitchMapPanel(GlobalConfig.CampMapID);
+        Assert.Equal(0f, Time.timeScale);
+        Click("GameManager/ConfirmBox/Box/Cancel");
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Null(GameObject.Find(settle));
+        // Yes shows the run's figures; its exit opens the talent screen, and closing that settles
+        // the run (won: the pool reaches the bag) and goes back to the camp.
+        GameUtils.BattleUi.ShowSwitchMapPanel(GlobalConfig.CampMapID);
+        Click("GameManager/ConfirmBox/Box/Confirm");
+        Assert.Equal(0f, Time.timeScale);
+        Assert.Equal("42", GameObject.Find(settle + "attackTotal").GetComponent<UnityEngine.UI.Text>().text);
+        Click(settle + "ExitBtn");
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Null(GameObject.Find(settle));
+        Assert.Equal(RoomType.Normal, levels.GetCurRoomInfo().SelfType);
+        Click("GameManager/TalentUI/closeBtn");
+        Engine.RunFrames(5);
+        Assert.Null(GameObject.Find("GameManager/TalentUI"));
+        Assert.Equal(RoomType.Camp, levels.GetCurRoomInfo().SelfType);
+        Assert.NotNull(GameObject.Find("Camp/ChapterDoor"));
+        Assert.Equal(crystals + 1, items.GetItemEntity(10002).Count);
+        Assert.False(Singleton<SaveManager>.Instance.GetGamingStatus());
+    }
 }
