@@ -94,4 +94,54 @@ Altar position=0,-3,0
         Assert.Equal(crystals + 1, items.GetItemEntity(10002).Count);
         Assert.False(Singleton<SaveManager>.Instance.GetGamingStatus());
     }
+
+    // A killing hit from the hero on the room's slime (its wave started). Its hit animation over,
+    // the slime's graph goes on with its death (ContinueDeathAction): its "beaten" FSM gets
+    // "Deadly" and gives the slime back to the pool.
+    static void KillASlime()
+    {
+        EnemyBornMgr.InitCurSceneEnemy(GameManager.Instance.GetMapDic()["Room_1001"], "Room_1001");
+        var slime = EnemyBornMgr.CurrentEnemies[0].enemies[0].obj.GetComponent<Monster>();
+        slime.gameObject.SetActive(true);
+        if (PlayMakerFSM.FindFsmOnGameObject(slime.gameObject, "beaten") == null)
+        {
+            var beaten = slime.gameObject.AddComponent<PlayMakerFSM>();
+            beaten.FsmName = "beaten";
+            beaten.Fsm.Variables.AddVariable(new FsmObject("damageArgs"));
+            beaten.Fsm.AddState("Idle");
+            beaten.Fsm.AddState("Dead", new GameObjectDespawn { despawnObj = new FsmOwnerDefault() });
+            beaten.Fsm.AddGlobalTransition("Deadly", "Dead");
+        }
+        Engine.RunFrames(1);
+        int damage = slime.battleObj.CurHp;
+        bool crit = false, block = false;
+        var skill = ScriptableObject.CreateInstance<AttackSkill>();
+        BattleObject.GetDamages(ref damage, ref crit, slime.battleObj, new FsmObject(), GameUtils.HeroObj, skill,
+            new AttackArgs { damage = damage }, ref block, 0);
+        Assert.True(slime.IsDeath);
+        slime.ContinueDeathAction();
+        Engine.RunFrames(10);
+        Assert.False(slime.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void RingOfBattleHungerGivesMightOnEverySecondKill()
+    {
+        EnterChapter();
+        // The Copper Ring's Battle Hunger: every second kill gives Might (buff 3, atk +5).
+        GameUtils.GetModule<EquipManager>().ChangeSingleEquip(new EquipData("5021"), false);
+        var hero = GameUtils.HeroObj;
+        float atk = hero.GetProp(PropType.atk);
+        KillASlime();
+        Assert.Equal(atk, hero.GetProp(PropType.atk));
+        KillASlime();
+        Assert.Equal(atk + 5, hero.GetProp(PropType.atk));
+        // Might wears off (5 s); the count starts anew: the third kill gives nothing, the fourth Might.
+        Engine.RunFrames(400);
+        Assert.Equal(atk, hero.GetProp(PropType.atk));
+        KillASlime();
+        Assert.Equal(atk, hero.GetProp(PropType.atk));
+        KillASlime();
+        Assert.Equal(atk + 5, hero.GetProp(PropType.atk));
+    }
 }
