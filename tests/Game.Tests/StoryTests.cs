@@ -1,4 +1,3 @@
-using System.Linq;
 using HutongGames.PlayMaker;
 using UnityEngine;
 using Xunit;
@@ -50,14 +49,15 @@ Altar position=0,-3,0
         Engine.RunFrames(2);
         const string button = "GameManager/BattleUI/BattleView/NpcEventBtn";
         Walk(new Vector3(-2, -3, 0));
-        Assert.True(GameObject.Find(button).activeSelf);
+        var shown = GameObject.Find(button);
+        Assert.True(shown.activeSelf);
         Click(button);
         Engine.RunFrames(30);
         Assert.Single(GameUtils.Scene.GetComponentsInChildren<ItemBase>(), i => i.name.StartsWith("SkillItem"));
         // Taken, the altar closes: no pedestal offers its skill any more.
-        Assert.False(GameObject.Find(button) != null && GameObject.Find(button).activeSelf);
+        Assert.False(shown.activeSelf);
         Walk(new Vector3(2, -3, 0));
-        Assert.False(GameObject.Find(button) != null && GameObject.Find(button).activeSelf);
+        Assert.False(shown.activeSelf);
         Assert.All(altar.transform.Find("Skills").GetComponentsInChildren<Collider2D>(), c => Assert.False(c.enabled));
     }
 
@@ -143,5 +143,75 @@ Altar position=0,-3,0
         Assert.Equal(atk, hero.GetProp(PropType.atk));
         KillASlime();
         Assert.Equal(atk + 5, hero.GetProp(PropType.atk));
+    }
+
+    // A seller with one stand (seller 1: its first stand sells HP potions, item 4).
+    const string Seller = @"
+Seller position=0,-3,0
+  + Seller infos.0.sellerId=1 infos.0.weight=1 skel=@Skel goodsBase=@Goods
+  Skel
+    + Spine.Unity.SkeletonAnimation
+    + BoxCollider2D isTrigger=true
+  Goods
+    A position=5,0,0
+      + BoxCollider2D isTrigger=true
+      + Goods spRen=@Goods/A/Icon costIcon=@Goods/A/Cost costTxt=@Goods/A/Cost/Text
+      Icon
+        + SpriteRenderer
+      Cost
+        + SpriteRenderer
+        Text
+          + TextMesh
+      jiapai
+";
+
+    // A guide FSM waiting in its first state, on the monitor action, for the event to go on.
+    static Fsm Guide(FsmStateAction monitor, params string[] events)
+    {
+        var fsm = new GameObject("Guide").AddComponent<PlayMakerFSM>().Fsm;
+        fsm.AddState("wait", monitor);
+        foreach (var e in events)
+        {
+            fsm.AddState(e);
+            fsm.AddTransition("wait", e, e);
+        }
+        return fsm;
+    }
+
+    [Fact]
+    public void GuideMonitorsHearTheStandTheBuyButtonThePurchaseAndTheDrop()
+    {
+        EnterChapter();
+        var goods = INpcTriggerType.t_GoodsTrigger;
+        var near = Guide(new MonitorInteraction { iNpcTriggerType = new FsmEnum { Value = goods }, finishedEvent = FsmEvent.GetFsmEvent("near") }, "near");
+        var altar = Guide(new MonitorInteraction { iNpcTriggerType = new FsmEnum { Value = INpcTriggerType.t_ItemTrigger }, finishedEvent = FsmEvent.GetFsmEvent("near") }, "near");
+        var press = Guide(new MonitorInteraction { iNpcTriggerType = new FsmEnum { Value = goods }, IsButtonDown = true, finishedEvent = FsmEvent.GetFsmEvent("pressed") }, "pressed");
+        var buy = Guide(new MonitorSellerBuy { YesEvent = FsmEvent.GetFsmEvent("yes"), NoEvent = FsmEvent.GetFsmEvent("no") }, "yes", "no");
+        buy.AddTransition("no", "retry", "wait");
+        var potion = new FsmGameObject();
+        var drop = Guide(new MonitorDoDropItemAction { ItemId = new FsmInt[] { 3001, 4 }, ItemObj = potion, finishedEvent = FsmEvent.GetFsmEvent("dropped") }, "dropped");
+        Object.Instantiate(PrefabReader.Read(Seller, "Seller"));
+        Engine.RunFrames(2);
+        var coins = GameUtils.GetModule<ItemManager>().GetItemEntity(AssetType.COIN);
+        coins.Count = 0;
+
+        // At the stand, once its preview has opened, the buy button shows: only the goods monitor hears it.
+        Walk(new Vector3(5, -3, 0), 20);
+        Assert.Equal(("near", "wait", "wait"), (near.ActiveStateName, altar.ActiveStateName, press.ActiveStateName));
+        // Pressed without the coins: nothing is bought, the preview closes.
+        var button = GameObject.Find("GameManager/BattleUI/BattleView/NpcEventBtn");
+        Click("GameManager/BattleUI/BattleView/NpcEventBtn");
+        Assert.Equal(("pressed", "no", "wait"), (press.ActiveStateName, buy.ActiveStateName, drop.ActiveStateName));
+        Assert.False(button.activeSelf);
+
+        // Back at the stand with the coins: bought, the potion drops and the drop monitor holds it.
+        coins.Count = 100;
+        buy.Event("retry");
+        Walk(Vector3.zero);
+        Walk(new Vector3(5, -3, 0), 20);
+        Click("GameManager/BattleUI/BattleView/NpcEventBtn");
+        Assert.Equal(("yes", "dropped"), (buy.ActiveStateName, drop.ActiveStateName));
+        Assert.True(coins.Count < 100);
+        Assert.StartsWith(CSV.item.getline("4").dropPrefab, potion.Value.name);
     }
 }
