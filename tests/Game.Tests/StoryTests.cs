@@ -67,7 +67,7 @@ Altar position=0,-3,0
         var levels = EnterChapter();
         var items = GameUtils.GetModule<ItemManager>();
         int crystals = items.GetItemEntity(10002)?.Count ?? 0;
-        GameUtils.GetModule<ItemManager>().AddGeneralItem(CSV.item.getline("10002")); // in the run's pool
+        items.AddGeneralItem(CSV.item.getline("10002")); // into the run's pool
         GameUtils.Hero.gamingDataMgr.stasticsData.AttackTotal = 42;
         const string settle = "GameManager/BattleUI/SettlePanel/";
         // The chapter's end door asks "Leave this place?": no goes on with the run.
