@@ -32,8 +32,6 @@ public abstract class World : IDisposable
             if (baseType != null && baseType.IsGenericType && baseType.GetGenericTypeDefinition() == typeof(Singleton<>))
                 baseType.GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         }
-        // So does the bundle cache: a test may load the bundles from a folder of its own.
-        ((System.Collections.IDictionary)typeof(AssetBundleMgr).GetField("m_bundles", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
         Engine.RunInitializeOnLoadMethods(typeof(GameManager).Assembly);
     }
 
