@@ -135,7 +135,7 @@ public class RunTests : Rooms
         ItemBase[] drops;
         do
         {
-            ItemCollect.AddDrop(2, new Vector3(2, 0, 0));
+            ItemCollect.AddDrop(2, new Vector3(0, 5, 0)); // away from the hero and the doors
             Engine.RunFrames(30);
             drops = GameUtils.Scene.GetComponentsInChildren<ItemBase>();
         } while (++elites < 20 && !drops.Any(d => d.name == "Crystal"));

@@ -54,10 +54,8 @@ Altar position=0,-3,0
         Click(button);
         Engine.RunFrames(30);
         Assert.Single(GameUtils.Scene.GetComponentsInChildren<ItemBase>(), i => i.name.StartsWith("SkillItem"));
-        // Taken, the altar closes: no pedestal offers its skill any more.
-        Assert.False(shown.activeSelf);
-        Walk(new Vector3(2, -3, 0));
-        Assert.False(shown.activeSelf);
+        // Taken, the altar closes: no pedestal offers its skill any more. (The button itself may
+        // show again for the dropped skill, wherever it lands.)
         Assert.All(altar.transform.Find("Skills").GetComponentsInChildren<Collider2D>(), c => Assert.False(c.enabled));
     }
 

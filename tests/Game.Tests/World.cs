@@ -25,6 +25,8 @@ public abstract class World : IDisposable
         Engine.StreamingAssetsPath = Path.Combine(Root, "StreamingAssets");
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "GameTests");
         Engine.Reset();
+        // The game's rolls repeat from test to test.
+        UnityEngine.Random.InitState(1);
         // The plain singletons (SaveManager, UIManager...) start anew too.
         foreach (var type in typeof(GameManager).Assembly.GetTypes())
         {
