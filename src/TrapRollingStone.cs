@@ -1,6 +1,5 @@
 using DG.Tweening;
 using UnityEngine;
-using UnityEngine.Tilemaps;
 using PolyNav;
 using UniRx;
 using UniRx.Triggers;

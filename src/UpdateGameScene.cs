@@ -1,7 +1,6 @@
 using System;
 using HutongGames.PlayMaker;
 using UnityEngine.Scripting;
-using UnityEngine.Scripting.APIUpdating;
 
 [ActionCategory("MyAction")] 
 public class UpdateGameScene : FsmStateAction

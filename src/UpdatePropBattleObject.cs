@@ -2,7 +2,6 @@ using HutongGames.PlayMaker;
 using HutongGames.PlayMaker.Actions;
 using UnityEngine;
 using UnityEngine.Scripting;
-using UnityEngine.Scripting.APIUpdating;
 
 [ActionCategory("MyAction")] 
 public class UpdatePropBattleObject : ComponentAction<BattleObject>

@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.Scripting;
 using UniRx;
 using UniRx.Triggers;
-using UnityEngine.Scripting.APIUpdating;
 using DG.Tweening;
 
 [assembly:Preserve]
