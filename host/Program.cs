@@ -23,7 +23,7 @@ static class Program
         go.AddComponent<AudioSource>();
         go.AddComponent<GameManager>().isDebug = args.Contains("--debug");
         Engine.RunFrames(1);
-        Console.WriteLine("Commands: <frames>, click <path>, axis <name> <value>, show, quit");
+        Console.WriteLine("Commands: <frames>, click <path>, axis <name> <value>, tap <x> <y>, show, quit");
         string line;
         while ((line = Console.ReadLine()) != null)
         {
@@ -34,12 +34,21 @@ static class Program
             else if (words[0] == "click") Click(words.Length > 1 ? words[1] : "");
             else if (words[0] == "show") Show();
             else if (words[0] == "axis" && words.Length > 1) Axis(words[1]);
+            else if (words[0] == "tap" && words.Length > 1) Tap(words[1]);
             else Console.WriteLine("unknown command: " + line);
         }
         // Unity writes PlayerPrefs to disk when the player quits.
         PlayerPrefs.Save();
         Console.WriteLine("bye");
         return 0;
+    }
+
+    // A touch at a screen position, ended on this frame.
+    static void Tap(string arg)
+    {
+        var xy = arg.Split(' ').Select(s => float.Parse(s, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+        Input.Tap(new Vector2(xy[0], xy[1]));
+        Engine.RunFrames(1);
     }
 
     static void Axis(string arg)
