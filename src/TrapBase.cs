@@ -31,6 +31,16 @@ public class TrapBase : MonoBehaviour, ITrap
 		isDestroy = true;
 	}
 
+	/// <summary>
+	/// A trap's hit: the role loses damage HP and plays its hit reaction, unless traps cannot hurt it.
+	/// </summary>
+	protected void Hurt(Role role, int damage)
+	{
+		if (role.battleObj.trapImmune) return;
+		role.battleObj.CurHp -= damage;
+		role.battleObj.SendDamage(damage, BeatenType.Skill);
+	}
+
 	public virtual bool IsRoleTarget(Role role)
 	{
 		// Targets must be non-null and share at least one camp flag with targatType.

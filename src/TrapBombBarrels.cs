@@ -54,9 +54,8 @@ public class TrapBombBarrels : TrapActivity
             {
                 if (!CheckJumpLayer(overlap.result[i].gameObject)) continue;
                 var role = overlap.result[i].GetComponentInParent<Role>();
-                if (!IsRoleTarget(role) || !CheckDepth(role.transform) || role.battleObj.trapImmune) continue;
-                role.battleObj.CurHp -= damage;
-                role.battleObj.SendDamage(damage, BeatenType.Skill);
+                if (!IsRoleTarget(role) || !CheckDepth(role.transform)) continue;
+                Hurt(role, damage);
             }
             sprite.DOFade(0, 0.5f).OnComplete(() => Destroy());
         }).AddTo(gameObject);

@@ -47,9 +47,8 @@ public class TrapRollingStone : TrapBase
 					return;
 				}
 				var role = collision.GetComponentInParent<Role>();
-				if (!IsRoleTarget(role) || !CheckDepth(role.transform) || role.battleObj.trapImmune) return;
-				role.battleObj.CurHp -= damage;
-				role.battleObj.SendDamage(damage, BeatenType.Skill);
+				if (!IsRoleTarget(role) || !CheckDepth(role.transform)) return;
+				Hurt(role, damage);
 			}).AddTo(gameObject);
 		Trigger();
 	}

@@ -154,9 +154,7 @@ public class TrapStab : TrapBase
                             // Recording the hit keeps the same role from counting again within
                             // damageLoopTime.
                             rolsTimes[role] = Time.time;
-                            if (role.battleObj.trapImmune) continue;
-                            role.battleObj.CurHp -= damage;
-                            role.battleObj.SendDamage(damage, BeatenType.Skill);
+                            Hurt(role, damage);
                         }
                     });
                 trap.AddTo(gameObject);

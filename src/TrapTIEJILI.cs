@@ -27,11 +27,7 @@ public class TrapTIEJILI : TrapBase
                 if (!IsRoleTarget(role)) return;
                 if (!CheckDepth(role.transform)) return;
                 if (role.tag != TagMgr.Player) return;
-                if (!role.battleObj.trapImmune)
-                {
-                    role.battleObj.CurHp -= damage;
-                    role.battleObj.SendDamage(damage, BeatenType.Skill);
-                }
+                Hurt(role, damage);
                 if (isDestroy)
                 {
                     // keepOnTrigger only deactivates the object, so it can be reactivated later
