@@ -126,61 +126,11 @@ public class HeroTests : World
         Assert.False(GuideManager.IsGuidLevel());
     }
 
-    // A seller as a room holds it: its skeleton with the talk trigger and stands of goods.
-    const string SellerPrefab = @"
-Seller
-  + Seller infos.0.sellerId=1 infos.0.weight=1 skel=@Skel goodsBase=@Goods
-  Skel
-    + Spine.Unity.SkeletonAnimation
-    + BoxCollider2D isTrigger=true
-  Goods
-    A
-      + BoxCollider2D isTrigger=true
-      + Goods spRen=@Goods/A/Icon costIcon=@Goods/A/Cost costTxt=@Goods/A/Cost/Text
-      Icon
-        + SpriteRenderer
-      Cost
-        + SpriteRenderer
-        Text
-          + TextMesh
-      jiapai
-    B
-      + BoxCollider2D isTrigger=true
-      + Goods spRen=@Goods/B/Icon costIcon=@Goods/B/Cost costTxt=@Goods/B/Cost/Text
-      Icon
-        + SpriteRenderer
-      Cost
-        + SpriteRenderer
-        Text
-          + TextMesh
-      jiapai
-    C
-      + BoxCollider2D isTrigger=true
-      + Goods spRen=@Goods/C/Icon costIcon=@Goods/C/Cost costTxt=@Goods/C/Cost/Text
-      Icon
-        + SpriteRenderer
-      Cost
-        + SpriteRenderer
-        Text
-          + TextMesh
-      jiapai
-    D
-      + BoxCollider2D isTrigger=true
-      + Goods spRen=@Goods/D/Icon costIcon=@Goods/D/Cost costTxt=@Goods/D/Cost/Text
-      Icon
-        + SpriteRenderer
-      Cost
-        + SpriteRenderer
-        Text
-          + TextMesh
-      jiapai
-";
-
     [Fact]
     public void SellerStocksOneGoodsPerStandAndKeepsItsStock()
     {
         StartGame();
-        var template = PrefabReader.Read(SellerPrefab, "Seller");
+        var template = PrefabReader.Read(SellerPrefab("0,0,0", "A", "B", "C", "D"), "Seller");
         var seller = Object.Instantiate(template);
         Engine.RunFrames(1);
         // Seller 1 has three goods groups: potions (50, or 80 for two), magic (100) and crystals (90).

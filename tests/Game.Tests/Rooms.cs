@@ -22,12 +22,7 @@ public abstract class Rooms : World
 
     protected Rooms()
     {
-        string bundles = Path.Combine(Path.GetTempPath(), "GameTests", "runbundles");
-        if (Directory.Exists(bundles))
-            Directory.Delete(bundles, true);
-        Directory.CreateDirectory(bundles);
-        foreach (var dir in Directory.GetDirectories(Path.Combine(Root, "StreamingAssets")))
-            Directory.CreateSymbolicLink(Path.Combine(bundles, Path.GetFileName(dir)), dir);
+        string bundles = BundlesBeside("runbundles");
         Directory.CreateDirectory(Path.Combine(bundles, "scenes"));
         Directory.CreateDirectory(Path.Combine(bundles, "monsters"));
         string room = "{0}\n  + GameScene\n";
@@ -48,26 +43,16 @@ public abstract class Rooms : World
             "EndChapterDoor\n  + FinalDoor\n  + BoxCollider2D isTrigger=true size=1,1\n");
         Directory.CreateDirectory(Path.Combine(bundles, "npc"));
         File.WriteAllText(Path.Combine(bundles, "npc", "Elder.prefab"), "Elder\n  + Role\n  + StoryRole\n");
-        Engine.StreamingAssetsPath = bundles;
-        // The tutorial is done.
-        foreach (var step in new[] { 100, 101, 200, 201, 202 })
-            Singleton<SaveManager>.Instance.SaveGuid(step);
+        SkipTutorial();
     }
 
     // The game scene's follow camera stays from room to room; the first room's SceneInit action
     // points it at the hero.
     protected static GameManager Start()
     {
-        var cam = new GameObject("Main Camera");
-        cam.tag = "MainCamera";
-        cam.SetActive(false);
-        cam.AddComponent<Camera>();
-        cam.AddComponent<CameraFollow>().flashRen = new GameObject("Flash").AddComponent<SpriteRenderer>();
-        cam.SetActive(true);
-        Object.DontDestroyOnLoad(cam);
-        Object.DontDestroyOnLoad(cam.GetComponent<CameraFollow>().flashRen.gameObject);
+        var follow = MainCamera();
         var manager = StartGame();
-        Camera.main.GetComponent<CameraFollow>().Init(GameUtils.Hero.transform, Camera.main, Vector2.zero, new Vector2(20, 12));
+        follow.Init(GameUtils.Hero.transform, Camera.main, Vector2.zero, new Vector2(20, 12));
         return manager;
     }
 

@@ -13,28 +13,14 @@ public class ShopSmithyTests : World
     // objects of equipment and skills, put beside the project's own bundles.
     public ShopSmithyTests()
     {
-        string bundles = Path.Combine(Path.GetTempPath(), "GameTests", "shopbundles");
-        if (Directory.Exists(bundles))
-            Directory.Delete(bundles, true);
-        Directory.CreateDirectory(bundles);
-        foreach (var dir in Directory.GetDirectories(Path.Combine(Root, "StreamingAssets")))
-            Directory.CreateSymbolicLink(Path.Combine(bundles, Path.GetFileName(dir)), dir);
+        string bundles = BundlesBeside("shopbundles");
         Directory.CreateDirectory(Path.Combine(bundles, "scenes"));
         File.WriteAllText(Path.Combine(bundles, "scenes", "Camp.prefab"), "Camp\n  + GameScene\n");
         Directory.CreateDirectory(Path.Combine(bundles, "battleitem"));
         foreach (var name in new[] { "EquipItem", "SkillItem" })
             File.WriteAllText(Path.Combine(bundles, "battleitem", name + ".prefab"), name + "\n  + BoxCollider2D isTrigger=true\n  + ItemBase\n");
-        Engine.StreamingAssetsPath = bundles;
-        // The tutorial is done, so the start enters the camp.
-        foreach (var step in new[] { 100, 101, 200, 201, 202 })
-            Singleton<SaveManager>.Instance.SaveGuid(step);
-        var cam = new GameObject("Main Camera");
-        cam.tag = "MainCamera";
-        cam.SetActive(false);
-        cam.AddComponent<Camera>();
-        cam.AddComponent<CameraFollow>().flashRen = new GameObject("Flash").AddComponent<SpriteRenderer>();
-        cam.SetActive(true);
-        Object.DontDestroyOnLoad(cam);
+        SkipTutorial();
+        MainCamera();
     }
 
     // The hero touches a drop: its popup opens, and the battle screen's interact button runs the trigger.

@@ -143,26 +143,6 @@ Altar position=0,-3,0
         Assert.Equal(atk + 5, hero.GetProp(PropType.atk));
     }
 
-    // A seller with one stand (seller 1: its first stand sells HP potions, item 4).
-    const string Seller = @"
-Seller position=0,-3,0
-  + Seller infos.0.sellerId=1 infos.0.weight=1 skel=@Skel goodsBase=@Goods
-  Skel
-    + Spine.Unity.SkeletonAnimation
-    + BoxCollider2D isTrigger=true
-  Goods
-    A position=5,0,0
-      + BoxCollider2D isTrigger=true
-      + Goods spRen=@Goods/A/Icon costIcon=@Goods/A/Cost costTxt=@Goods/A/Cost/Text
-      Icon
-        + SpriteRenderer
-      Cost
-        + SpriteRenderer
-        Text
-          + TextMesh
-      jiapai
-";
-
     // A guide FSM waiting in its first state, on the monitor action, for the event to go on.
     static Fsm Guide(FsmStateAction monitor, params string[] events)
     {
@@ -188,7 +168,8 @@ Seller position=0,-3,0
         buy.AddTransition("no", "retry", "wait");
         var potion = new FsmGameObject();
         var drop = Guide(new MonitorDoDropItemAction { ItemId = new FsmInt[] { 3001, 4 }, ItemObj = potion, finishedEvent = FsmEvent.GetFsmEvent("dropped") }, "dropped");
-        Object.Instantiate(PrefabReader.Read(Seller, "Seller"));
+        // Seller 1's first stand sells HP potions (item 4).
+        Object.Instantiate(PrefabReader.Read(SellerPrefab("0,-3,0", "A position=5,0,0"), "Seller"));
         Engine.RunFrames(2);
         var coins = GameUtils.GetModule<ItemManager>().GetItemEntity(AssetType.COIN);
         coins.Count = 0;
