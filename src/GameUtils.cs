@@ -311,7 +311,6 @@ public static class GameUtils
             var main = particle.main;
             main.startSizeMultiplier *= _scale;
             main.startSpeedMultiplier *= _scale;
-            particle.transform.localScale *= _scale;
         }
     }
     #endregion
