@@ -23,7 +23,7 @@ static class Program
         go.AddComponent<AudioSource>();
         go.AddComponent<GameManager>().isDebug = args.Contains("--debug");
         Engine.RunFrames(1);
-        Console.WriteLine("Commands: <frames>, click <path>, axis <name> <value>, tap <x> <y>, show, quit");
+        Console.WriteLine("Commands: <frames>, click <path>, press <path>, slide <path> <value>, type <path> <text>, axis <name> <value>, tap <x> <y>, show, quit");
         string line;
         while ((line = Console.ReadLine()) != null)
         {
@@ -32,6 +32,9 @@ static class Program
             if (words[0] == "quit") break;
             if (int.TryParse(words[0], out int frames)) Engine.RunFrames(frames);
             else if (words[0] == "click") Click(words.Length > 1 ? words[1] : "");
+            else if (words[0] == "press") Press(words.Length > 1 ? words[1] : "");
+            else if (words[0] == "slide" && words.Length > 1) Slide(words[1]);
+            else if (words[0] == "type" && words.Length > 1) Type(words[1]);
             else if (words[0] == "show") Show();
             else if (words[0] == "axis" && words.Length > 1) Axis(words[1]);
             else if (words[0] == "tap" && words.Length > 1) Tap(words[1]);
@@ -73,15 +76,52 @@ static class Program
         return t == null ? null : t.gameObject;
     }
 
-    static void Click(string path)
+    // The control at the path that takes the input, or null after saying so, as a click does.
+    static T Control<T>(string path, string what) where T : class
     {
         var go = Resolve(path);
-        var button = go == null ? null : go.GetComponent<UnityEngine.UI.Button>();
-        if (button == null) { Console.WriteLine("no button at " + path); return; }
-        // As in Unity, an exception in a click handler is logged and the game goes on.
-        try { button.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null)); }
+        var control = go == null ? null : go.GetComponent<T>();
+        if (control == null) Console.WriteLine("no " + what + " at " + path);
+        return control;
+    }
+
+    // As in Unity, an exception in a handler is logged and the game goes on.
+    static void Handle(Action handler)
+    {
+        try { handler(); }
         catch (Exception e) { Debug.LogException(e); }
         Engine.RunFrames(1);
+    }
+
+    // A click on any control that takes one: a button, a toggle.
+    static void Click(string path)
+    {
+        var control = Control<UnityEngine.EventSystems.IPointerClickHandler>(path, "button");
+        if (control != null) Handle(() => control.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null)));
+    }
+
+    // Pointer down, a frame, pointer up.
+    static void Press(string path)
+    {
+        var control = Control<UnityEngine.EventSystems.IPointerDownHandler>(path, "press control");
+        if (control == null) return;
+        Handle(() => control.OnPointerDown(new UnityEngine.EventSystems.PointerEventData(null)));
+        var up = (control as Component).GetComponent<UnityEngine.EventSystems.IPointerUpHandler>();
+        if (up != null) Handle(() => up.OnPointerUp(new UnityEngine.EventSystems.PointerEventData(null)));
+    }
+
+    static void Slide(string arg)
+    {
+        var parts = arg.Split(' ');
+        var slider = Control<UnityEngine.UI.Slider>(parts[0], "slider");
+        if (slider != null) Handle(() => slider.value = float.Parse(parts.Length > 1 ? parts[1] : "0", System.Globalization.CultureInfo.InvariantCulture));
+    }
+
+    static void Type(string arg)
+    {
+        var parts = arg.Split(' ', 2);
+        var field = Control<UnityEngine.UI.InputField>(parts[0], "input field");
+        if (field != null) Handle(() => field.text = parts.Length > 1 ? parts[1] : "");
     }
 
     // What the screen shows: every active object with its text and its buttons.
@@ -95,7 +135,12 @@ static class Program
     {
         if (!t.gameObject.activeSelf) return;
         var text = t.GetComponent<UnityEngine.UI.Text>();
-        string extra = (text != null ? " \"" + text.text + "\"" : "") + (t.GetComponent<UnityEngine.UI.Button>() != null ? " [button]" : "");
+        var toggle = t.GetComponent<UnityEngine.UI.Toggle>();
+        var slider = t.GetComponent<UnityEngine.UI.Slider>();
+        var field = t.GetComponent<UnityEngine.UI.InputField>();
+        string extra = (text != null ? " \"" + text.text + "\"" : "") + (t.GetComponent<UnityEngine.UI.Button>() != null ? " [button]" : "")
+            + (toggle != null ? (toggle.isOn ? " [toggle on]" : " [toggle]") : "") + (slider != null ? " [slider " + slider.value + "]" : "")
+            + (field != null ? " [input \"" + field.text + "\"]" : "") + (t.GetComponent<UnityEngine.EventSystems.IPointerDownHandler>() != null ? " [press]" : "");
         Console.WriteLine(new string(' ', depth * 2) + t.GetSiblingIndex() + " " + t.name + extra);
         for (int i = 0; i < t.childCount; i++) Print(t.GetChild(i), depth + 1);
     }

@@ -56,14 +56,18 @@ public class ScreenTests : World
         Assert.False(At("BattleUI/BattleView").activeSelf);
 
         // The equipment tab shows one view per equipped item, with its props.
-        Find<Toggle>(Pause + "Btns/Equip").isOn = true;
-        Engine.RunFrames(1);
+        Find<Toggle>(Pause + "Btns/Equip").OnPointerClick(null);
         Assert.False(At(Pause + "Views/SettingUI").activeSelf);
         var shown = At(Pause + "Views/BodyEquipView/Content").GetComponentsInChildren<EquipView>();
         var equips = GameUtils.GetModule<EquipManager>().PlayerEquips.Values.ToList();
         Assert.Equal(equips.Count, shown.Length);
         Assert.Equal(equips[0].Data.name, shown[0].transform.Find("name").GetComponent<Text>().text);
         Assert.NotEqual("", shown[0].transform.Find("props").GetChild(0).GetComponentInChildren<Text>().text);
+
+        // The tabs are a group: clicking the first tab again shows its view again.
+        Find<Toggle>(Pause + "Btns/Setting").OnPointerClick(null);
+        Assert.True(At(Pause + "Views/SettingUI").activeSelf);
+        Assert.False(At(Pause + "Views/BodyEquipView").activeSelf);
 
         Click("GameManager/" + Pause + "GoOnBtn");
         Assert.Equal(1f, Time.timeScale);

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.UI): Selectable, Button, Toggle, Slider, InputField.
+// Stand-in for the Unity engine (UnityEngine.UI): Selectable, Button, Toggle, ToggleGroup, Slider, InputField.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -43,13 +43,15 @@ namespace UnityEngine.UI
         }
     }
 
-    // A click flips isOn; changing isOn raises onValueChanged.
+    // A click flips isOn; changing isOn raises onValueChanged. In a group, turning one on turns the
+    // others off, and a click on the one that is on leaves it on (unless the group allows switch off).
     public class Toggle : Selectable, IPointerClickHandler
     {
         [Serializable]
         public class ToggleEvent : UnityEvent<bool> { }
 
         [SerializeField] private bool m_IsOn;
+        [SerializeField] private ToggleGroup m_Group;
         [SerializeField] private ToggleEvent m_OnValueChanged = new ToggleEvent();
 
         public ToggleEvent onValueChanged
@@ -66,15 +68,42 @@ namespace UnityEngine.UI
                 if (m_IsOn == value)
                     return;
                 m_IsOn = value;
+                if (value && m_Group != null)
+                    m_Group.NotifyToggleOn(this);
                 m_OnValueChanged.Invoke(value);
             }
         }
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (!IsActive() || !IsInteractable())
+            if (!IsActive() || !IsInteractable() || (isOn && m_Group != null && !m_Group.allowSwitchOff))
                 return;
             isOn = !isOn;
+        }
+
+        public ToggleGroup group
+        {
+            get { return m_Group; }
+            set { m_Group = value; }
+        }
+    }
+
+    // The toggles of a group are the ones under it whose group it is.
+    public class ToggleGroup : UIBehaviour
+    {
+        [SerializeField] private bool m_AllowSwitchOff;
+
+        public bool allowSwitchOff
+        {
+            get { return m_AllowSwitchOff; }
+            set { m_AllowSwitchOff = value; }
+        }
+
+        public void NotifyToggleOn(Toggle toggle)
+        {
+            foreach (var other in GetComponentsInChildren<Toggle>(true))
+                if (other != toggle && other.group == this)
+                    other.isOn = false;
         }
     }
 
