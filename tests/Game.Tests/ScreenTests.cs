@@ -157,4 +157,27 @@ public class ScreenTests : World
         Assert.False(At("DebugUI").activeSelf);
         Assert.True(At("PauseUI").activeSelf);
     }
+
+    [Fact]
+    public void DevilScreenLearnsUpToTheLimit()
+    {
+        StartGame(debug: true);
+        Click("GameManager/BattleUI/BattleView/DebugBtn");
+        Click("GameManager/DebugUI/BtnList/addDevilLimitButton");
+        Click("GameManager/DebugUI/BtnList/SendGMButton");
+        At("DebugUI/GMPanel/typeGrid").transform.GetChild(5).GetComponent<Button>().onClick.Invoke();
+        At("DebugUI/GMPanel/Grid").GetComponentsInChildren<Button>()
+            .Single(b => b.transform.Find("Instructions").GetComponent<Text>().text == "恶魔之魂").onClick.Invoke();
+
+        // With a limit of one, the first unlocked cell is learned and the second refused.
+        var devils = GameUtils.GetModule<DevilManager>();
+        var cells = At("DevilUI/Content").GetComponentsInChildren<DevilCell>().Where(c => !c.lockIcon.gameObject.activeSelf).ToArray();
+        cells[0].btn.onClick.Invoke();
+        Assert.True(devils.GetData(cells[0].Data.id).Learned);
+        Assert.True(cells[0].hook.gameObject.activeSelf);
+        cells[1].btn.onClick.Invoke();
+        Assert.False(devils.GetData(cells[1].Data.id).Learned);
+        Assert.False(cells[1].hook.gameObject.activeSelf);
+        Assert.Contains(At("TipsUI").GetComponentsInChildren<Text>(), t => t.text == "恶魔之魂已达上限");
+    }
 }
