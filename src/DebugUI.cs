@@ -129,7 +129,7 @@ public class DebugUI : UIBase
         "元素祭坛:6,SkillUI",
         "元素之力:6,TalentUI",
         "精灵界面:6,SpriteUI",
-        "精灵弹框:6,SpriteView",
+        "精灵弹框:6,SpriteUI",
         "剧情对话:6,StoryUI",
         "切换场景界面:6,SwitchSceneUI",
         "成果提交图纸:6,SubmitUI",
