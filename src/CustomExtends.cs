@@ -39,12 +39,14 @@ public static class CustomExtends
         {
             item.Count -= cost.value;
         }
+        GameUtils.BattleUi.RefreshCurrency();
     }
 
     public static void DoRecive(AssetPair recive)
     {
         // Asset ids are the enum value plus one (see ItemManager.GetItemEntity(AssetType)).
         GameUtils.GetModule<ItemManager>().AddItemCount((int)recive.type + 1, recive.value);
+        GameUtils.BattleUi.RefreshCurrency();
     }
 
     public static void ExChange(ref int a, ref int b)
