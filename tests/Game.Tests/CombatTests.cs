@@ -242,14 +242,14 @@ public class CombatTests : World
         slime.battleObj.AddProp(PropType.hp, 5000);
         var equips = GameUtils.GetModule<EquipManager>();
 
-        // The dagger's Venom Edge: a basic attack poisons the target 30% of the time.
-        equips.ChangeSingleEquip(new EquipData("5002"), false); // no room to drop the old one in
+        // The devil sword's Venom Edge: a basic attack poisons the target 30% of the time.
+        equips.ChangeSingleEquip(new EquipData("51106"), false); // no room to drop the old one in
         for (int i = 0; i < 60 && !slime.battleObj.HasSign(BuffSignType.Poison); i++)
             Swing();
         Assert.True(slime.battleObj.HasSign(BuffSignType.Poison));
 
-        // The chain mail's Iron Will: a monster's hit gives the hero Iron Skin (buff 5) 20% of the time.
-        equips.ChangeSingleEquip(new EquipData("5012"), false);
+        // The potential armor's Iron Will: a monster's hit gives the hero Iron Skin (buff 5) 20% of the time.
+        equips.ChangeSingleEquip(new EquipData("52007"), false);
         hero.battleObj.AddProp(PropType.hp, 5000);
         slime.transform.position = new Vector3(-1, 0, 0); // its attack box now reaches the hero
         var attack = SlimeAttack(slime);

@@ -13,7 +13,7 @@ public class DataTests : World
         // randomFinalRoom, named from the map table; the first level ends with its rest room.
         var chapter = GameUtils.GetModule<LevelManager>().GetAllChapterData()[0];
         Assert.Equal(2, chapter.Count);
-        Assert.Contains(chapter[1], r => r.SelfType == RoomType.Final && r.Id == "1099" && r.Name == "Excavator Pit");
+        Assert.Contains(chapter[1], r => r.SelfType == RoomType.Final && r.Id == "1099" && r.Name == "挖掘机深坑");
         Assert.Contains(chapter[0], r => r.SelfType == RoomType.Rest && r.Id == "1401");
 
         // talent: one entry per talent id, a level per row with its args and materials; props: the hero's base.
@@ -27,7 +27,7 @@ public class DataTests : World
         Assert.Equal(10f, talents.PlayerProps[(int)PropType.atk]);
 
         // skill: a blueprint leads to its skill; devils: the rows with unlock 1 are unlocked on a first start.
-        Assert.Equal("3002", GameUtils.GetModule<SkillManager>().GetSkillByBlueprint("3102"));
+        Assert.Equal("20202", GameUtils.GetModule<SkillManager>().GetSkillByBlueprint("60202"));
         var devils = GameUtils.GetModule<DevilManager>();
         Assert.Equal(0.2f, devils.GetData("2").affectData.value);
         Assert.Null(devils.GetData("4"));
@@ -40,12 +40,12 @@ public class DataTests : World
         for (int i = 0; i < 3; i++) new GameObject("row").AddComponent<Text>().transform.SetParent(props);
         Set(view, "m_nameTxt", texts[0]); Set(view, "m_typeTxt", texts[1]); Set(view, "m_effectTxt", texts[2]);
         Set(view, "m_descTxt", texts[3]); Set(view, "m_icon", new GameObject("icon").AddComponent<Image>()); Set(view, "m_propGroup", props);
-        view.Init(new EquipData("5002"));
-        Assert.Equal("Iron Dagger", texts[0].text);
-        Assert.Contains("Venom Edge", texts[2].text);
+        view.Init(new EquipData("51106"));
+        Assert.Equal("恶魔剑", texts[0].text);
+        Assert.Contains("毒刃", texts[2].text);
         Assert.Contains("8", props.GetChild(0).GetComponent<Text>().text);
-        view.Init(new EquipData("5011"));
-        Assert.Equal("No special effect", texts[2].text);
+        view.Init(new EquipData("52001"));
+        Assert.Equal("无特殊效果", texts[2].text);
     }
 
     static void Set(object target, string field, object value)
@@ -57,13 +57,13 @@ public class DataTests : World
     public void TheDataClassesParseTheirRows()
     {
         // item: the label of a collected item reads its row.
-        Assert.Equal("Crystal", new ItemManager().GetItemInfoById(10002).name);
+        Assert.Equal("水晶", new ItemManager().GetItemInfoById(10002).name);
         // skill: the activation material "id|sub|total".
-        var ice = new SkillData("3002");
+        var ice = new SkillData("20202");
         Assert.Equal(10002, ice.Material.Id);
         Assert.Equal(3, ice.Material.TotalNum);
         // magics: the props and the debuff changers "ids/type/value".
-        var warding = new MagicData("8002");
+        var warding = new MagicData("81007");
         Assert.Equal(20f, warding.Props[PropType.hp]);
         Assert.Equal(new[] { "2", "4", "6" }, warding.buffChangers[0].buffIds);
         Assert.Equal(2, warding.buffChangers[0].value);

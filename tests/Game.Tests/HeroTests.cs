@@ -162,8 +162,8 @@ public class HeroTests : World
         Assert.Equal(10f, hero.GetProp(PropType.weight));
         Assert.Equal(3100f, hero.GetProp(PropType.mspd));
         Assert.Equal(120, hero.CurHp);
-        // The Chain Mail (+50 hp, +8 def) replaces the Cloth Armor; props refresh at full HP.
-        GameUtils.GetModule<EquipManager>().ChangeSingleEquip(new EquipData("5012"), false);
+        // The potential armor (+50 hp, +8 def) replaces the Cloth Armor; props refresh at full HP.
+        GameUtils.GetModule<EquipManager>().ChangeSingleEquip(new EquipData("52007"), false);
         Assert.Equal(150f, hero.GetProp(PropType.hp));
         Assert.Equal(10f, hero.GetProp(PropType.def));
         Assert.Equal(150, hero.CurHp);
@@ -260,9 +260,9 @@ public class HeroTests : World
         const string relive = "GameManager/BattleUI/ReliveLayer/View/";
         // The first death tells its story, page by page.
         var page = GameObject.Find(relive + "Dialogue/Content").GetComponent<UnityEngine.UI.Text>();
-        Assert.Equal("So you have fallen. Death is not the end here.", page.text);
+        Assert.Equal("你倒下了。在这里，死亡并不是终点。", page.text);
         Click(relive + "Dialogue/Next");
-        Assert.Equal("Each time you rise, the forest changes.", page.text);
+        Assert.Equal("每次你重新站起，森林都会改变。", page.text);
         var diamonds = GameUtils.GetModule<ItemManager>().GetItemEntity(2);
         Assert.Equal(10, diamonds.Count);
         Click(relive + "Confirm"); // 5 diamonds

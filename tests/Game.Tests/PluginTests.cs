@@ -92,7 +92,7 @@ public class PluginTests : World
         Assert.NotNull(vars);
         Assert.Equal(2, vars.INIT_HP_POTION_COUNT);
         Assert.Equal(new Vector3(1.5f, -1f, 0f), vars.COIN_DROP_SCOPE);
-        Assert.Equal(5001, vars.INITIAL_EQUIPS[0].Equips[0].EquipId);
+        Assert.Equal(51101, vars.INITIAL_EQUIPS[0].Equips[0].EquipId);
         Assert.Equal(new[] { 0, 10, 20 }, vars.DEFAULT_ASSETS);
         Assert.Equal(-1, Screen.sleepTimeout);
     }

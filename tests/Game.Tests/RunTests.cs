@@ -206,14 +206,14 @@ public class RunTests : Rooms
             Assert.Contains(first[first.Count - 2].Id, new[] { "1091", "1092" });
             Assert.Equal(RoomType.Final, first[first.Count - 2].SelfType);
             Assert.Equal(RoomType.Rest, first.Last().SelfType);
-            Assert.Equal("Campfire", first.Last().Name);
+            Assert.Equal("营火", first.Last().Name);
             // Level 2: two rooms, the puzzle room always on one, the fixed final room, no rest room.
             var second = chapter[1];
             Assert.Equal(3, second.Count);
             Assert.Contains(second, r => r.Id == "1005");
             Assert.Contains(second, r => r.BonusRoomId == "1301");
             Assert.Equal("1099", second.Last().Id);
-            Assert.Equal("Excavator Pit", second.Last().Name);
+            Assert.Equal("挖掘机深坑", second.Last().Name);
         }
     }
 

@@ -109,30 +109,30 @@ public class ScreenTests : World
         story.Init(new NpcSpawn { npcId = 1, name = "Elder", defaultTalkId = 1, defaultTalk = "Help!" });
 
         story.StartNewTalk();
-        Assert.Equal("Welcome to the camp, traveller.", Find<Text>("StoryUI/content").text);
+        Assert.Equal("欢迎来到营地，旅行者。", Find<Text>("StoryUI/content").text);
         Assert.Equal("Elder", Find<Text>("StoryUI/name/Text").text);
         Assert.True(At("StoryUI/portrait").activeSelf);
         Engine.RunFrames(50);
-        Assert.Equal("Who are you?", Find<Text>("StoryUI/content").text);
+        Assert.Equal("你是谁？", Find<Text>("StoryUI/content").text);
         Assert.Equal(GlobalConfig.PlayerName, Find<Text>("StoryUI/name/Text").text);
         Assert.True(At("StoryUI/player").activeSelf);
         Engine.RunFrames(50);
 
-        // The option line asks; "Pay" takes 10 coins and goes on to line 4.
-        Assert.Equal("Pay", Find<Text>("ConfirmBox/Box/Confirm/Text").text);
+        // The option line asks; "付钱" (pay) takes 10 coins and goes on to line 4.
+        Assert.Equal("付钱", Find<Text>("ConfirmBox/Box/Confirm/Text").text);
         Click("GameManager/ConfirmBox/Box/Confirm");
         Assert.Equal(coins - 10, Coins());
-        Assert.Equal("The excavator fears fire. Good luck!", Find<Text>("StoryUI/content").text);
+        Assert.Equal("挖掘机怕火。祝你好运！", Find<Text>("StoryUI/content").text);
         Engine.RunFrames(50);
         Assert.False(At("StoryUI").activeSelf);
 
-        // Line 4 leads back to the start (next 1): talking again, "No thanks" keeps the coins and goes to line 5.
+        // Line 4 leads back to the start (next 1): talking again, "不用了" (no thanks) keeps the coins and goes to line 5.
         story.StartNewTalk();
-        Assert.Equal("Welcome to the camp, traveller.", Find<Text>("StoryUI/content").text);
+        Assert.Equal("欢迎来到营地，旅行者。", Find<Text>("StoryUI/content").text);
         Engine.RunFrames(100);
         Click("GameManager/ConfirmBox/Box/Cancel");
         Assert.Equal(coins - 10, Coins());
-        Assert.Equal("Come back when you are ready.", Find<Text>("StoryUI/content").text);
+        Assert.Equal("准备好了再来吧。", Find<Text>("StoryUI/content").text);
     }
 
     [Fact]
@@ -156,5 +156,47 @@ public class ScreenTests : World
         Engine.RunFrames(1);
         Assert.False(At("DebugUI").activeSelf);
         Assert.True(At("PauseUI").activeSelf);
+    }
+}
+
+// The GM panel in a room of the run, where a drop has a scene to land in.
+public class GMPanelInARoomTests : Rooms
+{
+    [Fact]
+    public void GMAddAndDropCommandsGiveTheItemsTheirLabelsName()
+    {
+        EnterChapter();
+        Singleton<UIManager>.Instance.LoadUI(GlobalConfig.DebugUI, "ui"); // as the debug button does
+        Engine.RunFrames(1);
+        Click("GameManager/DebugUI/BtnList/SendGMButton");
+        var items = GameUtils.GetModule<ItemManager>();
+        items.SetItemCount(GlobalConfig.HpPotionId, 0);
+        var panel = GameManager.Instance.transform.Find("DebugUI/GMPanel");
+        System.Func<int, Button[]> commands = type =>
+        {
+            panel.Find("typeGrid").GetChild(type - 1).GetComponent<Button>().onClick.Invoke();
+            return panel.Find("Grid").GetComponentsInChildren<Button>();
+        };
+
+        // 增加道具 adds 100 of item 10004, 增加血瓶 fills the HP potions up to their stack of 2.
+        foreach (var command in commands(2))
+            command.onClick.Invoke();
+        Assert.Equal(100, items.GetItemCount(10004));
+        Assert.Equal(2, items.GetItemCount(GlobalConfig.HpPotionId));
+
+        // Each drop command throws one item beside the hero, the one its label names; 冰冻陷阱's
+        // command repeats 20103, the id of 狂暴之炎.
+        var dropped = new List<int>();
+        vp_GlobalEvent<GameObject, int>.Register("DoDrop", (go, id) => dropped.Add(id));
+        var drops = commands(5);
+        foreach (var command in drops)
+        {
+            dropped.Clear();
+            command.onClick.Invoke();
+            string label = command.transform.Find("Instructions").GetComponent<Text>().text;
+            Assert.Equal(label == "冰冻陷阱" ? "狂暴之炎" : label, CSV.item.getline(Assert.Single(dropped).ToString()).name);
+        }
+        Engine.RunFrames(40);
+        Assert.Equal(drops.Length, GameUtils.Scene.GetComponentsInChildren<ItemBase>().Length);
     }
 }

@@ -41,27 +41,27 @@ public class ShopSmithyTests : World
         Assert.True(GameObject.Find("GameManager/SmithyUI/forgePanel/noticeTxt").activeSelf);
         Click("GameManager/SmithyUI/closeBtn");
 
-        PickUp(ItemType.EquipBluePrint, 5102, new BlueprintTrigger());
-        var dagger = GameUtils.GetModule<EquipManager>().AllOwnedEquips;
+        PickUp(ItemType.EquipBluePrint, 41106, new BlueprintTrigger());
+        var sword = GameUtils.GetModule<EquipManager>().AllOwnedEquips;
         Items.AddItemCount(10002, 2);
 
-        // The Iron Dagger costs 3 crystals, paid one a click: the third click finds none left.
+        // The devil sword costs 3 crystals, paid one a click: the third click finds none left.
         UI.LoadUI<SmithyUI>("SmithyUI", null);
-        Assert.False(dagger["5002"].Unlocked);
+        Assert.False(sword["51106"].Unlocked);
         for (int i = 0; i < 3; i++)
             Click("GameManager/SmithyUI/equipPanel/submitBtn");
-        Assert.Equal(2, dagger["5002"].Progress);
+        Assert.Equal(2, sword["51106"].Progress);
         Assert.Equal(0, Items.GetItemCount(10002));
-        Assert.False(dagger["5002"].Unlocked);
+        Assert.False(sword["51106"].Unlocked);
 
         // The paid share is kept over closing; the last crystal unlocks it.
         Click("GameManager/SmithyUI/closeBtn");
         Items.AddItemCount(10002, 1);
         UI.LoadUI<SmithyUI>("SmithyUI", null);
         Click("GameManager/SmithyUI/equipPanel/submitBtn");
-        Assert.True(dagger["5002"].Unlocked);
+        Assert.True(sword["51106"].Unlocked);
         Assert.Equal(0, Items.GetItemCount(10002));
-        Assert.True(Singleton<SaveManager>.Instance.IsItemUnlocked("5002"));
+        Assert.True(Singleton<SaveManager>.Instance.IsItemUnlocked("51106"));
     }
 
     [Fact]
@@ -87,13 +87,13 @@ public class ShopSmithyTests : World
     public void TheAltarSubmitsPickedUpSkillBlueprints()
     {
         StartGame();
-        PickUp(ItemType.SkillBluePrint, 3102, new BlueprintTrigger());
+        PickUp(ItemType.SkillBluePrint, 60202, new BlueprintTrigger());
         var skills = GameUtils.GetModule<SkillManager>();
-        Assert.True(skills.NeedBlueprint("3102"));
+        Assert.True(skills.NeedBlueprint("60202"));
 
         UI.LoadUI(GlobalConfig.SkillUI, "ui");
-        Assert.False(skills.NeedBlueprint("3102"));
-        Assert.Contains(skills.GetAllActivedSkills(), s => s.Id == "3002");
+        Assert.False(skills.NeedBlueprint("60202"));
+        Assert.Contains(skills.GetAllActivedSkills(), s => s.Id == "20202");
         Assert.False(Singleton<SaveManager>.Instance.HasNewBluePrint(ItemType.SkillBluePrint));
     }
 
@@ -101,11 +101,11 @@ public class ShopSmithyTests : World
     public void PickingUpFromThePopups()
     {
         StartGame();
-        PickUp(ItemType.Magic, 8001, new MagicTrigger());
-        Assert.NotNull(GameUtils.GetModule<MagicManager>().GetData("8001"));
+        PickUp(ItemType.Magic, 81004, new MagicTrigger());
+        Assert.NotNull(GameUtils.GetModule<MagicManager>().GetData("81004"));
 
-        PickUp(ItemType.Equipment, 5002, new EquipTrigger());
-        Assert.Equal("5002", GameUtils.GetModule<EquipManager>().PlayerEquips[EquipType.Weapon].Id);
+        PickUp(ItemType.Equipment, 51106, new EquipTrigger());
+        Assert.Equal("51106", GameUtils.GetModule<EquipManager>().PlayerEquips[EquipType.Weapon].Id);
         // The old weapon drops beside the hero.
         Assert.NotNull(Object.FindObjectOfType<ItemBase>());
         Assert.False(Singleton<ItemUiPopmgr>.Instance.IsshowUi);
@@ -113,12 +113,12 @@ public class ShopSmithyTests : World
         // A skill goes into the first empty element slot; with both taken, the popup shows them and
         // the one clicked is replaced.
         var skills = GameUtils.GetModule<SkillManager>();
-        PickUp(ItemType.Skill, 3003, new SkillTrigger());
-        PickUp(ItemType.Skill, 3001, new SkillTrigger());
-        Assert.Equal(new[] { 3003, 3001 }, skills.ElementSkills);
-        PickUp(ItemType.Skill, 3002, new SkillTrigger());
+        PickUp(ItemType.Skill, 20301, new SkillTrigger());
+        PickUp(ItemType.Skill, 20102, new SkillTrigger());
+        Assert.Equal(new[] { 20301, 20102 }, skills.ElementSkills);
+        PickUp(ItemType.Skill, 20202, new SkillTrigger());
         Click("GameManager/SkillView/BodySkillView/Skills/Skill0");
-        Assert.Equal(new[] { 3002, 3001 }, skills.ElementSkills);
+        Assert.Equal(new[] { 20202, 20102 }, skills.ElementSkills);
     }
 
     [Fact]

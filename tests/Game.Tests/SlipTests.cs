@@ -43,8 +43,8 @@ public class SlipTests : World
     [Fact]
     public void EndedBuffsGiveBackTheirStatsAndSigns()
     {
-        // The Potion of Warding (magic 8002) adds 2 to the stat changes of poison buffs 2, 4 and 6.
-        DataManager.SetKey("magics", JsonArrayHelper.arrayToJson(new[] { "8002" }));
+        // The guard potion (magic 81007) adds 2 to the stat changes of poison buffs 2, 4 and 6.
+        DataManager.SetKey("magics", JsonArrayHelper.arrayToJson(new[] { "81007" }));
         StartGame();
         var role = MakeRole("Monster", CampType.MONSTER);
         role.battleObj.AddBuff(2); // Poison: interval, 3 s, sign Poison

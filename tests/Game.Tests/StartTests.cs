@@ -39,8 +39,8 @@ public class StartTests : World
         StartGame();
 
         // Equipment whose blueprint is "0" is owned; the one behind a blueprint is not.
-        Assert.True(Granted("5001") && Granted("5003") && Granted("5011") && Granted("5021"));
-        Assert.False(Granted("5002"));
+        Assert.True(Granted("51101") && Granted("51501") && Granted("52001") && Granted("53001"));
+        Assert.False(Granted("51106"));
         for (int i = 0; i < CustomVars.Instance.DEFAULT_ASSETS.Length; i++)
             Assert.Equal(CustomVars.Instance.DEFAULT_ASSETS[i], Count(i + 1));
 

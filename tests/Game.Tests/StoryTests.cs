@@ -127,7 +127,7 @@ Altar position=0,-3,0
     {
         EnterChapter();
         // The Copper Ring's Battle Hunger: every second kill gives Might (buff 3, atk +5).
-        GameUtils.GetModule<EquipManager>().ChangeSingleEquip(new EquipData("5021"), false);
+        GameUtils.GetModule<EquipManager>().ChangeSingleEquip(new EquipData("53001"), false);
         var hero = GameUtils.HeroObj;
         float atk = hero.GetProp(PropType.atk);
         KillASlime();
@@ -167,7 +167,7 @@ Altar position=0,-3,0
         var buy = Guide(new MonitorSellerBuy { YesEvent = FsmEvent.GetFsmEvent("yes"), NoEvent = FsmEvent.GetFsmEvent("no") }, "yes", "no");
         buy.AddTransition("no", "retry", "wait");
         var potion = new FsmGameObject();
-        var drop = Guide(new MonitorDoDropItemAction { ItemId = new FsmInt[] { 3001, 4 }, ItemObj = potion, finishedEvent = FsmEvent.GetFsmEvent("dropped") }, "dropped");
+        var drop = Guide(new MonitorDoDropItemAction { ItemId = new FsmInt[] { 20102, 4 }, ItemObj = potion, finishedEvent = FsmEvent.GetFsmEvent("dropped") }, "dropped");
         // Seller 1's first stand sells HP potions (item 4).
         Object.Instantiate(PrefabReader.Read(SellerPrefab("0,-3,0", "A position=5,0,0"), "Seller"));
         Engine.RunFrames(2);
