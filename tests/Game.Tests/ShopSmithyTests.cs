@@ -84,6 +84,20 @@ public class ShopSmithyTests : World
     }
 
     [Fact]
+    public void EveryTalentTabShowsAllItsTalentsAfterASwitch()
+    {
+        StartGame();
+        UI.LoadUI<TalentUI>(GlobalConfig.TalentUI, null);
+        var talents = GameUtils.GetModule<TalentManager>().Talents;
+        var tabs = new[] { (TalentType.Assist, "assistBtn"), (TalentType.Survival, "survivalBtn"), (TalentType.Combat, "combatBtn"), (TalentType.Assist, "assistBtn") };
+        foreach (var (type, tab) in tabs)
+        {
+            Click("GameManager/TalentUI/btnPanel/" + tab);
+            Assert.All(talents[type].Values, t => Assert.NotNull(GameObject.Find("GameManager/TalentUI/talentPanel/talentItem" + t.Data.uiSlot)));
+        }
+    }
+
+    [Fact]
     public void TheAltarSubmitsPickedUpSkillBlueprints()
     {
         StartGame();
