@@ -211,8 +211,7 @@ public class GMPanelInARoomTests : Rooms
         Assert.Equal(100, items.GetItemCount(10004));
         Assert.Equal(2, items.GetItemCount(GlobalConfig.HpPotionId));
 
-        // Each drop command throws one item beside the hero, the one its label names; 冰冻陷阱's
-        // command repeats 20103, the id of 狂暴之炎.
+        // Each drop command throws one item beside the hero, the one its label names.
         var dropped = new List<int>();
         vp_GlobalEvent<GameObject, int>.Register("DoDrop", (go, id) => dropped.Add(id));
         var drops = commands(5);
@@ -221,7 +220,7 @@ public class GMPanelInARoomTests : Rooms
             dropped.Clear();
             command.onClick.Invoke();
             string label = command.transform.Find("Instructions").GetComponent<Text>().text;
-            Assert.Equal(label == "冰冻陷阱" ? "狂暴之炎" : label, CSV.item.getline(Assert.Single(dropped).ToString()).name);
+            Assert.Equal(label, CSV.item.getline(Assert.Single(dropped).ToString()).name);
         }
         Engine.RunFrames(40);
         Assert.Equal(drops.Length, GameUtils.Scene.GetComponentsInChildren<ItemBase>().Length);
