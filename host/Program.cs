@@ -76,11 +76,11 @@ static class Program
         return t == null ? null : t.gameObject;
     }
 
-    // The control at the path that takes the input, or null after saying so, as a click does.
+    // The shown control at the path that takes the input, or null after saying so.
     static T Control<T>(string path, string what) where T : class
     {
         var go = Resolve(path);
-        var control = go == null ? null : go.GetComponent<T>();
+        var control = go == null || !go.activeInHierarchy ? null : go.GetComponent<T>();
         if (control == null) Console.WriteLine("no " + what + " at " + path);
         return control;
     }
