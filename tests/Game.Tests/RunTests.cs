@@ -15,6 +15,9 @@ public class RunTests : Rooms
         Start();
         var levels = GameUtils.GetModule<LevelManager>();
         Assert.Equal(RoomType.Camp, levels.GetCurRoomInfo().SelfType);
+        // The first room holds two waves: a slime, then a goblin.
+        GameManager.Instance.GetMapDic()[CSV.map.getline(levels.GetAllChapterData()[0][0][0].Id).prefab] = new MapConfig.MapInfo {
+            allEnemies = new List<EnemyWave> { Wave(1001, 0), Wave(1002, 1) } };
         // The chapter door in the camp starts the run in the first room.
         Walk(GameObject.Find("Camp/ChapterDoor").transform.position, 10);
         Assert.Equal(RoomType.Normal, levels.GetCurRoomInfo().SelfType);
@@ -29,9 +32,20 @@ public class RunTests : Rooms
             Assert.Equal(room.RandomOutDoors.Contains(pos), Part(pos, "Anim").activeSelf);
         Assert.All(room.RandomOutDoors, pos => Assert.True(Part(pos, "Obstacle").activeSelf));
 
-        // The room's FSM calls OnOpenDoor when its last monster dies: the out doors open, the room is saved cleared.
-        GameUtils.Scene.OnOpenDoor(Vector3.zero);
-        Engine.RunFrames(2);
+        // Left mid-fight (the pause panel's restart), the room is not cleared by its monsters going with it.
+        levels.RestartCurRoom();
+        Engine.RunFrames(200);
+        Assert.False(levels.IsCurRoomSuccess());
+        // The fight started with the door: the first wave is up, the second waits for it to fall.
+        var slime = EnemyBornMgr.CurrentEnemies[0].enemies[0].obj;
+        var goblin = EnemyBornMgr.CurrentEnemies[1].enemies[0].obj;
+        Assert.True(slime.activeSelf);
+        Assert.False(goblin.activeSelf);
+        Kill(slime);
+        Assert.True(goblin.activeSelf);
+        Assert.All(room.RandomOutDoors, pos => Assert.True(Part(pos, "Obstacle").activeSelf));
+        // The last monster falls: the out doors open, the room is saved cleared.
+        Kill(goblin);
         Assert.All(room.RandomOutDoors, pos => Assert.False(Part(pos, "Obstacle").activeSelf));
         Assert.True(levels.IsCurRoomSuccess());
         // Room after room to the chapter's end: each cleared and left by an out door. The first door
@@ -69,6 +83,19 @@ public class RunTests : Rooms
         // The hero takes it: the game holds for the way-back-to-camp question.
         Walk(end.transform.position);
         Assert.Equal(0f, Time.timeScale);
+    }
+
+    static EnemyWave Wave(int monster, int wave)
+    {
+        return new EnemyWave { enemies = new List<EnemySpawn> { new EnemySpawn { id = monster, pos = new Vector3(4, wave, 0), scale = Vector3.one, wave = wave } } };
+    }
+
+    // A killing blow; the monster's graph then gives it back to the pool (or destroys it).
+    static void Kill(GameObject monster)
+    {
+        monster.GetComponent<Monster>().battleObj.CurHp = 0;
+        ObjLoadManager.DestroyObj(monster);
+        Engine.RunFrames(2);
     }
 
     static GameObject Part(DoorPos door, string part)
