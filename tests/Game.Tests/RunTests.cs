@@ -63,7 +63,7 @@ public class RunTests : Rooms
                 continue;
             }
             if (!room.Succeess)
-                GameUtils.Scene.OnOpenDoor(Vector3.zero);
+                KillWaves();
             var exit = room.RandomOutDoors.Last(d => !room.HasBonus || room.BonusPos == DoorPos.None || d != room.BonusPos);
             Walk(Part(exit, "EnterPos").transform.position, 10);
             Walk(Vector3.zero, 200);
@@ -75,11 +75,11 @@ public class RunTests : Rooms
         for (var pos = DoorPos.RightUp; pos <= DoorPos.RightDown; pos++)
             Assert.False(Part(pos, "Anim").activeSelf);
         // Cleared, the room puts the end door where the last monster fell, and saves the spot.
-        GameUtils.Scene.OnOpenDoor(new Vector3(3, 1, 0));
+        var last = KillWaves();
         Engine.RunFrames(3);
         var end = GameUtils.Scene.GetComponentInChildren<FinalDoor>();
-        Assert.Equal(new Vector3(3, 1, 0), end.transform.position);
-        Assert.Equal(new Vector3(3, 1, 0), Singleton<SaveManager>.Instance.GetFinalRoomPos());
+        Assert.Equal(last, end.transform.position);
+        Assert.Equal(last, Singleton<SaveManager>.Instance.GetFinalRoomPos());
         // The hero takes it: the game holds for the way-back-to-camp question.
         Walk(end.transform.position);
         Assert.Equal(0f, Time.timeScale);
@@ -96,6 +96,19 @@ public class RunTests : Rooms
         monster.GetComponent<Monster>().battleObj.CurHp = 0;
         ObjLoadManager.DestroyObj(monster);
         Engine.RunFrames(2);
+    }
+
+    // Each wave's monsters killed in turn; where the last one fell.
+    static Vector3 KillWaves()
+    {
+        var at = Vector3.zero;
+        while (EnemyBornMgr.CurEnemyWave < EnemyBornMgr.CurrentEnemies.Count)
+            foreach (var spawn in EnemyBornMgr.CurrentEnemies[EnemyBornMgr.CurEnemyWave].enemies)
+            {
+                at = spawn.obj.transform.position;
+                Kill(spawn.obj);
+            }
+        return at;
     }
 
     static GameObject Part(DoorPos door, string part)
@@ -124,7 +137,7 @@ public class RunTests : Rooms
         var layout = levels.GetCurChapterData().SelectMany(l => l).Select(r => r.Id + r.BonusRoomId).ToList();
         var room = levels.GetCurRoomInfo().Id;
         GameUtils.GetModule<ItemManager>().AddGeneralItem(CSV.item.getline("10002"));
-        GameUtils.Scene.OnOpenDoor(Vector3.zero);
+        KillWaves();
 
         Restart();
         Start();
