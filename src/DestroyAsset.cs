@@ -1,13 +1,14 @@
 using System;
-using System.Collections;
+using UniRx;
 using UnityEngine;
 
 /// <summary>
-/// 延时销毁: destroys its object after a delay, unless stopped first.
+/// 延时销毁: destroys its object after a delay, unless stopped first. The timer runs while the
+/// object is inactive too (a finished label is hidden before its destroy is set).
 /// </summary>
 public class DestroyAsset : MonoBehaviour
 {
-    private Coroutine pending;
+    private IDisposable pending;
 
     public void Destroy(float delay)
     {
@@ -21,24 +22,21 @@ public class DestroyAsset : MonoBehaviour
     public void Destroy(float delay, Action onDone)
     {
         StopDestroy();
-        pending = StartCoroutine(DestroyLater(delay, onDone));
+        pending = Observable.Timer(TimeSpan.FromSeconds(delay)).Subscribe(_ =>
+        {
+            pending = null;
+            UnityEngine.Object.Destroy(gameObject);
+            if (onDone != null)
+                onDone();
+        }).AddTo(this);
     }
 
     public void StopDestroy()
     {
         if (pending != null)
         {
-            StopCoroutine(pending);
+            pending.Dispose();
             pending = null;
         }
-    }
-
-    private IEnumerator DestroyLater(float delay, Action onDone)
-    {
-        yield return new WaitForSeconds(delay);
-        pending = null;
-        UnityEngine.Object.Destroy(gameObject);
-        if (onDone != null)
-            onDone();
     }
 }
