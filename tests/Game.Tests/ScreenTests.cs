@@ -139,6 +139,15 @@ public class ScreenTests : World
         Assert.Equal("准备好了再来吧。", Find<Text>("StoryUI/content").text);
     }
 
+    // The GM panel's open-screen command of that label: the type button shows it, a click sends it.
+    static void OpenByGM(string label)
+    {
+        At("DebugUI/GMPanel/typeGrid").transform.GetChild(5).GetComponent<Button>().onClick.Invoke();
+        At("DebugUI/GMPanel/Grid").GetComponentsInChildren<Button>()
+            .Single(b => b.transform.Find("Instructions").GetComponent<Text>().text == label).onClick.Invoke();
+        Engine.RunFrames(1);
+    }
+
     [Fact]
     public void GMPanelAddsGold()
     {
@@ -152,12 +161,7 @@ public class ScreenTests : World
 
         // The open-screen commands: the type button shows them, one click opens the screen.
         Click("GameManager/DebugUI/BtnList/SendGMButton");
-        var types = At("DebugUI/GMPanel/typeGrid").transform;
-        types.GetChild(5).GetComponent<Button>().onClick.Invoke();
-        var command = At("DebugUI/GMPanel/Grid").GetComponentsInChildren<Button>()
-            .Single(b => b.transform.Find("Instructions").GetComponent<Text>().text == "暂停界面");
-        command.onClick.Invoke();
-        Engine.RunFrames(1);
+        OpenByGM("暂停界面");
         Assert.False(At("DebugUI").activeSelf);
         Assert.True(At("PauseUI").activeSelf);
     }
@@ -169,9 +173,7 @@ public class ScreenTests : World
         Click("GameManager/BattleUI/BattleView/DebugBtn");
         Click("GameManager/DebugUI/BtnList/addDevilLimitButton");
         Click("GameManager/DebugUI/BtnList/SendGMButton");
-        At("DebugUI/GMPanel/typeGrid").transform.GetChild(5).GetComponent<Button>().onClick.Invoke();
-        At("DebugUI/GMPanel/Grid").GetComponentsInChildren<Button>()
-            .Single(b => b.transform.Find("Instructions").GetComponent<Text>().text == "恶魔之魂").onClick.Invoke();
+        OpenByGM("恶魔之魂");
 
         // With a limit of one, the first unlocked cell is learned and the second refused.
         var devils = GameUtils.GetModule<DevilManager>();
