@@ -243,13 +243,13 @@ public class CameraFollow : MonoBehaviour
     //摄像机调整
     public void AdjustCamera()
     {
-        AdjustPos(m_target.localPosition);
+        m_Trans.localPosition = AdjustPos(m_target.localPosition);
     }
     //立马聚焦目标，无动画
     public void AdjustCamera(GameObject target)
     {
         m_target = target.transform;
-        AdjustPos(m_target.localPosition);
+        m_Trans.localPosition = AdjustPos(m_target.localPosition);
     }
 
     Vector3 AdjustPos(Vector3 pos)

@@ -70,7 +70,7 @@ public class GameObjectABLoadSync : FsmStateAction
                     {
                         if (loadPointObj.Length > i)
                         {
-                            if (loadPointObj[i] != null)
+                            if (loadPointObj[i].Value != null)
                             {
                                 obj.transform.position = loadPointObj[i].Value.transform.position;
                             }
@@ -85,7 +85,7 @@ public class GameObjectABLoadSync : FsmStateAction
                 {
                     if (loadPointObj.Length > i)
                     {
-                        if (loadPointObj[i] != null)
+                        if (loadPointObj[i].Value != null)
                         {
                             obj.transform.position = loadPointObj[i].Value.transform.position;
                         }

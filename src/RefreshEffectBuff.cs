@@ -53,7 +53,7 @@ public class RefreshEffectBuff : FsmStateAction
     {
         base.OnExit();
 
-        if (null != disposable) disposable.Dispose();
+        if (null != disposable) disposable.Clear();
     }
 
 

@@ -408,15 +408,14 @@ public class Role : MonoBehaviour {
 		{
 			return;
 		}
-		GameUtils.ContinueFsmAction(m_mainfsm, m_mainStartName);
-		// FSM references are looked up again if they were lost, but only after the resume call has
-		// already used m_mainfsm.
+		// FSM references are looked up again if they were lost, before the resume call uses m_mainfsm.
 		if (m_mainfsm == null && gameObject)
 		{
 			m_mainfsm = PlayMakerFSM.FindFsmOnGameObject(gameObject, "main");
 			m_beatenfsm = PlayMakerFSM.FindFsmOnGameObject(gameObject, "beaten");
 			m_beatenAcionfsm = PlayMakerFSM.FindFsmOnGameObject(gameObject, "beatenAction");
 		}
+		GameUtils.ContinueFsmAction(m_mainfsm, m_mainStartName);
 		if (m_beatenAcionfsm)
 		{
 			m_beatenAcionfsm.SetState("BeatenEnd");

@@ -53,8 +53,7 @@ public class SkillDetailsView : MonoBehaviour
                 No.gameObject.SetActive(false);
                 m_nameTxt.text = m_data.Data.name;
                 m_descTxt.text = m_data.Data.desc;
-                // The cd text is given the description as well.
-                m_cdTxt.text = m_data.Data.desc;
+                m_cdTxt.text = "冷却时间: " + m_data.Data.cd + "S";
                 m_icon.sprite = IconManager.GetSpriteByAtlas(GlobalConfig.Atlas_Icon_Skill, m_data.Id);
                 m_icon.SetNativeSize();
             }

@@ -81,7 +81,7 @@ public class SmithyNewPanel : MonoBehaviour
 
                 Singleton<SaveManager>.Instance.SaveNewLockedEquip(equip.type, id);
 
-                m_selfGrid.GetChild(i + 1).Find("Text").GetComponent<Text>().text = string.Format("【{0}{1}图纸", GameUtils.GetModule<EquipManager>().GetEquipTypeTxt((EquipType)equip.type), equip.name.uiToColor("#ffc600"));
+                m_selfGrid.GetChild(i + 1).Find("Text").GetComponent<Text>().text = string.Format("【{0}】{1}图纸", GameUtils.GetModule<EquipManager>().GetEquipTypeTxt((EquipType)equip.type), equip.name.uiToColor("#ffc600"));
                 m_selfGrid.GetChild(i + 1).gameObject.SetActive(true);
             }
         }

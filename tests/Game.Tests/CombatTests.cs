@@ -394,6 +394,35 @@ public class CombatTests : World
     }
 
     [Fact]
+    public void BuffEffectsShowEachTimeTheirStateIsEnteredAndAThawResumesTheMainFsm()
+    {
+        StartGame();
+        var foe = Fighter("Foe", 100);
+        // Its "main" FSM (engine content) shows the buffs' effects while it walks; a hit leaves that state.
+        var main = foe.gameObject.AddComponent<PlayMakerFSM>();
+        main.FsmName = "main";
+        main.Fsm.AddState("Walk", new RefreshEffectBuff { parent = new FsmGameObject { Value = foe.gameObject } });
+        main.Fsm.AddState("Hurt");
+        main.Fsm.AddGlobalTransition("hit", "Hurt");
+        main.Fsm.AddGlobalTransition("walk", "Walk");
+        Engine.RunFrames(35); // the action finds the buffs a second after its first entry
+        main.SendEvent("hit");
+        main.SendEvent("walk");
+        foe.battleObj.AddBuff(2);
+        Engine.RunFrames(2);
+        Assert.NotNull(foe.transform.Find("Poison"));
+
+        // Frozen, the fighter stops its main FSM; thawed, it runs it again, found again if the
+        // reference was lost.
+        foe.m_mainfsm = main;
+        foe.StopAllAction();
+        Assert.False(main.enabled);
+        foe.m_mainfsm = null;
+        foe.ContinueAllAction();
+        Assert.True(main.enabled);
+    }
+
+    [Fact]
     public void SpikesCaltropsAndMudActOnTheHeroStandingOnThem()
     {
         StartGame(frames: 70); // past the first damageLoopTime of the game, before which spikes never hit

@@ -263,6 +263,36 @@ public class PluginTests : World
     }
 
     [Fact]
+    public void SendVpEventSendsToItsTargetOrElseGlobally()
+    {
+        var heard = new List<string>();
+        vp_GlobalEvent<object>.Register("Gong", o => heard.Add("all " + o));
+        var bell = new GameObject("bell");
+        vp_TargetEvent<object>.Register(bell, "Gong", o => heard.Add("bell " + o));
+        FsmStateAction Send(GameObject to, int arg) => new SendVpEvent { eventName = "Gong",
+            gameObject = new FsmOwnerDefault { OwnerOption = OwnerDefaultOption.SpecifyGameObject, GameObject = new FsmGameObject { Value = to } },
+            functionCall = new FunctionCall { ParameterType = "int", IntParameter = arg } };
+        RunFsm(new GameObject("a"), new[] { Send(bell, 1) });
+        RunFsm(new GameObject("b"), new[] { Send(null, 2) });
+        Engine.RunFrames(1);
+        Assert.Equal(new[] { "bell 1", "all 2" }, heard);
+    }
+
+    [Fact]
+    public void SetCameraFollowFocusesTheCameraOnItsTargetAtOnce()
+    {
+        var follow = MainCamera();
+        follow.moveSpeed = 0.1f; // a smooth follow that closes a tenth of the gap a frame
+        follow.Init(new GameObject("hero").transform, follow.GetComponent<Camera>(), new Vector2(-100, -100), new Vector2(100, 100));
+        var boss = new GameObject("boss");
+        boss.transform.position = new Vector3(40, 0, 0);
+        RunFsm(new GameObject("room"), new FsmStateAction[] { new SetCameraFollow { cameraFollow = new FsmGameObject { Value = follow.gameObject },
+            target = new FsmGameObject { Value = boss } } });
+        Engine.RunFrames(1);
+        Assert.Equal(40f, follow.transform.position.x, 3);
+    }
+
+    [Fact]
     public void GuideRoleTagsComeFromAPoolThatReusesThem()
     {
         StartGame();

@@ -257,6 +257,85 @@ public class RunTests : Rooms
         }
     }
 
+    // The excavator boss as its prefab and graph would hold it: on the avatar's "release" event its
+    // "main" FSM makes the pair that its "skill" FSM lifts away before firing count rockets at the
+    // target, each told where to land through the rocket's own "main" FSM.
+    static GameObject Excavator(GameObject target, GameObject rocket, ExcavatorReleaseType type, int count)
+    {
+        var boss = new GameObject("Excavator");
+        boss.AddComponent<Spine.Unity.SkeletonAnimation>();
+        boss.AddComponent<Avatar>().Play("attack", false, false, 0);
+        var skill = boss.AddComponent<PlayMakerFSM>();
+        skill.FsmName = "skill";
+        var kind = new FsmEnum("type");
+        skill.Fsm.Variables.AddVariable(kind);
+        skill.Fsm.Variables.AddVariable(new FsmGameObject("r"));
+        skill.Fsm.Variables.AddVariable(new FsmGameObject("l"));
+        skill.Fsm.AddState("Idle");
+        skill.Fsm.AddState("Fire", new GoblinExcavatorRelease { target = new FsmGameObject { Value = target },
+            rocket = new FsmGameObject { Value = rocket }, type = kind, intervalTime = 0.1f, Maxnum = count });
+        skill.Fsm.AddGlobalTransition("UseSkill", "Fire");
+        boss.AddComponent<PlayMakerFSM>().Fsm.AddState("Attack", new GoblinExcavatorReleaseEvent { gameObject = new FsmOwnerDefault(),
+            rocket = new FsmGameObject { Value = rocket }, type = type });
+        return boss;
+    }
+
+    [Fact]
+    public void ExcavatorReleasesOnePairAndLandsItsRocketsOnALineOrRingRoundTheTarget()
+    {
+        Start();
+        var rocket = new GameObject("Rocket");
+        rocket.SetActive(false);
+        new GameObject("item").transform.SetParent(rocket.transform);
+        new GameObject("item").AddComponent<SpriteRenderer>().transform.SetParent(rocket.transform.GetChild(0));
+        var land = rocket.AddComponent<PlayMakerFSM>();
+        land.FsmName = "main";
+        land.Fsm.Variables.AddVariable(new FsmVector3("initPos"));
+        land.Fsm.Variables.AddVariable(new FsmObject("battleObj"));
+        land.Fsm.AddState("Idle");
+        var near = new GameObject("Near");
+        near.transform.position = new Vector3(10, 2, 0);
+        var line = Excavator(near, rocket, ExcavatorReleaseType.Line, 8);
+        var ring = Excavator(new GameObject("Far"), rocket, ExcavatorReleaseType.Sphere, 7);
+        Engine.RunFrames(1);
+
+        // Two "release" events in one attack make one pair.
+        foreach (var boss in new[] { line, ring })
+        {
+            boss.GetComponent<Spine.Unity.SkeletonAnimation>().AnimationState.FireEvent(0, "release");
+            boss.GetComponent<Spine.Unity.SkeletonAnimation>().AnimationState.FireEvent(0, "release");
+        }
+        Assert.Equal(2, line.transform.childCount);
+        Engine.RunFrames(90);
+
+        // The line is centred on the target; the ring's 7 rockets stand evenly round it.
+        var landed = GameUtils.Scene.GetComponentsInChildren<PlayMakerFSM>(true).Where(f => f.name.StartsWith("Rocket"))
+            .Select(f => f.Fsm.GetFsmVector3("initPos").Value).ToList();
+        Assert.Equal(15, landed.Count);
+        var lined = landed.Where(p => p.y == 2).ToList();
+        Assert.Equal((4.75f, 15.25f), (lined.First().x, lined.Last().x));
+        var round = landed.Except(lined).ToList();
+        for (int i = 0; i < round.Count; i++)
+            Assert.Equal(2 * 1.5f * Mathf.Sin(Mathf.PI / 7), Vector3.Distance(round[i], round[(i + 1) % round.Count]), 3);
+    }
+
+    [Fact]
+    public void LoadSyncPutsEachObjectAtItsLoadPointOrElseAtTheOwner()
+    {
+        Start();
+        File.WriteAllText(Path.Combine(Engine.StreamingAssetsPath, "sceneitem", "Rock.prefab"), "Rock\n");
+        var caster = new GameObject("Caster");
+        caster.transform.position = new Vector3(3, 1, 0);
+        var point = new GameObject("Point");
+        point.transform.position = new Vector3(-2, 0, 0);
+        caster.AddComponent<PlayMakerFSM>().Fsm.AddState("Cast", new GameObjectABLoadSync { assetBundleName = "sceneitem",
+            loadObjNames = new FsmString[] { "Rock", "Rock" }, pos = new FsmVector3[0], loadPointObj = new[] { new FsmGameObject { Value = point }, new FsmGameObject() },
+            spawnData = new FsmObject(), readProp = new PropType[0], direction = new FsmEnum() });
+        Engine.RunFrames(1);
+        var rocks = GameUtils.Scene.GetComponentsInChildren<Transform>().Where(t => t.name.StartsWith("Rock"));
+        Assert.Equal(new[] { new Vector3(-2, 0, 0), new Vector3(3, 1, 0) }, rocks.Select(t => t.position));
+    }
+
     // A monster's "main" FSM as its graph would hold it: a ready state that rolls the way to move,
     // a path state for each way, and PosMove walking the path.
     static GameObject AiMonster(GameObject hero, params float[] weights)

@@ -50,6 +50,7 @@ public class ScreenTests : World
     public void PauseStopsTimeAndGoOnResumes()
     {
         StartGame();
+        GameUtils.GetModule<SkillManager>().SetElementSkill(0, 20101);
         Click("GameManager/BattleUI/BattleView/PauseBtn");
         Assert.Equal(0f, Time.timeScale);
         Assert.True(At(Pause + "Views/SettingUI").activeSelf);
@@ -63,6 +64,10 @@ public class ScreenTests : World
         Assert.Equal(equips.Count, shown.Length);
         Assert.Equal(equips[0].Data.name, shown[0].transform.Find("name").GetComponent<Text>().text);
         Assert.NotEqual("", shown[0].transform.Find("props").GetChild(0).GetComponentInChildren<Text>().text);
+
+        // The skill tab shows an element skill's cooldown beside its description.
+        Find<Toggle>(Pause + "Btns/Skill").OnPointerClick(null);
+        Assert.Equal("冷却时间: 6S", Find<Text>(Pause + "Views/SkillDetailsView/elementSkill1/Yes/Type").text);
 
         // The tabs are a group: clicking the first tab again shows its view again.
         Find<Toggle>(Pause + "Btns/Setting").OnPointerClick(null);

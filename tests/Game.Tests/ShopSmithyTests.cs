@@ -45,8 +45,11 @@ public class ShopSmithyTests : World
         var sword = GameUtils.GetModule<EquipManager>().AllOwnedEquips;
         Items.AddItemCount(10002, 2);
 
-        // The devil sword costs 3 crystals, paid one a click: the third click finds none left.
+        // The new blueprint is shown once, its type in brackets; the devil sword costs 3 crystals,
+        // paid one a click: the third click finds none left.
         UI.LoadUI<SmithyUI>("SmithyUI", null);
+        var line = GameObject.Find("GameManager/SmithyUI/newEquipPanel/content/scroll/Viewport/Content").transform.GetChild(1);
+        Assert.Equal("【武器】<color=#ffc600>恶魔剑</color>图纸", line.Find("Text").GetComponent<UnityEngine.UI.Text>().text);
         Assert.False(sword["51106"].Unlocked);
         for (int i = 0; i < 3; i++)
             Click("GameManager/SmithyUI/equipPanel/submitBtn");

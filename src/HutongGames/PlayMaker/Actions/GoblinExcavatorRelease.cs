@@ -73,9 +73,7 @@ namespace HutongGames.PlayMaker.Actions
             Func<Vector3[]> StartLin = ()=>
             {
                 var v3s = new Vector3[Maxnum.Value];
-                // (Maxnum - 1) / 2 is integer division before the 1.5 scale, e.g. Maxnum 8 gives 3
-                // * 1.5 = 4.5, so 8 points span x - 4.5 to x + 6.0 rather than being centred.
-                float half = (Maxnum.Value - 1) / 2 * 1.5f;
+                float half = (Maxnum.Value - 1) / 2f * 1.5f;
                 var zip = new Vector3(target.Value.transform.position.x - half, target.Value.transform.position.y, 0);
                 for (int i = 0; i < v3s.Length; i++)
                 {
@@ -89,9 +87,8 @@ namespace HutongGames.PlayMaker.Actions
             Func<Vector3[]> StartSph = () =>
              {
                  var v3s = new Vector3[Maxnum.Value];
-                 // Integer step, e.g. Maxnum 8 gives 45 degrees, but Maxnum 7 gives 51 and leaves
-                 // a 54 degree gap at the end; Maxnum 0 divides by zero.
-                 int v = 360 / Maxnum.Value;
+                 // Even step of 360 / Maxnum degrees, so the ring closes with no gap.
+                 float v = 360f / Maxnum.Value;
                  float jd = 0;
                  var target_v3 =  target.Value.transform.position;
                  for (int i = 0; i < Maxnum.Value; i++)

@@ -33,7 +33,7 @@ namespace HutongGames.PlayMaker.Actions
                 UnityEngine.Debug.LogError("GoblinExcavatorReleaseEvent 参数错误");
                 return;
             }
-			// Reset on each entry; the guard below reads it but nothing shown sets it true.
+			// Reset on each entry; the first "release" event sets it, so one pair is spawned per entry.
 			isRelease = false;
             avatar.onEvent += OnEvent;
 
@@ -54,6 +54,7 @@ namespace HutongGames.PlayMaker.Actions
 				{
 					return;
 				}
+				isRelease = true;
                 var roll1 = GameObject.Instantiate(rocket.Value) as GameObject;
                 var roll2 = GameObject.Instantiate(rocket.Value) as GameObject;
 

@@ -32,13 +32,6 @@ namespace HutongGames.PlayMaker.Actions
         public override void OnEnter()
         {
             GameObject go = Fsm.GetOwnerDefaultTarget(gameObject);
-            // Returning on null means the global branch below is never reached from OnEnter.
-            if (go == null)
-            {
-                Finish();
-                return;
-            }
-
             DoSendMessage(go);
 
             Finish();
