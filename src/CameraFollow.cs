@@ -171,9 +171,9 @@ public class CameraFollow : MonoBehaviour
     public void StartFocus(Transform target, float enterSpeed, float cameraSize, float stayTime,
         float quitSpeed, System.Action cb)
     {
+        cachedTarget = m_target;
         if (target != null)
         {
-            cachedTarget = m_target;
             m_target = target;
         }
         m_FocusEnterSpeed = enterSpeed;

@@ -293,6 +293,22 @@ public class PluginTests : World
     }
 
     [Fact]
+    public void CameraFocusWithoutATargetFollowsTheHeroAgainAfterwards()
+    {
+        var follow = MainCamera();
+        var hero = new GameObject("hero");
+        follow.Init(hero.transform, follow.GetComponent<Camera>(), new Vector2(-100, -100), new Vector2(100, 100));
+        // A zoom where the camera is (no target of its own): in, a short hold, out.
+        bool done = false;
+        follow.StartFocus(null, 10, 4, 0.1f, 10, () => done = true);
+        Engine.RunFrames(60);
+        Assert.True(done);
+        hero.transform.position = new Vector3(30, 0, 0);
+        Engine.RunFrames(1);
+        Assert.Equal(30f, follow.transform.position.x, 3);
+    }
+
+    [Fact]
     public void GuideRoleTagsComeFromAPoolThatReusesThem()
     {
         StartGame();
