@@ -19,12 +19,14 @@ public class DOMaterialColor : MonoBehaviour
     private bool isRed;
 
     private int curFrame;
+    private int startFrame;
 
     //###START PROTECTED/PRIVATE
 
     private void Awake()
     {
         skeletonAnimation = go.GetComponent<SkeletonAnimation>();
+        startFrame = initFrame;
     }
 
     public void Flash()
@@ -43,6 +45,7 @@ public class DOMaterialColor : MonoBehaviour
     {
         isRed = true;
         curFrame = 0;
+        initFrame = startFrame;
     }
 
     private void Update()
@@ -62,8 +65,8 @@ public class DOMaterialColor : MonoBehaviour
             {
                 skeletonAnimation.Skeleton.SetColor(Color.white);
                 isRed = true;
-                // Example: with 30 and 5 the cycles last 30, 25, 20 frames; the change persists
-                // because the field is not reset in OnEnable.
+                // Example: with 30 and 5 the cycles last 30, 25, 20 frames; OnEnable starts again
+                // from the first gap.
                 initFrame -= addFrame;
             }
 

@@ -423,6 +423,28 @@ public class CombatTests : World
     }
 
     [Fact]
+    public void HitFlashStartsOverOnEveryHit()
+    {
+        // The hit flash that BeatenEffect turns on for a hit and off after FlashTime: red after 2
+        // frames, white 2 later, then the gaps shrink by one frame until they are spent.
+        var foe = new GameObject("Foe");
+        foe.SetActive(false);
+        var skel = foe.AddComponent<Spine.Unity.SkeletonAnimation>();
+        var flash = foe.AddComponent<DOMaterialColor>();
+        flash.go = foe;
+        flash.initFrame = 2;
+        flash.addFrame = 1;
+        flash.Color = new Color(1, 0, 0, 1);
+        foe.SetActive(true);
+        Engine.RunFrames(10);
+        flash.enabled = false;
+        // The next hit flashes as the first did.
+        flash.enabled = true;
+        Engine.RunFrames(2);
+        Assert.Equal(0f, skel.Skeleton.G);
+    }
+
+    [Fact]
     public void SpikesCaltropsAndMudActOnTheHeroStandingOnThem()
     {
         StartGame(frames: 70); // past the first damageLoopTime of the game, before which spikes never hit
