@@ -99,7 +99,7 @@ public class HexGrid : MonoBehaviour
             navObj.transform.localPosition = Vector3.zero;
         }
 
-        foreach (var poly in colliderObj.GetComponentsInChildren<PolygonCollider2D>())
+        foreach (var poly in colliderObj.GetComponentsInChildren<PolygonCollider2D>(true))
         {
             DestroyImmediate(poly);
         }
@@ -177,6 +177,11 @@ public class HexGrid : MonoBehaviour
 
     private Vector3[] GetCorners()
     {
+        // The cells below add their immovable polygons again, so the old ones go first.
+        foreach (var poly in colliderObj.GetComponentsInChildren<PolygonCollider2D>(true))
+        {
+            DestroyImmediate(poly);
+        }
         Vector3[] corners = gridInfo.vert ? gridInfo.GetVertCorners() : gridInfo.GetHorCorners();
         if (gridInfo.vert)
         {

@@ -50,6 +50,12 @@ public class HeroTests : World
         Assert.True(grid.HandleEditorInput(ray, true));
         Assert.Empty(grid.selecteds);
         Assert.False(grid.HandleEditorInput(new Ray(new Vector3(50f, 10f, 50f), new Vector3(0f, -1f, 0f)), false));
+        // After the clicks the immovable cell still has one outline, and once made walkable and
+        // refreshed, no obstacle is left.
+        Assert.Single(grid.transform.Find("colliderObj").GetComponents<PolygonCollider2D>());
+        grid.grids[0] = new HexGridData { coor = 2, sprite = sprite, go = grid.grids[0].go };
+        grid.Refresh();
+        Assert.Empty(grid.GetComponentsInChildren<PolyNavObstacle>());
     }
 
     [Fact]
