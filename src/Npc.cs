@@ -172,8 +172,7 @@ public class Npc : MonoBehaviour
 
     private void OnTriggerEnter2D(Collider2D other)
     {
-        // Ignored while an item popup shows; exit uses the same check, so an entry made during a
-        // popup is never unregistered.
+        // Ignored while an item popup shows.
         if (other.CompareTag(TagMgr.Player) && other.gameObject.layer == LayersMgr.DefaultLayer && !Singleton<ItemUiPopmgr>.Instance.IsshowUi)
         {
             InteractTriggers.RegisterTrigger(m_collider, m_priority, OnEnterTrigger, OnExitTrigger);
@@ -182,7 +181,7 @@ public class Npc : MonoBehaviour
 
     private void OnTriggerExit2D(Collider2D other)
     {
-        if (other.CompareTag(TagMgr.Player) && other.gameObject.layer == LayersMgr.DefaultLayer && !Singleton<ItemUiPopmgr>.Instance.IsshowUi)
+        if (other.CompareTag(TagMgr.Player) && other.gameObject.layer == LayersMgr.DefaultLayer)
         {
             InteractTriggers.UnRegisterTrigger(m_collider);
         }
@@ -203,7 +202,9 @@ public class Npc : MonoBehaviour
         {
             sign.SetActive(false);
         }
-        GameUtils.BattleUi.OnExitNpc();
+        // An item popup's own button stays while the popup shows.
+        if (!Singleton<ItemUiPopmgr>.Instance.IsshowUi)
+            GameUtils.BattleUi.OnExitNpc();
 
         TalkInfo talk = m_trigger as TalkInfo;
         if (talk != null)

@@ -306,6 +306,18 @@ Npc
         Assert.Null(GameObject.Find("GameManager/TipsUI"));
         Click("GameManager/BattleUI/BattleView/NpcEventBtn");
         Assert.NotNull(GameObject.Find("GameManager/TipsUI"));
+        // Walking away while an item's popup shows, and back once it has closed: the button is the NPC's again.
+        Singleton<UIManager>.Instance.CloseUI(GlobalConfig.TipsUI);
+        Singleton<ItemUiPopmgr>.Instance.popUi(ItemType.Magic, 81004, null);
+        Engine.RunFrames(1);
+        npc.transform.position += new Vector3(10f, 0f, 0f);
+        Engine.RunFrames(2);
+        Singleton<ItemUiPopmgr>.Instance.AllClose();
+        npc.transform.position -= new Vector3(10f, 0f, 0f);
+        Engine.RunFrames(2);
+        Assert.True(button.activeSelf);
+        Click("GameManager/BattleUI/BattleView/NpcEventBtn");
+        Assert.NotNull(GameObject.Find("GameManager/TipsUI"));
         // Walking away hides the button.
         npc.transform.position += new Vector3(10f, 0f, 0f);
         Engine.RunFrames(2);
