@@ -151,8 +151,8 @@ public class Seller : MonoBehaviour {
         //Step3 分组
         var newbody = new Dictionary<int, List<CSV.goods.line>>();
             
-        // Throws if no goods passed the filters, because the list would be empty.
-        var otype = m_sellerItems[0].goodsId;
+        // With no goods past the filters every stand stays hidden.
+        var otype = m_sellerItems.Count > 0 ? m_sellerItems[0].goodsId : 0;
         for (int i = 0; i < m_sellerItems.Count; i++)
         {
             List<CSV.goods.line> data;

@@ -157,6 +157,19 @@ public class HeroTests : World
     }
 
     [Fact]
+    public void SellerWithNothingLeftToSellShowsNoStands()
+    {
+        StartGame();
+        // Seller 2 sells the blueprints 41106 and 42007, each only to a hero without it; this hero has both.
+        GameUtils.GetModule<ItemManager>().AddItem(41106);
+        GameUtils.GetModule<ItemManager>().AddItem(42007);
+        var seller = Object.Instantiate(PrefabReader.Read(SellerPrefab("0,0,0", "A", "B").Replace("sellerId=1", "sellerId=2"), "Seller"));
+        Engine.RunFrames(1);
+        Assert.DoesNotContain(seller.GetComponentsInChildren<Goods>(true), g => g.gameObject.activeSelf);
+        Assert.Empty(Singleton<SaveManager>.Instance.GetSellerData());
+    }
+
+    [Fact]
     public void HeroPropsComeFromTalentsAndEquipment()
     {
         StartGame();
