@@ -115,6 +115,10 @@ public class ItemBase : MonoBehaviour {
             {
                 switch (m_type)
                 {
+                    case ItemType.Currency:
+                        // One pickup is one unit: a drop of n spawns n pickups.
+                        CollectCurrency(m_data.id, 1);
+                        break;
                     case ItemType.Consumables:
                         _co.GetComponentInParent<BattleObject>().AddBuff(m_data.buffID);
                         DestroyItem();
@@ -132,8 +136,7 @@ public class ItemBase : MonoBehaviour {
                         break;
                 }
 
-                // Runs for every non-interactive type, including ones the switch skips such as
-                // Currency.
+                // Runs for every non-interactive type, including ones the switch skips.
                 GameUtils.GetModule<ItemManager>().AddGeneralItem(m_data);
             }
         }

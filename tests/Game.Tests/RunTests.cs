@@ -189,6 +189,15 @@ public class RunTests : Rooms
         // Crystals wait in the run's pool and reach the bag when the run ends.
         Assert.Equal(crystals, bag(10002));
         Assert.Equal(crystalDrops, Singleton<SaveManager>.Instance.GetTempItemList().Count);
+        // A coin dropped by itself (the GM panel's drop command) is picked up once, like the piles.
+        coins = bag(1);
+        ItemCollect.DoDrop(new DropInfo(1, 1), new Vector3(0, 5, 0));
+        Engine.RunFrames(30);
+        var coin = GameUtils.Scene.GetComponentsInChildren<ItemBase>().Single();
+        Walk(coin.transform.position);
+        Walk(GameUtils.Hero.transform.position, 60);
+        Assert.True(coin == null);
+        Assert.Equal(coins + 1, bag(1));
         levels.Quit(true);
         Engine.RunFrames(5);
         Assert.Equal(crystals + crystalDrops, bag(10002));
