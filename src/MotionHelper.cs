@@ -44,7 +44,8 @@ public static class MotionHelper
         Vector2 d1 = start - end;
         Vector2 d2 = start - (Vector2) pos;
         pInfo.b = (d1.y * (xx - yy) - d2.y * (xx - uu)) / (d1.x * (xx - yy) - d2.x * (xx - uu));
-        pInfo.a = (d2.y - pInfo.b * d2.x) / (xx - yy);
+        // From the slopes start-apex and start-end, whose x gaps are never zero.
+        pInfo.a = (d2.y / d2.x - d1.y / d1.x) / (pos.x - end.x);
         pInfo.c = start.y - pInfo.a * xx - pInfo.b * start.x;
 
         float time = 0;

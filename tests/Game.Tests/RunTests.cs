@@ -206,6 +206,20 @@ public class RunTests : Rooms
     }
 
     [Fact]
+    public void ADropThrownToThreeTimesItsStartOnTheOtherSideArcsOverToIt()
+    {
+        // From x 1 to x -3, the apex (x -1, half a unit up) is as far from 0 as the start.
+        var drop = new GameObject("Drop");
+        drop.transform.position = new Vector3(1, 0, 0);
+        var step = MotionHelper.ParabolicMove(drop.transform, new Vector3(-3, 0, 0), new ParabolaMotionArgs(0.5f, 0.5f));
+        step(0.25f);
+        Assert.Equal(-1f, drop.transform.position.x, 3);
+        Assert.Equal(0.5f, drop.transform.position.y, 3);
+        step(0.2f);
+        Assert.Equal(0.18f, drop.transform.position.y, 3);
+    }
+
+    [Fact]
     public void RoomWavesSpawnMonstersFromTheTable()
     {
         EnterChapter();
