@@ -39,7 +39,7 @@ public class GameScene : MonoBehaviour {
         {
             BoxCollider2D _ol = PolyNav2D.current.GetComponent<BoxCollider2D>();
             // A null value falls back to this scene's own BoxCollider2D.
-            value = value ?? GetComponent<BoxCollider2D>();
+            value = value != null ? value : GetComponent<BoxCollider2D>();
             _ol.size = value.size;
             // The offset is turned into world space by adding the source transform's position,
             // e.g. offset (1,0) at position (10,5) gives (11,5).

@@ -12,14 +12,14 @@ public class SceneMaskItem : MonoBehaviour
 	void OnEnable ()
 	{
 		// Uses the assigned scene if there is one, otherwise the current global scene.
-		GameScene scene = s ?? GameUtils.Scene;
+		GameScene scene = s != null ? s : GameUtils.Scene;
 		if (scene != null && scene.sceneMask != null)
 			scene.sceneMask.AddMask(this);
 	}
 
 	void OnDisable()
 	{
-		GameScene scene = s ?? GameUtils.Scene;
+		GameScene scene = s != null ? s : GameUtils.Scene;
 		if (scene != null && scene.sceneMask != null)
 			scene.sceneMask.RemoveMask(this);
 	}
@@ -49,8 +49,8 @@ public class SceneMask : MonoBehaviour
 
 	public void AddMask(SceneMaskItem item)
 	{
-		// A static item's offset is added once, directly into its own sceneMaskInfo. Adding it
-		// again after re-enabling shifts it a second time.
+		// A static item's offset is added directly into its own sceneMaskInfo; RemoveMask takes it
+		// out again, so a re-enabled item is not shifted twice.
 		if (item.isStatic)
 		{
 			Vector3 pos = item.transform.position - transform.position;
@@ -62,7 +62,12 @@ public class SceneMask : MonoBehaviour
 
 	public void RemoveMask(SceneMaskItem item)
 	{
-		maskItems.Remove(item);
+		if (maskItems.Remove(item) && item.isStatic)
+		{
+			Vector3 pos = item.transform.position - transform.position;
+			item.sceneMaskInfo.x -= pos.x / size.x;
+			item.sceneMaskInfo.y -= pos.y / size.y;
+		}
 	}
 
 	void Update()

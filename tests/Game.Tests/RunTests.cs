@@ -220,6 +220,35 @@ public class RunTests : Rooms
     }
 
     [Fact]
+    public void SceneMaskItemsKeepTheirSpotOnTheRoomsMask()
+    {
+        Start();
+        // The camp's mask, a unit a side (100 pixels), and a static light half a unit right of it,
+        // whose own scene was unloaded: the camp's mask takes it.
+        var mask = new GameObject("Mask");
+        mask.SetActive(false);
+        var sp = mask.AddComponent<SpriteRenderer>();
+        sp.sprite = Sprite.Create(new Texture2D(100, 100), new Rect(0, 0, 100, 100), Vector2.zero);
+        sp.sharedMaterial = new Material(Shader.Find("SceneMask"));
+        GameUtils.Scene.sceneMask = mask.AddComponent<SceneMask>();
+        GameUtils.Scene.sceneMask.sp = sp;
+        mask.SetActive(true);
+        var gone = new GameObject("OldRoom").AddComponent<GameScene>();
+        Object.Destroy(gone.gameObject);
+        var light = new GameObject("Light");
+        light.SetActive(false);
+        light.transform.position = new Vector3(0.5f, 0, 0);
+        light.AddComponent<SceneMaskItem>().s = gone;
+        Engine.RunFrames(1);
+        light.SetActive(true);
+        // Switched off and on again, it stays where it is.
+        light.SetActive(false);
+        light.SetActive(true);
+        Engine.RunFrames(1);
+        Assert.Equal(new[] { new Vector4(0.5f, 0, 0, 0) }, sp.material.GetVectorArray("_Masks"));
+    }
+
+    [Fact]
     public void RoomWavesSpawnMonstersFromTheTable()
     {
         EnterChapter();
