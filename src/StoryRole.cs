@@ -88,12 +88,10 @@ public class StoryRole: MonoBehaviour
             if (_line.continueMark == 1)
             {
                 _key = _line.id;
-                if (!m_curContents.ContainsKey(_key))
-                {
-                    // Without continueMark on the first line, key _content[0].id has no list and
-                    // the indexer below throws.
-                    m_curContents.AddOrSet(_key, new List<CSV.story.line>());
-                }
+            }
+            if (!m_curContents.ContainsKey(_key))
+            {
+                m_curContents.AddOrSet(_key, new List<CSV.story.line>());
             }
             m_curContents[_key].Add(_line);
         }

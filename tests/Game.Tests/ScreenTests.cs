@@ -110,12 +110,18 @@ public class ScreenTests : World
         StartGame();
         GameUtils.GetModule<ItemManager>().AddItemCount(1, 50);
         int coins = Coins();
-        // The room's globals declare the monsters array; an NPC of story 1 (story.csv rows 1-5).
+        // The room's globals declare the monsters array; NPCs of story 1 (story.csv rows 1-5), their
+        // talk starting at the given line.
         PlayMakerGlobals.Instance.Variables.AddVariable(new FsmArray("monsters"));
-        var npc = new GameObject("Elder");
-        npc.AddComponent<Role>();
-        var story = npc.AddComponent<StoryRole>();
-        story.Init(new NpcSpawn { npcId = 1, name = "Elder", defaultTalkId = 1, defaultTalk = "Help!" });
+        StoryRole StoryNpc(string name, int talk)
+        {
+            var npc = new GameObject(name);
+            npc.AddComponent<Role>();
+            var role = npc.AddComponent<StoryRole>();
+            role.Init(new NpcSpawn { npcId = 1, name = name, defaultTalkId = talk, defaultTalk = "Help!" });
+            return role;
+        }
+        var story = StoryNpc("Elder", 1);
 
         story.StartNewTalk();
         Assert.Equal("欢迎来到营地，旅行者。", Find<Text>("StoryUI/content").text);
@@ -142,6 +148,11 @@ public class ScreenTests : World
         Click("GameManager/ConfirmBox/Box/Cancel");
         Assert.Equal(coins - 10, Coins());
         Assert.Equal("准备好了再来吧。", Find<Text>("StoryUI/content").text);
+        Engine.RunFrames(50);
+
+        // An NPC whose talk starts at line 2, which starts no group of its own.
+        StoryNpc("Stranger", 2).StartNewTalk();
+        Assert.Equal("你是谁？", Find<Text>("StoryUI/content").text);
     }
 
     // The GM panel's open-screen command of that label: the type button shows it, a click sends it.
