@@ -77,6 +77,8 @@ public class TrapTrigger : MonoBehaviour
                 for (int j = 0; j < traps.Length; j++)
                 {
                     TrapBase _trap = traps[j];
+                    // The object's own trap was called above.
+                    if (_trap == trap) continue;
                     callFun(_trap);
                 }
             }

@@ -229,6 +229,28 @@ public class SlipTests : World
         Assert.True(barrel == null);
     }
 
+    // A trap that counts the calls it gets.
+    class CountingTrap : TrapBase { public int calls; public override void Trigger() { calls++; } }
+
+    [Fact]
+    public void TrapTriggerCallsEachListedTrapOnce()
+    {
+        // A trigger whose list holds an object with a trap of its own and another on its child.
+        var net = new GameObject("Net");
+        var own = net.AddComponent<CountingTrap>();
+        var spring = new GameObject("Spring");
+        spring.transform.SetParent(net.transform);
+        var inner = spring.AddComponent<CountingTrap>();
+        var plate = new GameObject("Plate");
+        plate.AddComponent<BoxCollider2D>().isTrigger = true;
+        plate.AddComponent<TrapTrigger>().gameObjects = new[] { net };
+        Engine.RunFrames(1);
+        new GameObject("Hero").AddComponent<BoxCollider2D>();
+        Engine.RunFrames(2);
+        Assert.Equal(1, own.calls);
+        Assert.Equal(1, inner.calls);
+    }
+
     [Fact]
     public void BattleScreenUsesOnePotionPerClickAndShowsWhatWasPickedUp()
     {
