@@ -6,6 +6,7 @@ using UniRx;
 /// Plain serializable data for each puzzle door kind; a key counts as enough when at least one is
 /// held.
 /// </summary>
+[System.Serializable]
 public class DoorBasic
 {
     /// <summary>
