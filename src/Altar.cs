@@ -49,8 +49,8 @@ public class Altar : Npc
                         skillSTrans.DOScaleX(originScaleX, 0.5f);
                         skillSTrans.DOScaleY(originScaleY, 0.5f);
                         GameUtils.BattleUi.OnExitNpc();
+                        Singleton<UIManager>.Instance.CloseUI<SkillView>(10f);
                     }
-                    Singleton<UIManager>.Instance.CloseUI<SkillView>(10f);
                 })
                 .AddTo(gameObject);
         }
