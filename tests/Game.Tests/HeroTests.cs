@@ -50,6 +50,12 @@ public class HeroTests : World
         Assert.True(grid.HandleEditorInput(ray, true));
         Assert.Empty(grid.selecteds);
         Assert.False(grid.HandleEditorInput(new Ray(new Vector3(50f, 10f, 50f), new Vector3(0f, -1f, 0f)), false));
+        // After the clicks the immovable cell still has one outline, and once made walkable and
+        // refreshed, no obstacle is left.
+        Assert.Single(grid.transform.Find("colliderObj").GetComponents<PolygonCollider2D>());
+        grid.grids[0] = new HexGridData { coor = 2, sprite = sprite, go = grid.grids[0].go };
+        grid.Refresh();
+        Assert.Empty(grid.GetComponentsInChildren<PolyNavObstacle>());
     }
 
     [Fact]
@@ -148,6 +154,19 @@ public class HeroTests : World
         Engine.RunFrames(1);
         Assert.Equal(prices[0], again.transform.Find("Goods/A/Cost/Text").GetComponent<TextMesh>().text);
         Assert.Equal(saved[1].GoodsId, Singleton<SaveManager>.Instance.GetSellerData()[1].GoodsId);
+    }
+
+    [Fact]
+    public void SellerWithNothingLeftToSellShowsNoStands()
+    {
+        StartGame();
+        // Seller 2 sells the blueprints 41106 and 42007, each only to a hero without it; this hero has both.
+        GameUtils.GetModule<ItemManager>().AddItem(41106);
+        GameUtils.GetModule<ItemManager>().AddItem(42007);
+        var seller = Object.Instantiate(PrefabReader.Read(SellerPrefab("0,0,0", "A", "B").Replace("sellerId=1", "sellerId=2"), "Seller"));
+        Engine.RunFrames(1);
+        Assert.DoesNotContain(seller.GetComponentsInChildren<Goods>(true), g => g.gameObject.activeSelf);
+        Assert.Empty(Singleton<SaveManager>.Instance.GetSellerData());
     }
 
     [Fact]
@@ -298,6 +317,18 @@ Npc
         var button = GameObject.Find("GameManager/BattleUI/BattleView/NpcEventBtn");
         Assert.NotNull(button);
         Assert.Null(GameObject.Find("GameManager/TipsUI"));
+        Click("GameManager/BattleUI/BattleView/NpcEventBtn");
+        Assert.NotNull(GameObject.Find("GameManager/TipsUI"));
+        // Walking away while an item's popup shows, and back once it has closed: the button is the NPC's again.
+        Singleton<UIManager>.Instance.CloseUI(GlobalConfig.TipsUI);
+        Singleton<ItemUiPopmgr>.Instance.popUi(ItemType.Magic, 81004, null);
+        Engine.RunFrames(1);
+        npc.transform.position += new Vector3(10f, 0f, 0f);
+        Engine.RunFrames(2);
+        Singleton<ItemUiPopmgr>.Instance.AllClose();
+        npc.transform.position -= new Vector3(10f, 0f, 0f);
+        Engine.RunFrames(2);
+        Assert.True(button.activeSelf);
         Click("GameManager/BattleUI/BattleView/NpcEventBtn");
         Assert.NotNull(GameObject.Find("GameManager/TipsUI"));
         // Walking away hides the button.

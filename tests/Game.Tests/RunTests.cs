@@ -189,11 +189,63 @@ public class RunTests : Rooms
         // Crystals wait in the run's pool and reach the bag when the run ends.
         Assert.Equal(crystals, bag(10002));
         Assert.Equal(crystalDrops, Singleton<SaveManager>.Instance.GetTempItemList().Count);
+        // A coin dropped by itself (the GM panel's drop command) is picked up once, like the piles.
+        coins = bag(1);
+        ItemCollect.DoDrop(new DropInfo(1, 1), new Vector3(0, 5, 0));
+        Engine.RunFrames(30);
+        var coin = GameUtils.Scene.GetComponentsInChildren<ItemBase>().Single();
+        Walk(coin.transform.position);
+        Walk(GameUtils.Hero.transform.position, 60);
+        Assert.True(coin == null);
+        Assert.Equal(coins + 1, bag(1));
         levels.Quit(true);
         Engine.RunFrames(5);
         Assert.Equal(crystals + crystalDrops, bag(10002));
         // Settled, the pool leaves the save too, or a resumed later run would settle it again.
         Assert.Empty(Singleton<SaveManager>.Instance.GetTempItemList());
+    }
+
+    [Fact]
+    public void ADropThrownToThreeTimesItsStartOnTheOtherSideArcsOverToIt()
+    {
+        // From x 1 to x -3, the apex (x -1, half a unit up) is as far from 0 as the start.
+        var drop = new GameObject("Drop");
+        drop.transform.position = new Vector3(1, 0, 0);
+        var step = MotionHelper.ParabolicMove(drop.transform, new Vector3(-3, 0, 0), new ParabolaMotionArgs(0.5f, 0.5f));
+        step(0.25f);
+        Assert.Equal(-1f, drop.transform.position.x, 3);
+        Assert.Equal(0.5f, drop.transform.position.y, 3);
+        step(0.2f);
+        Assert.Equal(0.18f, drop.transform.position.y, 3);
+    }
+
+    [Fact]
+    public void SceneMaskItemsKeepTheirSpotOnTheRoomsMask()
+    {
+        Start();
+        // The camp's mask, a unit a side (100 pixels), and a static light half a unit right of it,
+        // whose own scene was unloaded: the camp's mask takes it.
+        var mask = new GameObject("Mask");
+        mask.SetActive(false);
+        var sp = mask.AddComponent<SpriteRenderer>();
+        sp.sprite = Sprite.Create(new Texture2D(100, 100), new Rect(0, 0, 100, 100), Vector2.zero);
+        sp.sharedMaterial = new Material(Shader.Find("SceneMask"));
+        GameUtils.Scene.sceneMask = mask.AddComponent<SceneMask>();
+        GameUtils.Scene.sceneMask.sp = sp;
+        mask.SetActive(true);
+        var gone = new GameObject("OldRoom").AddComponent<GameScene>();
+        Object.Destroy(gone.gameObject);
+        var light = new GameObject("Light");
+        light.SetActive(false);
+        light.transform.position = new Vector3(0.5f, 0, 0);
+        light.AddComponent<SceneMaskItem>().s = gone;
+        Engine.RunFrames(1);
+        light.SetActive(true);
+        // Switched off and on again, it stays where it is.
+        light.SetActive(false);
+        light.SetActive(true);
+        Engine.RunFrames(1);
+        Assert.Equal(new[] { new Vector4(0.5f, 0, 0, 0) }, sp.material.GetVectorArray("_Masks"));
     }
 
     [Fact]
