@@ -230,6 +230,8 @@ public class ItemManager : GameModule
     /// <param name="itemId"></param>
     private void RemoveItemImmediately(int itemId)
     {
+        foreach (var ids in m_reserveBag.Values)
+            ids.Remove(itemId);
         m_Bag.Remove(itemId);
         DataManager.DeleteKey(itemPrev + itemId);
     }

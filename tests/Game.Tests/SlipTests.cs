@@ -124,6 +124,11 @@ public class SlipTests : World
         var goods = new CSV.goods.line { costItemId = 10001, itemId = 4, count = 1 };
         new Goods.GoodsTrigger { go = stand, goodsInfo = goods, price = 1 }.Trigger();
         Assert.False(bought);
+
+        // Energy (kept in proportion) taken out of the bag leaves the reserve index too: the death
+        // screen's energy loss no longer looks it up in the bag.
+        items.RemoveItem(3);
+        Assert.Equal(0, items.GetEnergyLossNum());
     }
 
     // An FSM on go whose first state runs the actions; FINISHED leads to "done".
