@@ -45,8 +45,8 @@ public class PropPair
 #endregion
 #region [Base Buff Data]
 /// <summary>
-/// Buff definition read from the buffs CSV and cached per id. The same instance is shared by every
-/// holder of that id, so pileRate, value and percent are shared as well.
+/// Buff definition read from the buffs CSV and cached per id; each holder of the buff gets an
+/// instance of its own, so pileRate, value and percent are not shared.
 /// </summary>
 public class BaseBuffData
 {
@@ -133,8 +133,7 @@ public class BaseBuffData
 
     public virtual void Init()
     {
-        // Resets stacks on the shared cached data, so a new application of the buff restarts
-        // everyone's stack count.
+        // Resets the stacks of this holder's data.
         pileRate = 0;
         GameUtils.GetModule<MagicManager>().GetBuffValue(id, ref value, ref percent);
     }
@@ -337,13 +336,13 @@ public class BattleBuff : MonoBehaviour
         if (tmpLogic != null)
         {
             //时间累计型buff刷新持续时间
-            tmpLogic.Replace(Time.time, buff);
+            tmpLogic.Replace(Time.time, tmpLogic.GetBuffData());
         }
         else
         {
             //新的buff
             TBuffLogic logic = Activator.CreateInstance<TBuffLogic>();
-            logic.Init(buff, role);
+            logic.Init(new BaseBuffData(buff.id), role);
             buffs.Add(logic);
             tmpLogic = logic;
         }

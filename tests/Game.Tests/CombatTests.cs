@@ -383,6 +383,12 @@ public class CombatTests : World
         Assert.Equal(76, bo.CurHp);
         Assert.True(bo.HasSign(BuffSignType.Burn));
         Assert.Equal(2, foe.battleBuff.Buffs.Count);
+        // Another fighter caught by Burn has stacks of its own: the first still burns 3 x -3.
+        var other = Fighter("Other", 100);
+        other.battleObj.AddBuff(4);
+        Engine.RunFrames(29);
+        Assert.Equal(67, bo.CurHp);
+        Assert.Equal(97, other.battleObj.CurHp);
 
         // Iron Skin has worn off; a poison-immune fighter takes no poison.
         Engine.RunFrames(90);
