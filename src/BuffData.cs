@@ -97,11 +97,11 @@ public class BaseBuffData
                 var key = (PropType)int.Parse(temp[0]);
                 if (Props.TryGetValue(key, out pPair))
                 {
-                    pPair.percent += float.Parse(temp[1]);
+                    pPair.percent += float.Parse(temp[1], System.Globalization.CultureInfo.InvariantCulture);
                 }
                 else
                 {
-                    pPair = new PropPair(key, 0, float.Parse(temp[1]));
+                    pPair = new PropPair(key, 0, float.Parse(temp[1], System.Globalization.CultureInfo.InvariantCulture));
                 }
 
                 Props.AddOrSet(key, pPair);

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text.RegularExpressions;
 
 public class CSVReader 
@@ -155,7 +156,7 @@ public class CSVReader
 	public float getFloat(int dataIdx, string typeName)
 	{
 		string str = get (dataIdx, typeName);
-		return float.Parse (str);
+		return float.Parse (str, CultureInfo.InvariantCulture);
 	}
 	
 	public string getById(string id,string typeName)
@@ -239,7 +240,7 @@ public class CSVReader
 		float num1 = -1f;
 		try
 		{
-			num1 = float.Parse(num);
+			num1 = float.Parse(num, CultureInfo.InvariantCulture);
 		}
 		catch
 		{
@@ -254,9 +255,9 @@ public class CSVReader
 		if (vecArray.Length == 3) 
 		{
 			Vector3 vector = new Vector3(
-				float.Parse(vecArray[0]),
-				float.Parse(vecArray[1]),
-				float.Parse(vecArray[2])
+				float.Parse(vecArray[0], CultureInfo.InvariantCulture),
+				float.Parse(vecArray[1], CultureInfo.InvariantCulture),
+				float.Parse(vecArray[2], CultureInfo.InvariantCulture)
 				);
 			return vector;
 		}
@@ -268,8 +269,8 @@ public class CSVReader
 		string[] vecArray = getArrayById(id, typeName);
 		if (vecArray.Length == 2) {
 			Vector2 vector = new Vector2(
-				float.Parse(vecArray[0]),
-				float.Parse(vecArray[1])
+				float.Parse(vecArray[0], CultureInfo.InvariantCulture),
+				float.Parse(vecArray[1], CultureInfo.InvariantCulture)
 				);
 			return vector;
 		}

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -79,6 +80,19 @@ public class DataTests : World
         Assert.Equal(5f, skin.Props[PropType.def].value);
         Assert.Equal(0.1f, skin.Props[PropType.def].percent);
         Assert.Equal((BuffSignType)(1 << 2), new BaseBuffData("2").buffSign);
+
+        // On a device whose locale writes decimals with a comma, the tables' 0.1 still reads 0.1.
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            Assert.Equal(0.1f, new EquipData("51106").Props[PropType.crtr]);
+            Assert.Equal(0.1f, new BaseBuffData("5").Props[PropType.def].percent);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]
