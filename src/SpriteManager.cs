@@ -59,18 +59,18 @@ public class SpriteManager : GameModule
 
     /// <summary>
     /// Caches one SpriteData per id, so a sprite that was dropped and collected again keeps its
-    /// instance.
+    /// instance; one that has levelled up since no longer stands for its old id.
     /// </summary>
     public SpriteData GetSprite(int id)
     {
-        if(SpritePool.ContainsKey(id))
+        if(SpritePool.ContainsKey(id) && SpritePool[id].Id == id)
         {
             return SpritePool[id];
         }
 
         SpriteData data = new SpriteData(id);
 
-        SpritePool.Add(id, data);
+        SpritePool.AddOrSet(id, data);
 
         return data;
     }

@@ -69,6 +69,9 @@ public class HeroTests : World
         GameManager.Instance.QuitModule<SpriteManager>();
         Assert.Null(sprites.CurrentData);
         Assert.False(DataManager.HasKey(SpriteManager.keyCurSprite));
+        // A wisp collected after that starts again at level one.
+        sprites.OnCollect(110101);
+        Assert.Equal(110101, sprites.CurrentData.Id);
 
         // The assistant (tagged Pet) touches a coin that sprites may fetch; it stays the target
         // until it is gone.
