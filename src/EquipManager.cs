@@ -50,10 +50,10 @@ public class EquipManager : GameModule
     /// </summary>
     public void Init(BattleObject _obj)
     {
+        InitEquipSkins();
         InitAllSavedEquips();
         InitPlayerEquip();
         GetEquipSpecialAttr(_obj);
-        InitEquipSkins();
     }
 
     /// <summary>

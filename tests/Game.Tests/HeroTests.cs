@@ -173,6 +173,25 @@ public class HeroTests : World
     }
 
     [Fact]
+    public void TheWornWeaponsSkinIsDrawnAtLogin()
+    {
+        StartGame();
+        var hero = GameUtils.Hero;
+        // The hero's skeleton with its weapon slot (set up with the default bow) and the wooden bow's art.
+        var skeleton = hero.avatar.skel.Skeleton;
+        var weapon = new Spine.SlotData("weapon", null) { AttachmentName = "bow_default" };
+        skeleton.Data.Slots.Add(weapon);
+        skeleton.Slots.Add(new Spine.Slot(weapon, null));
+        skeleton.Data.DefaultSkin = new Spine.Skin("default");
+        skeleton.Data.DefaultSkin.SetAttachment(skeleton.Slots.Count - 1, "bow_wood", new Spine.Attachment("bow_wood"));
+        // The next login restores a run in which the hero wears the wooden bow (slot weapon/bow_wood).
+        Singleton<SaveManager>.Instance.SaveBodyEquip(EquipType.Weapon, "51501");
+        Singleton<SaveManager>.Instance.SetGamingStatus(true);
+        new EquipManager().Init(hero.battleObj);
+        Assert.Equal("bow_wood", skeleton.FindSlot("weapon").Attachment?.Name);
+    }
+
+    [Fact]
     public void SkillsCastAndCoolDownOnTheBattleScreen()
     {
         StartGame();
