@@ -17,6 +17,7 @@ public class ItemEntity
     public ItemEntity(ItemEntity other)
     {
         m_Id = other.id;
+        m_Count = other.Count;
     }
 
     public int id
