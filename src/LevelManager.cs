@@ -759,7 +759,7 @@ public class LevelManager : GameModule
     /// </summary>
     public void RestartCurRoom()
     {
-        DoorPos _lastDoor = DoorPos.RightMiddle;
+        DoorPos _lastDoor = Singleton<SaveManager>.Instance.GetGamingStatus() ? Singleton<SaveManager>.Instance.GetCurRoomInfo().LastRoomOutDoor : DoorPos.RightMiddle;
         if (m_curRoom - 1 >= 0)
         {
             if (m_inBonusRoom)
