@@ -217,16 +217,17 @@ public class BattleObject : MonoBehaviour
     public void AddProp(PropType type, float value, float percent = 0)
 	{
         int index = (int)type;
+        float oldMax = GetProp(type);
 
         // Percentages add up, so two +0.1 bonuses give +0.2 and not ×1.21.
         _extraPercents[index] += percent;
 
         float oldValue = Props[index];
 		Props[index] = oldValue + value;
-        // HP changes by the new effective max minus the old base value, so a buff that raises max
-        // HP also heals by the same amount.
+        // HP changes by the new effective max minus the old one, so a buff that raises max HP also
+        // heals by the same amount.
         if (type == PropType.hp)
-            CurHp += (int)(GetProp(type) - oldValue);
+            CurHp += (int)(GetProp(type) - oldMax);
 	}
 
     #endregion
