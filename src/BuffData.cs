@@ -370,7 +370,8 @@ public class BattleBuff : MonoBehaviour
 
     public void RemoveAllBuffSign(BuffSignType types)
     {
-        // If two active buffs share a bit, removing one clears it for both.
+        // If two active buffs share a bit, removing one clears it for both; RemoveBuff sets again
+        // the bits the remaining buffs hold.
         m_BuffSign &= ~types;
     }
 
@@ -381,6 +382,8 @@ public class BattleBuff : MonoBehaviour
             RemoveAllBuffSign(buffLogic.GetBuffData().buffSign);
             buffLogic.Dispose();
             buffs.Remove(buffLogic);
+            for (int i = 0; i < buffs.Count; ++i)
+                AddAllBuffSign(buffs[i].GetBuffData().buffSign);
         }
     }
 

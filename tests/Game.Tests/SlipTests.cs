@@ -51,7 +51,11 @@ public class SlipTests : World
         role.battleObj.AddBuff(6); // Venom: sustained, 5 s, atk -3, sign Poison
         Assert.Equal(9, role.battleObj.GetProp(PropType.atk));
         Assert.True(role.battleObj.HasSign(BuffSignType.Poison));
-        Engine.RunFrames(200);
+        // Poison ends first; Venom still holds the sign.
+        Engine.RunFrames(100);
+        Assert.Single(role.battleBuff.Buffs);
+        Assert.True(role.battleObj.HasSign(BuffSignType.Poison));
+        Engine.RunFrames(100);
         Assert.Empty(role.battleBuff.Buffs);
         Assert.Equal(10, role.battleObj.GetProp(PropType.atk));
         Assert.False(role.battleObj.HasSign(BuffSignType.Poison));
