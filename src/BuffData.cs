@@ -45,8 +45,8 @@ public class PropPair
 #endregion
 #region [Base Buff Data]
 /// <summary>
-/// Buff definition read from the buffs CSV and cached per id. The same instance is shared by every
-/// holder of that id, so pileRate, value and percent are shared as well.
+/// Buff definition read from the buffs CSV and cached per id; each holder of the buff gets an
+/// instance of its own, so pileRate, value and percent are not shared.
 /// </summary>
 public class BaseBuffData
 {
@@ -97,11 +97,11 @@ public class BaseBuffData
                 var key = (PropType)int.Parse(temp[0]);
                 if (Props.TryGetValue(key, out pPair))
                 {
-                    pPair.percent += float.Parse(temp[1]);
+                    pPair.percent += float.Parse(temp[1], System.Globalization.CultureInfo.InvariantCulture);
                 }
                 else
                 {
-                    pPair = new PropPair(key, 0, float.Parse(temp[1]));
+                    pPair = new PropPair(key, 0, float.Parse(temp[1], System.Globalization.CultureInfo.InvariantCulture));
                 }
 
                 Props.AddOrSet(key, pPair);
@@ -133,8 +133,7 @@ public class BaseBuffData
 
     public virtual void Init()
     {
-        // Resets stacks on the shared cached data, so a new application of the buff restarts
-        // everyone's stack count.
+        // Resets the stacks of this holder's data.
         pileRate = 0;
         GameUtils.GetModule<MagicManager>().GetBuffValue(id, ref value, ref percent);
     }
@@ -337,13 +336,13 @@ public class BattleBuff : MonoBehaviour
         if (tmpLogic != null)
         {
             //时间累计型buff刷新持续时间
-            tmpLogic.Replace(Time.time, buff);
+            tmpLogic.Replace(Time.time, tmpLogic.GetBuffData());
         }
         else
         {
             //新的buff
             TBuffLogic logic = Activator.CreateInstance<TBuffLogic>();
-            logic.Init(buff, role);
+            logic.Init(new BaseBuffData(buff.id), role);
             buffs.Add(logic);
             tmpLogic = logic;
         }
@@ -371,7 +370,8 @@ public class BattleBuff : MonoBehaviour
 
     public void RemoveAllBuffSign(BuffSignType types)
     {
-        // If two active buffs share a bit, removing one clears it for both.
+        // If two active buffs share a bit, removing one clears it for both; RemoveBuff sets again
+        // the bits the remaining buffs hold.
         m_BuffSign &= ~types;
     }
 
@@ -382,6 +382,8 @@ public class BattleBuff : MonoBehaviour
             RemoveAllBuffSign(buffLogic.GetBuffData().buffSign);
             buffLogic.Dispose();
             buffs.Remove(buffLogic);
+            for (int i = 0; i < buffs.Count; ++i)
+                AddAllBuffSign(buffs[i].GetBuffData().buffSign);
         }
     }
 

@@ -75,6 +75,9 @@ public class HeroTests : World
         GameManager.Instance.QuitModule<SpriteManager>();
         Assert.Null(sprites.CurrentData);
         Assert.False(DataManager.HasKey(SpriteManager.keyCurSprite));
+        // A wisp collected after that starts again at level one.
+        sprites.OnCollect(110101);
+        Assert.Equal(110101, sprites.CurrentData.Id);
 
         // The assistant (tagged Pet) touches a coin that sprites may fetch; it stays the target
         // until it is gone.
@@ -186,6 +189,25 @@ public class HeroTests : World
         Assert.Equal(150f, hero.GetProp(PropType.hp));
         Assert.Equal(10f, hero.GetProp(PropType.def));
         Assert.Equal(150, hero.CurHp);
+    }
+
+    [Fact]
+    public void TheWornWeaponsSkinIsDrawnAtLogin()
+    {
+        StartGame();
+        var hero = GameUtils.Hero;
+        // The hero's skeleton with its weapon slot (set up with the default bow) and the wooden bow's art.
+        var skeleton = hero.avatar.skel.Skeleton;
+        var weapon = new Spine.SlotData("weapon", null) { AttachmentName = "bow_default" };
+        skeleton.Data.Slots.Add(weapon);
+        skeleton.Slots.Add(new Spine.Slot(weapon, null));
+        skeleton.Data.DefaultSkin = new Spine.Skin("default");
+        skeleton.Data.DefaultSkin.SetAttachment(skeleton.Slots.Count - 1, "bow_wood", new Spine.Attachment("bow_wood"));
+        // The next login restores a run in which the hero wears the wooden bow (slot weapon/bow_wood).
+        Singleton<SaveManager>.Instance.SaveBodyEquip(EquipType.Weapon, "51501");
+        Singleton<SaveManager>.Instance.SetGamingStatus(true);
+        new EquipManager().Init(hero.battleObj);
+        Assert.Equal("bow_wood", skeleton.FindSlot("weapon").Attachment?.Name);
     }
 
     [Fact]

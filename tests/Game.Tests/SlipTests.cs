@@ -51,7 +51,11 @@ public class SlipTests : World
         role.battleObj.AddBuff(6); // Venom: sustained, 5 s, atk -3, sign Poison
         Assert.Equal(9, role.battleObj.GetProp(PropType.atk));
         Assert.True(role.battleObj.HasSign(BuffSignType.Poison));
-        Engine.RunFrames(200);
+        // Poison ends first; Venom still holds the sign.
+        Engine.RunFrames(100);
+        Assert.Single(role.battleBuff.Buffs);
+        Assert.True(role.battleObj.HasSign(BuffSignType.Poison));
+        Engine.RunFrames(100);
         Assert.Empty(role.battleBuff.Buffs);
         Assert.Equal(10, role.battleObj.GetProp(PropType.atk));
         Assert.False(role.battleObj.HasSign(BuffSignType.Poison));
@@ -124,6 +128,11 @@ public class SlipTests : World
         var goods = new CSV.goods.line { costItemId = 10001, itemId = 4, count = 1 };
         new Goods.GoodsTrigger { go = stand, goodsInfo = goods, price = 1 }.Trigger();
         Assert.False(bought);
+
+        // Energy (kept in proportion) taken out of the bag leaves the reserve index too: the death
+        // screen's energy loss no longer looks it up in the bag.
+        items.RemoveItem(3);
+        Assert.Equal(0, items.GetEnergyLossNum());
     }
 
     // An FSM on go whose first state runs the actions; FINISHED leads to "done".
