@@ -122,8 +122,10 @@ public class SmithyUI : UIBase
         // selection marks.
         m_btns[m_curShowType].transform.Find("select").gameObject.SetActive(false);
         m_btns[m_curShowType].transform.GetComponent<Image>().enabled = true;
-        // Assumes at least one owned item exists; an empty owned list makes this index throw.
-        m_unlockedList[m_curUnlockedIndex].SetSelectStatus(false);
+        if (m_unlockedList.Count>0)
+        {
+            m_unlockedList[m_curUnlockedIndex].SetSelectStatus(false);
+        }
         if (m_curLockedList.Count>0)
         {
             m_curLockedList[m_curLockedIndex].SetSelectStatus(false);
@@ -240,9 +242,13 @@ public class SmithyUI : UIBase
         }
 
         // Picks the first type with locked equipment; if every list is empty the current type
-        // stays as it was.
+        // stays as it was, or turns to the weapon tab from All, which has no locked list.
         if (m_lockedData.Count>0)
         {
+            if (m_curShowType == EquipType.All)
+            {
+                m_curShowType = EquipType.Weapon;
+            }
             foreach (var v in m_lockedData)
             {
                 if (v.Value.Count > 0)
@@ -359,6 +365,12 @@ public class SmithyUI : UIBase
     {
         if (_unlocked)
         {
+            // No owned equipment: hide the panel and keep the old data.
+            if (m_unlockedList.Count<=0)
+            {
+                m_equipPanel.SetActive(false);
+                return;
+            }
             m_unlockedList[m_curUnlockedIndex].SetSelectStatus(false);
             m_unlockedList[_index].SetSelectStatus(true);
             m_curData = m_unlockedList[_index].GetData();
@@ -482,7 +494,10 @@ public class SmithyUI : UIBase
             // Clear both highlights before RefreshAllData rebuilds the lists and resets both
             // indexes to zero.
             m_curLockedList[m_curLockedIndex].SetSelectStatus(false);
-            m_unlockedList[m_curUnlockedIndex].SetSelectStatus(false);
+            if (m_unlockedList.Count>0)
+            {
+                m_unlockedList[m_curUnlockedIndex].SetSelectStatus(false);
+            }
             GameUtils.GetModule<EquipManager>().AllOwnedEquips[m_curData.Id].Unlocked = true;
            
             Singleton<SaveManager>.Instance.SaveItemData(m_curData.Id, m_curData);

@@ -68,6 +68,31 @@ public class ShopSmithyTests : World
     }
 
     [Fact]
+    public void SmithyServesAPlayerWhoOwnsNoEquipmentYet()
+    {
+        StartGame();
+        // Nothing is owned yet, not even the start's equipment.
+        GameUtils.GetModule<EquipManager>().AllOwnedEquips.Clear();
+        // The All tab lists nothing; closed from it and opened again, the smithy is on the weapon tab.
+        UI.LoadUI<SmithyUI>("SmithyUI", null);
+        Click("GameManager/SmithyUI/btnPanel/allBtn");
+        Click("GameManager/SmithyUI/closeBtn");
+        Assert.Null(GameObject.Find("GameManager/SmithyUI"));
+        UI.LoadUI<SmithyUI>("SmithyUI", null);
+        Assert.NotNull(GameObject.Find("GameManager/SmithyUI/btnPanel/weaponBtn/select"));
+        Click("GameManager/SmithyUI/closeBtn");
+
+        // The first forge ends the blueprint's news and leaves nothing to forge.
+        PickUp(ItemType.EquipBluePrint, 41106, new BlueprintTrigger());
+        Items.AddItemCount(10002, 3);
+        UI.LoadUI<SmithyUI>("SmithyUI", null);
+        for (int i = 0; i < 3; i++)
+            Click("GameManager/SmithyUI/equipPanel/submitBtn");
+        Assert.Empty(Singleton<SaveManager>.Instance.GetNewLockedEquip(EquipType.Weapon));
+        Assert.True(GameObject.Find("GameManager/SmithyUI/forgePanel/noticeTxt").activeSelf);
+    }
+
+    [Fact]
     public void LevellingATalentSpendsItsMaterials()
     {
         StartGame();
