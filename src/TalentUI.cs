@@ -150,8 +150,8 @@ public class TalentUI : UIBase
         }
 
         // If the tab fills fewer slots than exist, unused slots and their line backgrounds are
-        // hidden; m_lineBgs must then hold a key for every unused slot, including 0, or the lookup
-        // throws.
+        // hidden and used ones a previous tab hid are shown; m_lineBgs must then hold a key for
+        // every unused slot, including 0, or the lookup throws.
         if (m_items.Length > uiSlots.Count)
         {
             for (int i = 0; i < m_items.Length; i++)
@@ -160,6 +160,11 @@ public class TalentUI : UIBase
                 {
                     m_items[i].gameObject.SetActive(false);
                     m_lineBgs[i].SetActive(false);
+                }
+                else if (!m_items[i].gameObject.activeSelf)
+                {
+                    m_items[i].gameObject.SetActive(true);
+                    m_lineBgs[i].SetActive(true);
                 }
             }
         }

@@ -115,8 +115,10 @@ public class ShopSmithyTests : World
     public void EveryTalentTabShowsAllItsTalentsAfterASwitch()
     {
         StartGame();
-        UI.LoadUI<TalentUI>(GlobalConfig.TalentUI, null);
         var talents = GameUtils.GetModule<TalentManager>().Talents;
+        // The survival tab's third talent sits in slot 3, which the other tabs leave empty.
+        talents[TalentType.Survival][203].Data.uiSlot = 3;
+        UI.LoadUI<TalentUI>(GlobalConfig.TalentUI, null);
         var tabs = new[] { (TalentType.Assist, "assistBtn"), (TalentType.Survival, "survivalBtn"), (TalentType.Combat, "combatBtn"), (TalentType.Assist, "assistBtn") };
         foreach (var (type, tab) in tabs)
         {
