@@ -30,11 +30,11 @@ public class ContentChildAdapter : MonoBehaviour
             }
             var hlayout = layout as HorizontalLayoutGroup;
             float width = defaultSpacing.x;
-            if (childSumWidth > trans.sizeDelta.x)
+            if (childSumWidth > trans.sizeDelta.x && num > 0)
             {
                 // Spread the overflow over the gaps: children 500 wide in a 400 rect with 4
-                // children cut spacing by 100 / 3. With one active child, num is 0 and this
-                // divides by zero.
+                // children cut spacing by 100 / 3. One active child has no gap and keeps the
+                // spacing.
                 width -= (childSumWidth - trans.sizeDelta.x) / num;
             }
 
@@ -55,7 +55,7 @@ public class ContentChildAdapter : MonoBehaviour
 
             var vlayout = layout as VerticalLayoutGroup;
             float height = defaultSpacing.y;
-            if (childSumHeight > trans.sizeDelta.y)
+            if (childSumHeight > trans.sizeDelta.y && num > 0)
             {
                 height -= (childSumHeight - trans.sizeDelta.y) / num;
             }

@@ -85,6 +85,19 @@ public class ScreenTests : World
     }
 
     [Fact]
+    public void ARowOrColumnWithOneChildLongerThanItKeepsItsSpacing()
+    {
+        // 100 long, spaced 10, with one child 150 long: there is no gap to shrink.
+        foreach (var layout in new[] { "HorizontalLayoutGroup", "VerticalLayoutGroup" })
+        {
+            var row = Object.Instantiate(PrefabReader.Read("Row\n  + RectTransform sizeDelta=100,100\n  + " + layout
+                + " spacing=10\n  + ContentChildAdapter\n  Child\n    + RectTransform sizeDelta=150,150\n", "Row"));
+            row.GetComponent<ContentChildAdapter>().Adapte();
+            Assert.Equal(10f, row.GetComponent<HorizontalOrVerticalLayoutGroup>().spacing);
+        }
+    }
+
+    [Fact]
     public void SettingsKeepTheVolumes()
     {
         var game = StartGame();
