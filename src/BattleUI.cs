@@ -415,6 +415,7 @@ public class BattleUI : UIBase
     }
 
     Player _player;
+    IDisposable _cdLoop;
     /// <summary>
     /// player初始化后调用
     /// </summary>
@@ -436,7 +437,8 @@ public class BattleUI : UIBase
         _player.StartObserveHp();
 
         // Adds a second each real-time second into the stats, also during pause, since Interval
-        // defaults to an unscaled scheduler.
+        // defaults to an unscaled scheduler. A new player's counter replaces the last one's.
+        levelFinishedCom.Clear();
         Observable.Interval(TimeSpan.FromSeconds(1)).Subscribe(t =>
         {
             _player.gamingDataMgr.stasticsData.PlayTime++;
@@ -459,8 +461,9 @@ public class BattleUI : UIBase
             ResetSkill(i, loadedIds[i]);
         }
         // Each frame, the mask fill is the remaining cooldown share and the text rounds up, e.g.
-        // 1.2 s of 4 s gives fill 0.3 and "2".
-        Observable.EveryLateUpdate().Subscribe(l =>
+        // 1.2 s of 4 s gives fill 0.3 and "2". A new player's loop replaces the last one's.
+        _cdLoop?.Dispose();
+        _cdLoop = Observable.EveryLateUpdate().Subscribe(l =>
         {
             for (int i = 1; i < skills.childCount; i++)
             {

@@ -186,6 +186,14 @@ public class HeroTests : World
         Engine.RunFrames(4 * 30);
         Assert.False(slot.Find("Mask").gameObject.activeSelf);
         Assert.True(hero.CastSkill(10011));
+
+        // A new hero (a debug room's test hero) takes over the screen: its play time counts once a second.
+        var levels = GameUtils.GetModule<LevelManager>();
+        levels.SetTestScene(levels.GameScene, Vector3.zero);
+        var data = GameUtils.Hero.gamingDataMgr;
+        int played = data.stasticsData.PlayTime;
+        Engine.RunFrames(2 * 30);
+        Assert.Equal(played + 2, data.stasticsData.PlayTime);
     }
 
     [Fact]
