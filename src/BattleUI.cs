@@ -99,10 +99,12 @@ public class BattleUI : UIBase
     public const int elementSkillOffset = 2;
 
     private CompositeDisposable levelFinishedCom;
+    private CompositeDisposable itemCountCom;
 
     public override void OnGetComp()
     {
         levelFinishedCom = new CompositeDisposable();
+        itemCountCom = new CompositeDisposable().AddTo(this);
         // One counter per AssetType value, indexed by the enum's integer value in OnPickupItem.
         collectAssets = new int[GameUtils.GetEnumCount<AssetType>()];
         PauseBtn.AddListenerPlayAudio(delegate
@@ -115,7 +117,7 @@ public class BattleUI : UIBase
         });
 
         // Every ChangeBattleItemNum event reruns RefreshItem, which replaces each slot's click
-        // listener and adds another count subscription per slot.
+        // listener and count subscription.
         GameMessageBroker.Receive(GameEventType.ChangeBattleItemNum).Subscribe(RefreshItem).AddTo(this);
         RefreshCurrency();
         RefreshItem(new Unit());
@@ -249,6 +251,7 @@ public class BattleUI : UIBase
     /// <param name="u"></param>
     void RefreshItem(Unit u)
     {
+        itemCountCom.Clear();
         for (int i = 0; i < useItemBg.childCount; i++)
         {
             UseItemInfo info = GetUseItemList()[i];
@@ -303,7 +306,7 @@ public class BattleUI : UIBase
                 text.text = string.Format("{0}/{1}", count, item.Data.maxStack);
                 // Fill shows stock against max stack, e.g. 2 of 5 gives 0.4.
                 icon.fillAmount = (float)count / (float)item.Data.maxStack;
-            }).AddTo(gameObject);
+            }).AddTo(itemCountCom);
         }
     }
 
