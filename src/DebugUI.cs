@@ -360,7 +360,7 @@ public class DebugUI : UIBase
         {
             // Find looks only at direct-path children of the scene root, so the object must sit at
             // "changjing" under it.
-            GameObject scene = GameUtils.Scene.transform.Find("changjing").gameObject;
+            GameObject scene = GameUtils.Scene.transform.Find("changjing")?.gameObject;
 
             if (scene != null)
             {

@@ -207,7 +207,7 @@ public class TalentLevelUpPanel : MonoBehaviour
     {
         for (int i = 0; i < m_selfGrid.childCount; i++)
         {
-            if (m_selfGrid.GetChild(i).gameObject.activeInHierarchy)
+            if (m_selfGrid.GetChild(i).gameObject.activeSelf)
             {
                 m_selfGrid.GetChild(i).gameObject.SetActive(false);
             }
