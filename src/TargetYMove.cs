@@ -128,7 +128,7 @@ public class TargetYMove : FsmStateAction
                 isPointValid = nav.PointIsValid(next);
             }
 
-            if (isPointIsValid.Value && !isPointValid)
+            if (isPointIsValid.Value && !isPointValid && null != nav)
             {
                 next = nav.GetCloserEdgePoint(start, next);
                 go.transform.position = next;

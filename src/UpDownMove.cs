@@ -112,7 +112,7 @@ public class UpDownMove : FsmStateAction
 
             // An outside point is clamped to the area edge only when isPointIsValid is set.
             // Otherwise the owner stays where it is for this frame.
-            if (isPointIsValid.Value && !isPointValid)
+            if (isPointIsValid.Value && !isPointValid && null != nav)
             {
                 next = nav.GetCloserEdgePoint(start, next);
                 go.transform.position = next;

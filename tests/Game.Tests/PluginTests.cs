@@ -166,6 +166,40 @@ public class PluginTests : World
     }
 
     [Fact]
+    public void NavMovesWithNoNavMapStayAndSendTheirNavEvent()
+    {
+        // Each move action with isNav and isPointIsValid on, in a room with no PolyNav2D.
+        var target = new GameObject("target");
+        target.transform.position = new Vector3(5, 3, 0);
+        var to = new FsmGameObject { Value = target };
+        var nav = FsmEvent.GetFsmEvent("nav");
+        var actions = new FsmStateAction[]
+        {
+            new NormalizedMove { gameObject = new FsmOwnerDefault(), holdTime = 0f, speed = 2f, isNav = true, isPointIsValid = true,
+                NavEvent = nav, normalizedV3 = new FsmVector3 { Value = new Vector3(1, 0, 0) } },
+            new PosMove { gameObject = new FsmOwnerDefault(), holdTime = 0f, speed = 2f, posList = new FsmArray(), singlePos = new FsmVector3 { Value = new Vector3(5, 0, 0) },
+                isNav = true, isPointIsValid = true, NavEvent = nav },
+            new TargetMove { gameObject = new FsmOwnerDefault(), targetObject = to, speed = 2f, holdTime = 0f, isNav = true, isPointIsValid = true, navEvent = nav },
+            new TargetYMove { gameObject = new FsmOwnerDefault(), targetObject = to, speed = 2f, holdX = 1f, isUpdate = false,
+                isNav = true, isPointIsValid = true, navEvent = nav },
+            new UpDownMove { gameObject = new FsmOwnerDefault(), targetObject = to, speed = 2f, isUpdate = false,
+                isNav = true, isPointIsValid = true, navEvent = nav },
+        };
+        var movers = new List<(GameObject go, Fsm fsm)>();
+        foreach (var action in actions)
+        {
+            var go = new GameObject(action.GetType().Name);
+            movers.Add((go, RunFsm(go, new[] { action }, "nav")));
+        }
+        Engine.RunFrames(2);
+        foreach (var (go, fsm) in movers)
+        {
+            Assert.Equal("nav", fsm.ActiveStateName);
+            Assert.Equal(Vector3.zero, go.transform.position);
+        }
+    }
+
+    [Fact]
     public void RecycleSelfSendsPooledObjectsBackAndDestroysOthers()
     {
         var pool = PoolManager.Pools.Create(GlobalConfig.Key_PrefabPool);

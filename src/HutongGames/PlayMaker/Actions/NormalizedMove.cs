@@ -102,7 +102,7 @@ namespace HutongGames.PlayMaker.Actions
 
 		        // When no nav mesh exists isPoint stays false, so with isNav on the owner never
 		        // moves and NavEvent fires every frame.
-		        if (isPointIsValid.Value && !isPoint)
+		        if (isPointIsValid.Value && !isPoint && nav != null)
 		        {
                   // Clamps to the nav edge instead of stopping, only when isPointIsValid is set.
                   movePos = nav.GetCloserEdgePoint(go.transform.position, movePos);

@@ -166,7 +166,7 @@ namespace HutongGames.PlayMaker.Actions
                     isPoint = nav.PointIsValid(movePos);
                 }
 
-                if (isPointIsValid.Value && !isPoint)
+                if (isPointIsValid.Value && !isPoint && nav != null)
                 {
                     movePos = nav.GetCloserEdgePoint(oldPos, movePos);
                     go.transform.position = movePos;

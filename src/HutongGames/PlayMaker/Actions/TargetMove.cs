@@ -153,7 +153,7 @@ namespace HutongGames.PlayMaker.Actions
 
 				// With no nav mesh and isNav on, isPoint stays false, so the owner never moves and
 				// navEvent fires each frame.
-				if (isPointIsValid.Value && !isPoint)
+				if (isPointIsValid.Value && !isPoint && nav != null)
 				{
 					movePos = nav.GetCloserEdgePoint(go.transform.position, movePos);
 					go.transform.position = movePos;
