@@ -62,8 +62,8 @@ public class RoleJump : FsmStateAction
         if(jumpType == JumpType.Up)
         {
             // Up eases from full speed to 0 as curJumpSpeed runs 0 to 1; Lerp clamps, so with
-            // speedUpValue 0.1 the speed is zero after 10 frames and the jump can stall short of
-            // jumpHigh.
+            // speedUpValue 0.1 the speed is zero after 10 frames, and a jump short of jumpHigh
+            // then takes the rest of the height in that step.
             speedDelta = Mathf.Lerp(jumpSpeed.Value,0,curJumpSpeed);
             curJumpSpeed += speedUpValue.Value;
         }
@@ -77,7 +77,7 @@ public class RoleJump : FsmStateAction
         var speed = Time.deltaTime * speedDelta;
 
         //到顶了，然后下落
-        if (curHigh + speed >= jumpHigh.Value)
+        if (curHigh + speed >= jumpHigh.Value || (jumpType == JumpType.Up && speedDelta <= 0))
         {
             // The last step is clamped so the total height travelled is exactly jumpHigh.
             speed = jumpHigh.Value - curHigh;

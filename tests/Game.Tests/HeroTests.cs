@@ -238,6 +238,18 @@ public class HeroTests : World
         Engine.RunFrames(20);
         Assert.Equal("still", boxFsm.ActiveStateName);
         Assert.Equal(0f, box.transform.localPosition.y, 3);
+
+        // A slow rise whose eased speed is spent short of jumpHigh (3 a second covers 0.55 in
+        // 10 frames) still reaches the top.
+        var crate = new GameObject("crate");
+        var crateFsm = crate.AddComponent<PlayMakerFSM>().Fsm;
+        crateFsm.AddState("up", new RoleJump { gameObject = new FsmOwnerDefault(), jumpType = JumpType.Up, jumpHigh = 1f, jumpSpeed = 3f,
+            jumpMoveValue = new FsmVector2(), finishEvent = FsmEvent.GetFsmEvent("TOP") });
+        crateFsm.AddState("top");
+        crateFsm.AddTransition("up", "TOP", "top");
+        Engine.RunFrames(15);
+        Assert.Equal("top", crateFsm.ActiveStateName);
+        Assert.Equal(1f, crate.transform.localPosition.y, 3);
     }
 
     [Fact]
