@@ -83,4 +83,14 @@ public class PlayerJump : ComponentAction<Role>
             }).AddTo(disposable);
 
     }
+
+    public override void OnExit()
+    {
+        base.OnExit();
+        // Leaving the state another way (a hit mid-jump) stops the poll too.
+        if (disposable != null)
+        {
+            disposable.Clear();
+        }
+    }
 }

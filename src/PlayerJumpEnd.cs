@@ -42,4 +42,14 @@ public class PlayerJumpEnd : ComponentAction<Role>
                 }
             }).AddTo(disposable);
     }
+
+    public override void OnExit()
+    {
+        base.OnExit();
+        // Leaving the state before landing stops the poll too.
+        if (disposable != null)
+        {
+            disposable.Clear();
+        }
+    }
 }

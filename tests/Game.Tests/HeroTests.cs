@@ -199,10 +199,12 @@ public class HeroTests : World
             attackVelocity = -9f, attackGravity = 0f, attackTimer = 1f, finishEvent = FsmEvent.GetFsmEvent("FALL"), attackEvent = FsmEvent.GetFsmEvent("ATTACK") });
         fsm.AddState("fall", new PlayerJumpEnd { gameObject = new FsmOwnerDefault(), finishEvent = FsmEvent.GetFsmEvent("LAND") });
         fsm.AddState("landed");
+        fsm.AddState("hurt");
         fsm.AddTransition("jump", "FALL", "fall");
         fsm.AddTransition("jump", "ATTACK", "fall");
         fsm.AddTransition("fall", "LAND", "landed");
         fsm.AddGlobalTransition("JUMP", "jump");
+        fsm.AddGlobalTransition("HIT", "hurt");
         // Velocity 6 against gravity 12 tops out at 1.5 after half a second, then falls back.
         Engine.RunFrames(18);
         Assert.Equal("fall", fsm.ActiveStateName);
@@ -221,6 +223,16 @@ public class HeroTests : World
         Assert.InRange(hero.CurJumpHeight, 0.01f, 1f);
         Engine.RunFrames(4);
         Assert.Equal("landed", fsm.ActiveStateName);
+
+        // Hit on the way up, the hero leaves the jump: an attack asked for in the air is not the
+        // jump's to take any more.
+        fsm.Event("JUMP");
+        Engine.RunFrames(2);
+        fsm.Event("HIT");
+        attack.Value = true;
+        Engine.RunFrames(10);
+        Assert.Equal("hurt", fsm.ActiveStateName);
+        Assert.True(attack.Value);
 
         // RoleJump lifts a role by exactly jumpHigh and brings it down again.
         var box = new GameObject("box");
