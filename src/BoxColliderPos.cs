@@ -18,6 +18,7 @@ public class BoxColliderPos : FsmStateAction
     [ObjectType(typeof(Collidedirection))]
     public FsmEnum curCollidedirection;
     private UnityEngine.Vector2[] points;
+    private GameObject[] markers = new GameObject[4];
     public FsmEvent finishEvent;
     private Role role;
     public override void OnEnter()
@@ -33,8 +34,12 @@ public class BoxColliderPos : FsmStateAction
 
         for (int i = 0; i < points.Length; i++)
         {
-            GameObject go = new GameObject("test" + i);
-            go.transform.position = points[i];
+            // One marker per corner, made on the first entry and moved on the later ones.
+            if (markers[i] == null)
+            {
+                markers[i] = new GameObject("test" + i);
+            }
+            markers[i].transform.position = points[i];
         }
 
 

@@ -166,6 +166,31 @@ public class PluginTests : World
     }
 
     [Fact]
+    public void BoxColliderPosSlidesToTheBoxCornerAndMarksItsCornersOnce()
+    {
+        // The rock's box spans -0.5..0.5; the target lies level enough to the right, so the
+        // monster heads at it and stops at the box's right corner x.
+        var rock = Box("rock", Vector3.zero, false);
+        var target = new GameObject("target");
+        target.transform.position = new Vector3(3, 2, 0);
+        var monster = new GameObject("monster");
+        monster.transform.position = new Vector3(-3, 0, 0);
+        var fsm = RunFsm(monster, new FsmStateAction[]
+        {
+            new BoxColliderPos { target = new FsmGameObject { Value = target }, BoxCollider2D = rock.GetComponent<BoxCollider2D>(),
+                curCollidedirection = new FsmEnum { Value = Collidedirection.Note }, finishEvent = FsmEvent.GetFsmEvent("done") },
+        }, "done");
+        fsm.AddGlobalTransition("again", "run");
+        Engine.RunFrames(15);
+        Assert.Equal("done", fsm.ActiveStateName);
+        Assert.Equal(0.5f, monster.transform.position.x, 3);
+        // Entering again reuses the four corner markers.
+        fsm.Event("again");
+        Engine.RunFrames(1);
+        Assert.Single(Object.FindObjectsOfType<Transform>(), t => t.name == "test0");
+    }
+
+    [Fact]
     public void NavMovesWithNoNavMapStayAndSendTheirNavEvent()
     {
         // Each move action with isNav and isPointIsValid on, in a room with no PolyNav2D.
