@@ -53,7 +53,7 @@ public class LineMove : FsmStateAction
             offsetvalue = -offsetvalue;
         }
 
-        // Move moves along x; any other type moves along y by the same distance.
+        // Horizontal moves along x; Vertical moves along y by the same distance.
         if (type == LineMoveType.Horizontal)
         {
             curTargetPos = new Vector3(go.transform.position.x + offsetvalue, go.transform.position.y, go.transform.position.z)+ endPosOffset.Value;
