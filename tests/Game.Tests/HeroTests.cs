@@ -248,10 +248,12 @@ public class HeroTests : World
             attackVelocity = -9f, attackGravity = 0f, attackTimer = 1f, finishEvent = FsmEvent.GetFsmEvent("FALL"), attackEvent = FsmEvent.GetFsmEvent("ATTACK") });
         fsm.AddState("fall", new PlayerJumpEnd { gameObject = new FsmOwnerDefault(), finishEvent = FsmEvent.GetFsmEvent("LAND") });
         fsm.AddState("landed");
+        fsm.AddState("hurt");
         fsm.AddTransition("jump", "FALL", "fall");
         fsm.AddTransition("jump", "ATTACK", "fall");
         fsm.AddTransition("fall", "LAND", "landed");
         fsm.AddGlobalTransition("JUMP", "jump");
+        fsm.AddGlobalTransition("HIT", "hurt");
         // Velocity 6 against gravity 12 tops out at 1.5 after half a second, then falls back.
         Engine.RunFrames(18);
         Assert.Equal("fall", fsm.ActiveStateName);
@@ -271,6 +273,16 @@ public class HeroTests : World
         Engine.RunFrames(4);
         Assert.Equal("landed", fsm.ActiveStateName);
 
+        // Hit on the way up, the hero leaves the jump: an attack asked for in the air is not the
+        // jump's to take any more.
+        fsm.Event("JUMP");
+        Engine.RunFrames(2);
+        fsm.Event("HIT");
+        attack.Value = true;
+        Engine.RunFrames(10);
+        Assert.Equal("hurt", fsm.ActiveStateName);
+        Assert.True(attack.Value);
+
         // RoleJump lifts a role by exactly jumpHigh and brings it down again.
         var box = new GameObject("box");
         var boxFsm = box.AddComponent<PlayMakerFSM>().Fsm;
@@ -287,6 +299,18 @@ public class HeroTests : World
         Engine.RunFrames(20);
         Assert.Equal("still", boxFsm.ActiveStateName);
         Assert.Equal(0f, box.transform.localPosition.y, 3);
+
+        // A slow rise whose eased speed is spent short of jumpHigh (3 a second covers 0.55 in
+        // 10 frames) still reaches the top.
+        var crate = new GameObject("crate");
+        var crateFsm = crate.AddComponent<PlayMakerFSM>().Fsm;
+        crateFsm.AddState("up", new RoleJump { gameObject = new FsmOwnerDefault(), jumpType = JumpType.Up, jumpHigh = 1f, jumpSpeed = 3f,
+            jumpMoveValue = new FsmVector2(), finishEvent = FsmEvent.GetFsmEvent("TOP") });
+        crateFsm.AddState("top");
+        crateFsm.AddTransition("up", "TOP", "top");
+        Engine.RunFrames(15);
+        Assert.Equal("top", crateFsm.ActiveStateName);
+        Assert.Equal(1f, crate.transform.localPosition.y, 3);
     }
 
     [Fact]

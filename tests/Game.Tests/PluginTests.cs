@@ -166,6 +166,65 @@ public class PluginTests : World
     }
 
     [Fact]
+    public void BoxColliderPosSlidesToTheBoxCornerAndMarksItsCornersOnce()
+    {
+        // The rock's box spans -0.5..0.5; the target lies level enough to the right, so the
+        // monster heads at it and stops at the box's right corner x.
+        var rock = Box("rock", Vector3.zero, false);
+        var target = new GameObject("target");
+        target.transform.position = new Vector3(3, 2, 0);
+        var monster = new GameObject("monster");
+        monster.transform.position = new Vector3(-3, 0, 0);
+        var fsm = RunFsm(monster, new FsmStateAction[]
+        {
+            new BoxColliderPos { target = new FsmGameObject { Value = target }, BoxCollider2D = rock.GetComponent<BoxCollider2D>(),
+                curCollidedirection = new FsmEnum { Value = Collidedirection.Note }, finishEvent = FsmEvent.GetFsmEvent("done") },
+        }, "done");
+        fsm.AddGlobalTransition("again", "run");
+        Engine.RunFrames(15);
+        Assert.Equal("done", fsm.ActiveStateName);
+        Assert.Equal(0.5f, monster.transform.position.x, 3);
+        // Entering again reuses the four corner markers.
+        fsm.Event("again");
+        Engine.RunFrames(1);
+        Assert.Single(Object.FindObjectsOfType<Transform>(), t => t.name == "test0");
+    }
+
+    [Fact]
+    public void NavMovesWithNoNavMapStayAndSendTheirNavEvent()
+    {
+        // Each move action with isNav and isPointIsValid on, in a room with no PolyNav2D.
+        var target = new GameObject("target");
+        target.transform.position = new Vector3(5, 3, 0);
+        var to = new FsmGameObject { Value = target };
+        var nav = FsmEvent.GetFsmEvent("nav");
+        var actions = new FsmStateAction[]
+        {
+            new NormalizedMove { gameObject = new FsmOwnerDefault(), holdTime = 0f, speed = 2f, isNav = true, isPointIsValid = true,
+                NavEvent = nav, normalizedV3 = new FsmVector3 { Value = new Vector3(1, 0, 0) } },
+            new PosMove { gameObject = new FsmOwnerDefault(), holdTime = 0f, speed = 2f, posList = new FsmArray(), singlePos = new FsmVector3 { Value = new Vector3(5, 0, 0) },
+                isNav = true, isPointIsValid = true, NavEvent = nav },
+            new TargetMove { gameObject = new FsmOwnerDefault(), targetObject = to, speed = 2f, holdTime = 0f, isNav = true, isPointIsValid = true, navEvent = nav },
+            new TargetYMove { gameObject = new FsmOwnerDefault(), targetObject = to, speed = 2f, holdX = 1f, isUpdate = false,
+                isNav = true, isPointIsValid = true, navEvent = nav },
+            new UpDownMove { gameObject = new FsmOwnerDefault(), targetObject = to, speed = 2f, isUpdate = false,
+                isNav = true, isPointIsValid = true, navEvent = nav },
+        };
+        var movers = new List<(GameObject go, Fsm fsm)>();
+        foreach (var action in actions)
+        {
+            var go = new GameObject(action.GetType().Name);
+            movers.Add((go, RunFsm(go, new[] { action }, "nav")));
+        }
+        Engine.RunFrames(2);
+        foreach (var (go, fsm) in movers)
+        {
+            Assert.Equal("nav", fsm.ActiveStateName);
+            Assert.Equal(Vector3.zero, go.transform.position);
+        }
+    }
+
+    [Fact]
     public void RecycleSelfSendsPooledObjectsBackAndDestroysOthers()
     {
         var pool = PoolManager.Pools.Create(GlobalConfig.Key_PrefabPool);
