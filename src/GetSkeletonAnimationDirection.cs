@@ -25,14 +25,18 @@ public class GetSkeletonAnimationDirection : ComponentAction<Avatar>
     {
         base.OnEnter();
         GameObject go = Fsm.GetOwnerDefaultTarget(gameObject);
-        // Unlike GetDirection, this never calls Finish on success, so OnUpdate keeps running while
-        // isUpdate is set.
+        // As GetDirection, this finishes at once unless isUpdate is set, in which case OnUpdate
+        // keeps running.
         if (!UpdateCache(go))
         {
             Finish();
             return;
         }
         UpdateDirection();
+        if (!isUpdate.Value)
+        {
+            Finish();
+        }
     }
 
     public override void OnUpdate()

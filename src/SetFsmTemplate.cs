@@ -26,5 +26,6 @@ public class SetFsmTemplate : FsmStateAction
         var fsm = go.AddComponent<PlayMakerFSM>();
         fsm.FsmName = tempName.Value;
         fsm.SetFsmTemplate(template);
+        Finish();
     }
 }

@@ -16,8 +16,6 @@ public class UpdatePropBattleObject : ComponentAction<BattleObject>
 
 	public override void OnEnter()
 	{
-		// The reference property is replaced by propType, so the same property is read.
-		basicPropType = propType;
 		var go = Fsm.GetOwnerDefaultTarget(gameObject);
 		if(!UpdateCache(go))
 		{

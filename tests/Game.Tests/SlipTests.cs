@@ -168,9 +168,22 @@ public class SlipTests : World
         beaten.Variables.AddVariable(new FsmObject("damageArgs"));
         beaten.Variables.AddVariable(new FsmObject("attackObject"));
 
+        // A fighter reads its facing once, sets a template on a new FSM and weighs a value by its
+        // attack (100 / 1.01); an arrow with no object to watch leaves at once.
+        var orc = MakeRole("Orc", CampType.MONSTER);
+        var facing = new FsmEnum { Value = FaceDirection.Not };
+        var weighed = new FsmFloat();
+        var steps = RunState(orc.gameObject, "steps", new GetSkeletonAnimationDirection { gameObject = new FsmOwnerDefault(), setDirectionValue = facing },
+            new SetFsmTemplate { target = new FsmOwnerDefault(), template = ScriptableObject.CreateInstance<FsmTemplate>(), tempName = "ai" },
+            new UpdatePropBattleObject { gameObject = new FsmOwnerDefault(), initValue = 100, propType = PropType.hp, basicPropType = PropType.atk, saveValue = weighed });
+        var arrow = RunState(new GameObject("Arrow"), "arrow", new TriggerArraydEvent { gameObject = new FsmOwnerDefault { OwnerOption = OwnerDefaultOption.SpecifyGameObject } });
+
         Engine.RunFrames(2);
         Assert.Empty(exceptions);
         Assert.Equal("done", status.ActiveStateName);
+        Assert.Equal(("done", "done"), (steps.ActiveStateName, arrow.ActiveStateName));
+        Assert.Equal(FaceDirection.RIGHT, facing.Value);
+        Assert.Equal(100 / 1.01f, weighed.Value, 3);
         Assert.Equal(-1, saved.Value);
         Assert.Equal(FaceDirection.RIGHT, dir.Value);
         Assert.Equal(7, ((DamageArgs)beaten.GetFsmObject("damageArgs").Value).damage);

@@ -167,6 +167,7 @@ namespace HutongGames.PlayMaker.Actions
 			// The subscription is disposed first so no new hits arrive. Then every machine hit
 			// during this state gets ExitEvent.
 			if (disposable != null) { disposable.Dispose(); disposable = null; }
+			if (playMakerFsms == null) return;
 			for (int i = 0; i < playMakerFsms.Count; i++)
 			{
 				playMakerFsms[i].Fsm.Event(ExitEvent.Value);
