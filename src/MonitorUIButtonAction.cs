@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using HutongGames.PlayMaker;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -31,6 +32,8 @@ public class MonitorUIButtonAction : FsmStateAction
 
     public MonitorUIButtonInfoAction[] MonitorButton;
 
+    private readonly List<KeyValuePair<Button, UnityAction>> listeners = new List<KeyValuePair<Button, UnityAction>>();
+
     /// Reset
 
     public override void Reset()
@@ -44,6 +47,8 @@ public class MonitorUIButtonAction : FsmStateAction
     public override void OnExit()
     {
         base.OnExit();
+        foreach (var listener in listeners) listener.Key.onClick.RemoveListener(listener.Value);
+        listeners.Clear();
     }
 
     /// 进入
@@ -61,13 +66,14 @@ public class MonitorUIButtonAction : FsmStateAction
                 Button bat = GuideManager.Instance.FindUIButton(e.UiButtonPath.Value);
                 UnityAction action = null;
                 // The listener removes itself on the first click, so each button fires once. A
-                // button that is never clicked keeps its listener after the state exits.
+                // button that is never clicked loses its listener when the state exits.
                 action = () =>
                 {
                     bat.onClick.RemoveListener(action);
                     if (e.ClickedEvent != null) Fsm.Event(e.ClickedEvent);
                 };
                 bat.onClick.AddListener(action);
+                listeners.Add(new KeyValuePair<Button, UnityAction>(bat, action));
             }
         }
     }

@@ -97,22 +97,26 @@ public class HeroTests : World
     {
         StartGame();
         Assert.True(GuideManager.IsGuidLevel());
-        // The guide level's FSM, as Guid_level_1 holds it: wait for a screen, then a button under
-        // the canvas, then save the step and end the guide.
-        var btn = new GameObject("GuideBtn").AddComponent<UnityEngine.UI.Button>();
-        btn.transform.SetParent(GameManager.Instance.transform);
+        // The guide level's FSM, as Guid_level_1 holds it: wait for a screen (a skip button ends the
+        // guide meanwhile), then a button under the canvas, then save the step and end the guide.
+        foreach (var name in new[] { "GuideBtn", "SkipBtn" })
+            new GameObject(name).AddComponent<UnityEngine.UI.Button>().transform.SetParent(GameManager.Instance.transform);
         var go = new GameObject("Guid_level_1");
         var fsm = go.AddComponent<PlayMakerFSM>().Fsm;
         fsm.Name = "main";
-        fsm.AddState("ui", new MonitorUIUpAction { MonitorUI = new[] { new MonitorUIUpAction.MonitorUIInfoAction { UiName = "TipsUI", UpEvent = FsmEvent.GetFsmEvent("UP") } } });
+        fsm.AddState("ui", new MonitorUIUpAction { MonitorUI = new[] { new MonitorUIUpAction.MonitorUIInfoAction { UiName = "TipsUI", UpEvent = FsmEvent.GetFsmEvent("UP") } } },
+            new MonitorUIButtonAction { MonitorButton = new[] { new MonitorUIButtonAction.MonitorUIButtonInfoAction { UiButtonPath = "SkipBtn", ClickedEvent = FsmEvent.GetFsmEvent("SKIP") } } });
         fsm.AddState("button", new MonitorUIButtonAction { MonitorButton = new[] { new MonitorUIButtonAction.MonitorUIButtonInfoAction { UiButtonPath = "GuideBtn", ClickedEvent = FsmEvent.GetFsmEvent("CLICKED") } } });
         fsm.AddState("save", new GuidStepsOverAction { SaveType = new FsmEnum { Value = GuideManager.GuidSave.level_1_BasicOperation } });
         fsm.AddState("over", new GuidOverAction());
         fsm.AddTransition("ui", "UP", "button");
         fsm.AddTransition("button", "CLICKED", "save");
         fsm.AddTransition("save", "FINISHED", "over");
+        fsm.AddGlobalTransition("SKIP", "over");
         Engine.RunFrames(1);
         Singleton<UIManager>.Instance.LoadUI(GlobalConfig.TipsUI, "ui");
+        Assert.Equal("button", fsm.ActiveStateName);
+        Click("GameManager/SkipBtn"); // no longer heard
         Assert.Equal("button", fsm.ActiveStateName);
         Click("GameManager/GuideBtn");
         Assert.Equal("over", fsm.ActiveStateName);
