@@ -21,9 +21,11 @@ public class RefreshEffectBuff : FsmStateAction
     {
         public int id;
         public GameObject go;
+        public IDisposable load;
 
         public void RemoveEffect()
         {
+            if (load != null) load.Dispose();
             if (go != null) UnityEngine.Object.Destroy(go);
         }
     }
@@ -54,6 +56,8 @@ public class RefreshEffectBuff : FsmStateAction
         base.OnExit();
 
         if (null != disposable) disposable.Clear();
+        // Loads cut short here start again on the next entry.
+        effects.RemoveAll(effect => effect.go == null);
     }
 
 
@@ -100,7 +104,7 @@ public class RefreshEffectBuff : FsmStateAction
                 effect = new EffectBuff();
                 effect.id = int.Parse(data.id);
 
-                AssetBundleMgr.LoadAssetBundleAsync("buffs", data.Data.effectName)
+                effect.load = AssetBundleMgr.LoadAssetBundleAsync("buffs", data.Data.effectName)
                     .Subscribe(o =>
                     {
                         effect.go = o;

@@ -411,6 +411,21 @@ public class CombatTests : World
         foe.battleObj.AddBuff(2);
         Engine.RunFrames(2);
         Assert.NotNull(foe.transform.Find("Poison"));
+        // A poison that wears off while its effect is still loading leaves no effect behind.
+        foe.battleBuff.RemoveBuff(2);
+        Engine.RunFrames(1);
+        foe.battleBuff.AddBuff(2);
+        Engine.RunFrames(1);
+        foe.battleBuff.RemoveBuff(2);
+        Engine.RunFrames(2);
+        Assert.Empty(foe.GetComponentsInChildren<SpriteRenderer>());
+        // Hit while its effect is loading, the fighter shows it once it walks again.
+        foe.battleBuff.AddBuff(2);
+        Engine.RunFrames(1);
+        main.SendEvent("hit");
+        main.SendEvent("walk");
+        Engine.RunFrames(2);
+        Assert.Single(foe.GetComponentsInChildren<SpriteRenderer>());
 
         // Frozen, the fighter stops its main FSM; thawed, it runs it again, found again if the
         // reference was lost.
