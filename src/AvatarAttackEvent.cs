@@ -127,8 +127,8 @@ public class AvatarAttackEvent : HutongGames.PlayMaker.Actions.ComponentAction<A
     public override void OnExit()
     {
         base.OnExit();
-        disposable.Dispose();
-        avatar.onEvent -= OnEvent;
+        if (disposable != null) disposable.Dispose();
+        if (avatar != null) avatar.onEvent -= OnEvent;
     }
 
     private void OnEvent(Avatar.Event evt)

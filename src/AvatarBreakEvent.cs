@@ -53,6 +53,7 @@ public class AvatarBreakEvent:HutongGames.PlayMaker.Actions.ComponentAction<Avat
 	public override void OnExit()
 	{
 		base.OnExit();
+		if (avatar == null) return;
 		avatar.onEvent -= this.OnEvent;
 		avatar.onComplete -= this.OnComplete;
 		avatar.onComplete -= this.OnplayBreakComplete;

@@ -80,7 +80,7 @@ public class PlayAvatarSkeletonAnimation : ComponentAction<Role>
     public override void OnExit()
     {
         base.OnExit();
-        if(finishEvent!=null)
+        if(finishEvent!=null && role != null)
         {
             // Removing the handler on exit stops a stale callback from sending finishEvent into
             // another state.
