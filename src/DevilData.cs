@@ -52,12 +52,12 @@ using UnityEngine.UI;
                 case DevilAffectType.SpeicelSign:
                     affectData.type = DevilAffectType.SpeicelSign;
                     affectData.sign =(DevilSpeciallSign)int.Parse(tempArgs[1]);
-                    affectData.value = float.Parse(tempArgs[2]);
+                    affectData.value = float.Parse(tempArgs[2], System.Globalization.CultureInfo.InvariantCulture);
                     break;
                 case DevilAffectType.MonsterDamageAdd:
                     affectData.type = DevilAffectType.MonsterDamageAdd;
                     affectData.monsterType = int.Parse(tempArgs[1]);
-                    affectData.value = float.Parse(tempArgs[2]);
+                    affectData.value = float.Parse(tempArgs[2], System.Globalization.CultureInfo.InvariantCulture);
                     break;
                 default:
                     // An unknown affect type aborts the load rather than leaving a half-filled

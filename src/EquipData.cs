@@ -112,7 +112,7 @@ public class EquipData
                 string[] splip2 = splip[j].Split('/');
                 var item = new EquipBundleProp();
                 item.PropType = (int)((PropType)System.Enum.Parse(typeof(PropType), splip2[0]));
-                item.PropValue = float.Parse(splip2[1]);
+                item.PropValue = float.Parse(splip2[1], System.Globalization.CultureInfo.InvariantCulture);
                 ExtraProps.Add(item);
             }
         }

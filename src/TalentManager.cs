@@ -211,7 +211,7 @@ public class TalentManager : GameModule
                 // level's value, not an accumulation. With base 100 and arg "20" it becomes 120 on
                 // every call.
                 m_playerProps[propId] = m_initPlayerProps[propId];
-                m_playerProps[propId] += float.Parse(_arg);
+                m_playerProps[propId] += float.Parse(_arg, System.Globalization.CultureInfo.InvariantCulture);
                 if (GameUtils.Hero != null)
                 {
                     GameUtils.Hero.RefreshProps();
@@ -288,7 +288,7 @@ public class TalentManager : GameModule
                     // returned.
                     if (talentDic.TryGetValue((_obj as buffs.line).id.ToString(), out talentStr))
                     {
-                        (_obj as buffs.line).cur_hp = float.Parse(talentStr);
+                        (_obj as buffs.line).cur_hp = float.Parse(talentStr, System.Globalization.CultureInfo.InvariantCulture);
                         return _obj;
                     }
                     break;

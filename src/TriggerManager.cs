@@ -84,7 +84,7 @@ public class TriggerManager : GameModule
                         if (enumator.Current.Value.Effect == TriggerEffectType.LowerDamage)
                         {
                             // Undoes the bonus OnTriggerEffect added, using the same parsed value.
-                            GameUtils.HeroObj.AddProp(PropType.damage_derate, -float.Parse(enumator.Current.Value.EffectAgr));
+                            GameUtils.HeroObj.AddProp(PropType.damage_derate, -float.Parse(enumator.Current.Value.EffectAgr, System.Globalization.CultureInfo.InvariantCulture));
                         }
 
                         // 调试信息
@@ -140,7 +140,7 @@ public class TriggerManager : GameModule
             tmp.Condition = new List<float>();
             for (int i = 0; i < arr.Length; i++)
             {
-                tmp.Condition.Add(float.Parse(arr[i]));
+                tmp.Condition.Add(float.Parse(arr[i], System.Globalization.CultureInfo.InvariantCulture));
             }
             tmp.Effect = (TriggerEffectType)_data.Effect.effect_type;
             tmp.EffectAgr = _data.Effect.effect_args;
@@ -276,7 +276,7 @@ public class TriggerManager : GameModule
                 }
                 break;
             case TriggerEffectType.LowerDamage:
-                GameUtils.HeroObj.AddProp(PropType.damage_derate, float.Parse(_data.EffectAgr));
+                GameUtils.HeroObj.AddProp(PropType.damage_derate, float.Parse(_data.EffectAgr, System.Globalization.CultureInfo.InvariantCulture));
                 break;
             case TriggerEffectType.SummonChest:
                 Chest chest = AssetBundleMgr.LoadAssetBundleObj<Chest>("sceneitem", "baoxiang");
@@ -285,7 +285,7 @@ public class TriggerManager : GameModule
                 chest.SetChestData(ChestType.Bonus, int.Parse(_data.EffectAgr));
                 break;
             case TriggerEffectType.Revive:
-                vp_TargetEvent<float>.Send(GameUtils.Hero, "OnPlayerRelive", float.Parse(_data.EffectAgr), vp_TargetEventOptions.DontRequireReceiver);
+                vp_TargetEvent<float>.Send(GameUtils.Hero, "OnPlayerRelive", float.Parse(_data.EffectAgr, System.Globalization.CultureInfo.InvariantCulture), vp_TargetEventOptions.DontRequireReceiver);
                 break;
         }
     }

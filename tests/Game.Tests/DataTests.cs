@@ -88,6 +88,7 @@ public class DataTests : World
         {
             Assert.Equal(0.1f, new EquipData("51106").Props[PropType.crtr]);
             Assert.Equal(0.1f, new BaseBuffData("5").Props[PropType.def].percent);
+            Assert.Equal(0.05f, new EquipData("52007").ExtraProps[1].PropValue);
         }
         finally
         {
