@@ -4,7 +4,7 @@ using UniRx;
 using UnityEngine;
 using Xunit;
 
-// Gameplay jobs whose objects come from rooms, NPCs and prefabs (engine content): each test builds
+// Gameplay whose objects come from rooms, NPCs and prefabs (engine content): each test builds
 // just those objects in code and drives the game's own code.
 public class HeroTests : World
 {

@@ -8,13 +8,14 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Slips of issue 11: each test fails without its mend.
-public class SlipTests : World
+// Rules the gameplay rests on, across the parts: buffs, avatar events, pools and statistics, the
+// PlayMaker actions' inputs, traps, the battle screen, panels and tables, NPCs and the floor map.
+public class RuleTests : World
 {
     readonly List<string> exceptions = new List<string>();
     readonly List<string> logs = new List<string>();
 
-    public SlipTests() { Debug.Logged += OnLog; }
+    public RuleTests() { Debug.Logged += OnLog; }
 
     void OnLog(string type, string text) { (type == "Exception" ? exceptions : logs).Add(text); }
 
