@@ -97,22 +97,22 @@ public class TalentManager : GameModule
                 data.LevelLimt++;
                 data.LevelUpDesc.AddOrSet(data.LevelLimt, talentData.levelUpDesc);
                 data.LevelArgs.AddOrSet(data.LevelLimt, talentData.level_args);
-                List<TalentData.MaterialInfo> tmpTalentDataList = new List<TalentData.MaterialInfo>();
-                TalentData.MaterialInfo tmp;
-                tmp = new TalentData.MaterialInfo();
+                List<TalentData.MaterialInfo> levelMaterials = new List<TalentData.MaterialInfo>();
+                TalentData.MaterialInfo material;
+                material = new TalentData.MaterialInfo();
 
                 // material format is "id_num|id_num". For example "1001_2|1002_5" gives two
                 // entries. Every part needs both numbers or int.Parse throws.
-                var array = talentData.material.Split('|');
-                for (int i = 0; i < array.Length; i++)
+                var entries = talentData.material.Split('|');
+                for (int i = 0; i < entries.Length; i++)
                 {
-                    var arr = array[i].Split('_');
-                    // tmp is a struct, so each Add stores a copy and reusing it is fine.
-                    tmp.Id = int.Parse(arr[0]);
-                    tmp.Num = int.Parse(arr[1]);
-                    tmpTalentDataList.Add(tmp);
+                    var idAndNum = entries[i].Split('_');
+                    // material is a struct, so each Add stores a copy and reusing it is fine.
+                    material.Id = int.Parse(idAndNum[0]);
+                    material.Num = int.Parse(idAndNum[1]);
+                    levelMaterials.Add(material);
                 }
-                data.LevelMaterials.AddOrSet(data.LevelLimt, tmpTalentDataList);
+                data.LevelMaterials.AddOrSet(data.LevelLimt, levelMaterials);
                 // The last talent has no following row with a new id, so it is flushed once the
                 // row count is reached.
                 if (++count >= talent.Instance().Datadic.Count)
@@ -125,17 +125,17 @@ public class TalentManager : GameModule
 
     private void GetPlayerInitProps()
     {
-        float tmp = 0;
+        float value = 0;
         // Sized by PropType, but only PropBasic names are read from props row "1". A -1 value
         // leaves that prop at 0.
         m_playerProps = new float[GameUtils.GetEnumCount<PropType>()];
         string[] propNames = Enum.GetNames(typeof(PropBasic));
         for (int i = 0; i < propNames.Length; i++)
         {
-            tmp = props.Instance().getfloatById("1", propNames[i]);
-            if (tmp != -1)
+            value = props.Instance().getfloatById("1", propNames[i]);
+            if (value != -1)
             {
-                m_playerProps[(int)System.Enum.Parse(typeof(PropBasic), propNames[i])] = tmp;
+                m_playerProps[(int)System.Enum.Parse(typeof(PropBasic), propNames[i])] = value;
             }
         }
         // The snapshot keeps base values so talent bonuses are applied to the base instead of
@@ -191,10 +191,10 @@ public class TalentManager : GameModule
                 {
                     // Every MultipleSkill key is split on '_' each time, so each listed skill id
                     // maps to the value. For example "101_102" maps both 101 and 102.
-                    var array = enumator.Current.Key.Split('_');
-                    for (int i = 0; i < array.Length; i++)
+                    var skillIds = enumator.Current.Key.Split('_');
+                    for (int i = 0; i < skillIds.Length; i++)
                     {
-                        m_multiSkillDic.AddOrSet(array[i], enumator.Current.Value);
+                        m_multiSkillDic.AddOrSet(skillIds[i], enumator.Current.Value);
                     }
                 }
             }
