@@ -132,25 +132,25 @@ public class TriggerManager : GameModule
     {
         if (_data.Effect != null)
         {
-            TriggerData tmp = new TriggerData();
-            tmp.CD = _data.Effect.cd;
+            TriggerData trigger = new TriggerData();
+            trigger.CD = _data.Effect.cd;
             // trigger_args is '|'-separated floats. Attack indexes them by CurSkillLevel and most
             // other types read index 0.
-            var arr = _data.Effect.trigger_args.Split('|');
-            tmp.Condition = new List<float>();
-            for (int i = 0; i < arr.Length; i++)
+            var args = _data.Effect.trigger_args.Split('|');
+            trigger.Condition = new List<float>();
+            for (int i = 0; i < args.Length; i++)
             {
-                tmp.Condition.Add(float.Parse(arr[i], System.Globalization.CultureInfo.InvariantCulture));
+                trigger.Condition.Add(float.Parse(args[i], System.Globalization.CultureInfo.InvariantCulture));
             }
-            tmp.Effect = (TriggerEffectType)_data.Effect.effect_type;
-            tmp.EffectAgr = _data.Effect.effect_args;
-            tmp.Triggered = false;
-            m_curTriggers.AddOrSet((TriggerType)_data.Effect.trigger_type, tmp);
+            trigger.Effect = (TriggerEffectType)_data.Effect.effect_type;
+            trigger.EffectAgr = _data.Effect.effect_args;
+            trigger.Triggered = false;
+            m_curTriggers.AddOrSet((TriggerType)_data.Effect.trigger_type, trigger);
             if (_data.Effect.trigger_type == (int)TriggerType.LowHP)
             {
                 // For LowHP the first condition is stored as the threshold for callers that read
                 // LowHp.
-                m_lowHp = tmp.Condition[0];
+                m_lowHp = trigger.Condition[0];
             }
         }
     }
@@ -267,12 +267,12 @@ public class TriggerManager : GameModule
                 string[] buffArr = _data.EffectAgr.Split('|');
                 for (int i = 0; i < buffArr.Length; i++)
                 {
-                    string[] tmp = buffArr[i].Split('/');
+                    string[] signAndBonus = buffArr[i].Split('/');
                     // The first field is a bit position. For example "2/30" sets flag 1<<2 with
                     // bonus 30.
-                    BuffSignType buffSignType = (BuffSignType)(1 << int.Parse(tmp[0]));
+                    BuffSignType buffSignType = (BuffSignType)(1 << int.Parse(signAndBonus[0]));
                     GameUtils.HeroObj.extraDamageSign |= buffSignType;
-                    ExtraDamageDic.AddOrSet(buffSignType, int.Parse(tmp[1]));
+                    ExtraDamageDic.AddOrSet(buffSignType, int.Parse(signAndBonus[1]));
                 }
                 break;
             case TriggerEffectType.LowerDamage:
