@@ -244,19 +244,19 @@ public class GuideManager : MonoBehaviour {
 	}
 	
 	static public bool IsGuidLevel(){
-		bool type=false;
+		bool isGuidLevel=false;
 		// True until both step 100 and step 101 are saved.
 		if (Singleton<SaveManager>.Instance.GetGuid(100)) {
 			if(Singleton<SaveManager>.Instance.GetGuid(101)){
-				type = false;
+				isGuidLevel = false;
 			}
 			else{
-				type=true;
+				isGuidLevel=true;
 			}
 		}else{
-			type=true;
+			isGuidLevel=true;
 		}
-		return type;   
+		return isGuidLevel;   
 	}
 
 
@@ -267,13 +267,13 @@ public class GuideManager : MonoBehaviour {
 	/// <param name="_obj">G object.物体对象</param>
 	/// <param name="_off">Off.坐标偏移量</param>
 	/// <param name="_time">Time.存在时间 ,如果是-1表示一直存在</param>
-	public void CreateRoleTag(RoleTab.TabType _tpye , GameObject _obj , Vector3 _off , float _time,string _com=null){
+	public void CreateRoleTag(RoleTab.TabType _tpye , GameObject _obj , Vector3 _off , float _time,string _text=null){
 				
 		GameObject roleTag = roleTagPool.GetGameObject(_obj,_off,_time);
 		if(roleTag){
 			log("创建标签成功");
-			RoleTab _com2 = roleTag.GetComponent<RoleTab>();
-			_com2.SetState(_tpye,_com);
+			RoleTab roleTab = roleTag.GetComponent<RoleTab>();
+			roleTab.SetState(_tpye,_text);
 		}else{
 			log("创建标签失败");
 		}
@@ -344,14 +344,14 @@ public class GuideManager : MonoBehaviour {
 		GameObject finger = fingerUIPool.GetGameObject(obj,Vector3.zero,_time);
 		if(finger){
 			log("创建手指成功");
-			FingerUI _com = finger.GetComponent<FingerUI>();
+			FingerUI fingerUI = finger.GetComponent<FingerUI>();
 			finger.transform.localScale = Vector3.one;
 			UnityExtend.setLocalPosZ(finger.transform,0);
-			_com.SetScale(_Scale);
-			_com.SetType(_type);
-			_com.SetInfo(_off);
+			fingerUI.SetScale(_Scale);
+			fingerUI.SetType(_type);
+			fingerUI.SetInfo(_off);
 			// The z of the offset is reused as the animator index, e.g. z 2 picks animation 2.
-			_com.setAnimator( (int)_off.z );
+			fingerUI.setAnimator( (int)_off.z );
 		}else{
 			log("没有获取到对象!!",path);
 		}
