@@ -64,7 +64,7 @@ public class EquipManager : GameModule
     {
         // Type code 5 selects equipment among saved items; a null list leaves both owned and
         // not-owned blueprint dictionaries untouched.
-        List<EquipData> _dataList = Singleton<SaveManager>.Instance.GetAllSavedCurTypeItems<EquipData>(5);
+        List<EquipData> _dataList = Singleton<SaveManager>.Instance.GetAllSavedCurTypeItems<EquipData>((int)ItemType.Equipment);
         if (_dataList == null)
             return;
         for (int i = 0; i < _dataList.Count; i++)
@@ -170,7 +170,7 @@ public class EquipManager : GameModule
             Singleton<SaveManager>.Instance.SaveBodyEquip(_type, _data.Id);
 
         // The skin bookkeeping below reads type from the csv row, while the equip dictionary above
-        // uses _type; m_curSkins lookup uses _type but the first insert at 194 uses the csv type,
+        // uses _type; m_curSkins lookup uses _type but the first insert below uses the csv type,
         // so the two must agree.
         EquipType _equipType = (EquipType)_data.Data.type;
         WeaponType _weaponType = (WeaponType)_data.Data.sub_type;
@@ -553,8 +553,7 @@ public class EquipManager : GameModule
         // Picks an index by weight, e.g. weights 1 and 3 give the second entry three times as
         // often.
         int _resultIndex = GameUtils.CalcGroupWeight(_weightList);
-        string _equipId = _curInitData.Equips[_resultIndex].EquipId + "";
-        return _equipId;
+        return _curInitData.Equips[_resultIndex].EquipId + "";
     }
 
     /// <summary>
