@@ -527,7 +527,7 @@ public class ItemManager : GameModule
     public void HandleTempList(bool _needDrop)
     {
         int reserveNum = GameUtils.GetModule<TalentManager>().GetTalentData<int>(TalentEffectType.Reserve,
-              CustomVars.Instance.RESERVED_AMOUNT, 3, null);
+              CustomVars.Instance.RESERVED_AMOUNT, (int)ReserveType.Amount, null);
         if (m_tempItemList.Count > reserveNum)
         {
             m_dropAmount = m_tempItemList.Count - reserveNum;
@@ -612,7 +612,7 @@ public class ItemManager : GameModule
                     if (!_win)
                     {
                         float reserveRate = GameUtils.GetModule<TalentManager>().GetTalentData<float>
-                        (TalentEffectType.Reserve, CustomVars.Instance.RESERVED_PROPORTION, 2, null);
+                        (TalentEffectType.Reserve, CustomVars.Instance.RESERVED_PROPORTION, (int)ReserveType.Proportion, null);
                         for (int j = 0; j < item.Value.Count; j++)
                         {
                             m_Bag[item.Value[j]].Count = (int)(m_Bag[item.Value[j]].Count * reserveRate);
@@ -683,7 +683,7 @@ public class ItemManager : GameModule
                     break;
                 case ReserveType.Proportion:
                     float reserveRate = GameUtils.GetModule<TalentManager>().GetTalentData<float>
-                    (TalentEffectType.Reserve, CustomVars.Instance.RESERVED_PROPORTION, 2, null);
+                    (TalentEffectType.Reserve, CustomVars.Instance.RESERVED_PROPORTION, (int)ReserveType.Proportion, null);
                     for (int j = 0; j < item.Value.Count; j++)
                     {
                         // Only the first item of the Proportion list is counted, and the result is
@@ -766,17 +766,17 @@ public class ItemManager : GameModule
 
         if (add)
         {
-            var a = InitNewLabel(_obj, dic, ++endKey);
-            a.DoShow(_id, endKey, _showTime, _outTime, () => { dic[endKey] = null; dic.Remove(endKey); }, _showOffAct, count, _keepAmount);
+            var label = InitNewLabel(_obj, dic, ++endKey);
+            label.DoShow(_id, endKey, _showTime, _outTime, () => { dic[endKey] = null; dic.Remove(endKey); }, _showOffAct, count, _keepAmount);
         }
     }
     private ItemCollectLabel InitNewLabel(ItemCollectLabel _obj, Dictionary<int, ItemCollectLabel> _dic, int _index)
     {
-        var a = UnityEngine.Object.Instantiate(_obj, _obj.transform.parent);
-        a.transform.localScale = Vector3.one;
-        a.transform.setLocalPosZ(0);
-        _dic.AddOrSet(_index, a);
-        return a;
+        var label = UnityEngine.Object.Instantiate(_obj, _obj.transform.parent);
+        label.transform.localScale = Vector3.one;
+        label.transform.setLocalPosZ(0);
+        _dic.AddOrSet(_index, label);
+        return label;
     }
 
     /// <summary>
