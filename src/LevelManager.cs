@@ -659,7 +659,7 @@ public class LevelManager : GameModule
         //有随机bonus房间，首次进入，标记奖励房入口位置
         if (m_ChapterInfo[m_curLevel][m_curRoom].HasBonus)
         {
-            var _tem = new RoomInfo(RoomType.Bonus, m_ChapterInfo[m_curLevel][m_curRoom].SelfLevel,
+            var _bonusRoom = new RoomInfo(RoomType.Bonus, m_ChapterInfo[m_curLevel][m_curRoom].SelfLevel,
                 m_ChapterInfo[m_curLevel][m_curRoom].BonusRoomId, false) {RandomOutDoors = new List<DoorPos>()};
             // The first time through, the door the player picks becomes the bonus entrance. After
             // that, only that same door leads into the bonus room, and any other door moves on.
@@ -668,7 +668,7 @@ public class LevelManager : GameModule
                 m_ChapterInfo[m_curLevel][m_curRoom].BonusPos = _outDoor;
                 m_inBonusRoom = true;
                 Singleton<SaveManager>.Instance.SaveSingleRoomData(m_curLevel, m_curRoom, false, m_ChapterInfo[m_curLevel][m_curRoom], m_curDynamicItems);
-                SwitchMap(_outDoor, _tem);  
+                SwitchMap(_outDoor, _bonusRoom);  
                 return;
             }
             //正常是返回原先的位置
@@ -676,7 +676,7 @@ public class LevelManager : GameModule
             {
                 m_inBonusRoom = true;
                 Singleton<SaveManager>.Instance.SaveSingleRoomData(m_curLevel, m_curRoom, false, m_ChapterInfo[m_curLevel][m_curRoom], m_curDynamicItems);
-                SwitchMap(_outDoor, _tem); 
+                SwitchMap(_outDoor, _bonusRoom); 
                 return;
             }  
         }
