@@ -110,7 +110,7 @@ public class SaveManager : Singleton<SaveManager>
             // Old room keys go first, so a smaller layout leaves no rooms from the previous save.
             DeleteSavedChapterData();
 
-            string _info = string.Empty;
+            string _roomKey = string.Empty;
             List<string> _roomHash = new List<string>();
             //关卡数据
             List<List<RoomInfo>> _chapterInfo = GameUtils.GetModule<LevelManager>().GetAllChapterData()[_chapter];
@@ -118,9 +118,9 @@ public class SaveManager : Singleton<SaveManager>
             {
                 for (int j = 0; j < _chapterInfo[i].Count; ++j)
                 {
-                    _info = string.Format("{0}_{1}_{2}", SaveManager.key_levelRoom, i, j);
-                    DataManager.SetKey<RoomInfo>(_info, _chapterInfo[i][j]);
-                    _roomHash.Add(_info);
+                    _roomKey = string.Format("{0}_{1}_{2}", SaveManager.key_levelRoom, i, j);
+                    DataManager.SetKey<RoomInfo>(_roomKey, _chapterInfo[i][j]);
+                    _roomHash.Add(_roomKey);
                 }
             }
             if (_roomHash.Count > 0)
@@ -213,34 +213,34 @@ public class SaveManager : Singleton<SaveManager>
     /// </summary>
     public void ClearLastRoomItem(int _level, int _room)
     {
-        string _dynamicItemKey = string.Format("{0}_{1}_{2}_1_{3}", SaveManager.key_levelRoom, _level, _room, key_dynamicItem);
+        string _itemKey = string.Format("{0}_{1}_{2}_1_{3}", SaveManager.key_levelRoom, _level, _room, key_dynamicItem);
         //动态物体
-        if (DataManager.HasKey(_dynamicItemKey))
+        if (DataManager.HasKey(_itemKey))
         {
-            DataManager.DeleteKey(_dynamicItemKey);
+            DataManager.DeleteKey(_itemKey);
         }
 
-        _dynamicItemKey = string.Format("{0}_{1}_{2}_0_{3}", SaveManager.key_levelRoom, _level, _room, key_dynamicItem);
+        _itemKey = string.Format("{0}_{1}_{2}_0_{3}", SaveManager.key_levelRoom, _level, _room, key_dynamicItem);
         //动态物体
-        if (DataManager.HasKey(_dynamicItemKey))
+        if (DataManager.HasKey(_itemKey))
         {
-            DataManager.DeleteKey(_dynamicItemKey);
+            DataManager.DeleteKey(_itemKey);
         }
 
         // Fixed item keys put the bonus flag last (LevelRoom_2_3_FixedItem_1), unlike dynamic item
         // keys, which put it before the type.
-        _dynamicItemKey = string.Format("{0}_{1}_{2}_{3}_{4}", SaveManager.key_levelRoom, _level, _room, key_fixedItem, 1);
+        _itemKey = string.Format("{0}_{1}_{2}_{3}_{4}", SaveManager.key_levelRoom, _level, _room, key_fixedItem, 1);
         //固定物体
-        if (DataManager.HasKey(_dynamicItemKey))
+        if (DataManager.HasKey(_itemKey))
         {
-            DataManager.DeleteKey(_dynamicItemKey);
+            DataManager.DeleteKey(_itemKey);
         }
 
-        _dynamicItemKey = string.Format("{0}_{1}_{2}_{3}_{4}", SaveManager.key_levelRoom, _level, _room, key_fixedItem, 0);
+        _itemKey = string.Format("{0}_{1}_{2}_{3}_{4}", SaveManager.key_levelRoom, _level, _room, key_fixedItem, 0);
         //固定物体
-        if (DataManager.HasKey(_dynamicItemKey))
+        if (DataManager.HasKey(_itemKey))
         {
-            DataManager.DeleteKey(_dynamicItemKey);
+            DataManager.DeleteKey(_itemKey);
         }
     }
     public void SaveRoomFixedItem(int _level, int _room, bool _isBonus, int _itemIndex)
@@ -367,8 +367,7 @@ public class SaveManager : Singleton<SaveManager>
     }
     private void SavePlayerInfo()
     {
-        Player _player = Player.current;
-        DataManager.SetKey(SaveManager.key_playerCurrHp, _player.battleObj.CurHp);
+        DataManager.SetKey(SaveManager.key_playerCurrHp, Player.current.battleObj.CurHp);
     }
     public void TrySetPlayerCurrHp(Player player)
     {
@@ -402,9 +401,9 @@ public class SaveManager : Singleton<SaveManager>
 
     #region 商贩物品
 
-    public void SaveSellerData(List<GoodsInfo> goodsId)
+    public void SaveSellerData(List<GoodsInfo> goods)
     {
-        DataManager.SetKey(SaveManager.key_seller, JsonArrayHelper.arrayToJsonT<GoodsInfo>(goodsId.ToArray()));
+        DataManager.SetKey(SaveManager.key_seller, JsonArrayHelper.arrayToJsonT<GoodsInfo>(goods.ToArray()));
     }
     public List<GoodsInfo> GetSellerData()
     {
@@ -528,8 +527,7 @@ public class SaveManager : Singleton<SaveManager>
             List<T> _allSavedItems = new List<T>();
             for (int i = 0; i < _IDs.Count; ++i)
             {
-                T _item = GetSavedItemData<T>(_IDs[i]);
-                _allSavedItems.Add(_item);
+                _allSavedItems.Add(GetSavedItemData<T>(_IDs[i]));
             }
             return _allSavedItems;
         }
@@ -541,8 +539,7 @@ public class SaveManager : Singleton<SaveManager>
         string _key = string.Format("{0}_{1}_{2}", CSV.item.getline(_id).type, SaveManager.key_item, _id);
         if (DataManager.HasKey(_key))
         {
-            T _data = DataManager.GetKey<T>(_key);
-            return _data;
+            return DataManager.GetKey<T>(_key);
         }
         return default(T);
     }
