@@ -73,7 +73,7 @@ public class GuideManager : MonoBehaviour {
 
 		// Level 900 runs the first guide until step 101 is saved; once 100 and 101 are saved
 		// nothing is created.
-		if (levelid == "900") {
+		if (levelid == GlobalConfig.GuideMapID) {
 			if (Singleton<SaveManager>.Instance.GetGuid(100)) {
 				if (Singleton<SaveManager>.Instance.GetGuid(101)) {
 					return;		
@@ -86,7 +86,7 @@ public class GuideManager : MonoBehaviour {
 				type = GuidSave.level_1;
 				strSave= GuidSave.level_1_BasicOperation;
 			}
-		}else if(levelid=="100"){
+		}else if(levelid==GlobalConfig.CampMapID){
 			// Entering level 100 destroys guide objects left from the previous level, but the list
 			// keeps the destroyed entries.
 			if (GuideLevel != null && GuideLevel.Count > 0) {

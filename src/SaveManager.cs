@@ -253,7 +253,7 @@ public class SaveManager : Singleton<SaveManager>
         }
         _fixedItemList.Add(_itemIndex);
         string _key = string.Format("{0}_{1}_{2}_{3}_{4}", SaveManager.key_levelRoom, _level, _room, key_fixedItem, _isBonus ? 1 : 0);
-        DataManager.SetKey(string.Format(_key), JsonArrayHelper.arrayToJson<int>(_fixedItemList.ToArray()));
+        DataManager.SetKey(_key, JsonArrayHelper.arrayToJson<int>(_fixedItemList.ToArray()));
     }
     public List<int> GetRoomFixedItem(int _level, int _room, bool _isBonus)
     {
