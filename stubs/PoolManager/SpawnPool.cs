@@ -232,7 +232,7 @@ namespace PathologicalGames
 
         internal Transform NewInstance(Vector3 pos, Quaternion rot)
         {
-            GameObject go = (GameObject)Object.Instantiate(prefab.gameObject, pos, rot);
+            GameObject go = Object.Instantiate(prefab.gameObject, pos, rot);
             go.transform.SetParent(spawnPool.group);
             return go.transform;
         }
