@@ -163,8 +163,7 @@ namespace UnityEngine
         public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask)
         {
             Vector2 d = end - start;
-            var hit = FirstHit(RaycastHits(start, d, d.magnitude, layerMask));
-            return hit;
+            return FirstHit(RaycastHits(start, d, d.magnitude, layerMask));
         }
     }
 
