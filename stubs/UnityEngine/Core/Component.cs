@@ -111,8 +111,7 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(string methodName, object value)
         {
-            object result = Messages.Call(this, methodName, value, true);
-            IEnumerator routine = result as IEnumerator;
+            IEnumerator routine = Messages.Call(this, methodName, value, true) as IEnumerator;
             if (routine == null)
             {
                 Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");

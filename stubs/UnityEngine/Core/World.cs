@@ -132,8 +132,7 @@ namespace UnityEngine
             {
                 if (c.m_Started || !c.m_Awoken || !Runs(c)) continue;
                 c.m_Started = true;
-                object result = Messages.LifeCycle(c, "Start");
-                IEnumerator routine = result as IEnumerator;
+                IEnumerator routine = Messages.LifeCycle(c, "Start") as IEnumerator;
                 if (routine != null && c is MonoBehaviour) ((MonoBehaviour)c).StartCoroutine(routine);
             }
         }
