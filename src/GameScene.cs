@@ -31,23 +31,22 @@ public class GameScene : MonoBehaviour {
         {
             // Reads and writes the collider on the current PolyNav2D map, not this object's own
             // collider.
-            BoxCollider2D _ol = PolyNav2D.current.GetComponent<BoxCollider2D>();
-            return _ol;
+            return PolyNav2D.current.GetComponent<BoxCollider2D>();
         }
 
         set
         {
-            BoxCollider2D _ol = PolyNav2D.current.GetComponent<BoxCollider2D>();
+            BoxCollider2D _mapCollider = PolyNav2D.current.GetComponent<BoxCollider2D>();
             // A null value falls back to this scene's own BoxCollider2D.
             value = value != null ? value : GetComponent<BoxCollider2D>();
-            _ol.size = value.size;
+            _mapCollider.size = value.size;
             // The offset is turned into world space by adding the source transform's position,
             // e.g. offset (1,0) at position (10,5) gives (11,5).
-            _ol.offset = value.offset + (Vector2)value.transform.position;
+            _mapCollider.offset = value.offset + (Vector2)value.transform.position;
             // The camera bounds go from the lower-left corner to that corner plus the size, e.g.
             // size (20,10) at centre (11,5) spans (1,0) to (21,10).
-            var leftBottom = _ol.offset - (Vector2)(_ol.size/2f);
-            camFollow.SetFollowArea(leftBottom, leftBottom + _ol.size);
+            var leftBottom = _mapCollider.offset - _mapCollider.size/2f;
+            camFollow.SetFollowArea(leftBottom, leftBottom + _mapCollider.size);
             // The navigation mesh is rebuilt so pathfinding uses the new bounds.
             PolyNav2D.current.GenerateMap(true);
         }
@@ -57,15 +56,15 @@ public class GameScene : MonoBehaviour {
     public SceneMask sceneMask;
     private void Awake()
     {
-        var obj = GameObject.FindWithTag("MainCamera");
+        var mainCamera = GameObject.FindWithTag("MainCamera");
         if (camAttachment != null)
         {
             // The attachment is parented under the main camera and given the prefab's name so
             // OnDestroy can find it again by name.
-            var atta = Instantiate(camAttachment, obj.transform);
+            var atta = Instantiate(camAttachment, mainCamera.transform);
             atta.name = camAttachment.name;
         }
-        camFollow = obj.GetComponent<CameraFollow>();
+        camFollow = mainCamera.GetComponent<CameraFollow>();
     }
 
     private void OnDestroy()
