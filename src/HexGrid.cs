@@ -164,13 +164,13 @@ public class HexGrid : MonoBehaviour
         {
             Vector2[] verts = new Vector2[col.GetPathPointCount(i)];
             col.GetPath(i, verts);
-            GameObject obj = new GameObject("polyNavObj");
-            obj.AddComponent<PolygonCollider2D>();
-            obj.AddComponent<PolyNavObstacle>();
-            obj.transform.SetParent(navObj.transform);
-            obj.transform.localPosition = Vector3.zero;
-            obj.transform.setRotateX(0);
-            obj.GetComponent<PolygonCollider2D>().points = verts;
+            GameObject obstacle = new GameObject("polyNavObj");
+            obstacle.AddComponent<PolygonCollider2D>();
+            obstacle.AddComponent<PolyNavObstacle>();
+            obstacle.transform.SetParent(navObj.transform);
+            obstacle.transform.localPosition = Vector3.zero;
+            obstacle.transform.setRotateX(0);
+            obstacle.GetComponent<PolygonCollider2D>().points = verts;
         }
         colliderObj.SetActive(false);
     }
@@ -189,14 +189,14 @@ public class HexGrid : MonoBehaviour
             {
                 // x = i % row and z = i / row recover the cell's column and row from its flat
                 // index.
-                SetVertCell(cells[i], i % gridInfo.row.Value, (int)(i / gridInfo.row.Value), corners);
+                SetVertCell(cells[i], i % gridInfo.row.Value, i / gridInfo.row.Value, corners);
             }
         }
         else
         {
             for (int i = 0; i < cells.Length; i++)
             {
-                SetHorCell(cells[i], i % gridInfo.row.Value, (int)(i / gridInfo.row.Value), corners);
+                SetHorCell(cells[i], i % gridInfo.row.Value, i / gridInfo.row.Value, corners);
             }
         }
         return corners;
