@@ -193,8 +193,7 @@ public static class ItemCollect
         // disposes; tying it to go also stops it if the object is destroyed first.
         Observable.EveryUpdate().Subscribe(_ =>
         {
-            var deltaTime = Time.deltaTime;
-            if (motion.Invoke(deltaTime))
+            if (motion.Invoke(Time.deltaTime))
             {
                 var shadow = go.transform.Find("shadow");
                 if (shadow != null)
