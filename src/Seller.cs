@@ -149,7 +149,7 @@ public class Seller : MonoBehaviour {
         }
         debug.log(islog, "全部数量", m_sellerItems.Count);
         //Step3 分组
-        var newbody = new Dictionary<int, List<CSV.goods.line>>();
+        var goodsGroups = new Dictionary<int, List<CSV.goods.line>>();
             
         // With no goods past the filters every stand stays hidden.
         var otype = m_sellerItems.Count > 0 ? m_sellerItems[0].goodsId : 0;
@@ -158,15 +158,15 @@ public class Seller : MonoBehaviour {
             List<CSV.goods.line> data;
             // Groups goods by goodsId. Each group then fills one slot, in the order the groups
             // first appeared.
-            if (!newbody.TryGetValue(m_sellerItems[i].goodsId, out data))
+            if (!goodsGroups.TryGetValue(m_sellerItems[i].goodsId, out data))
             {
                 data = new List<CSV.goods.line>();
-                newbody.AddOrSet(m_sellerItems[i].goodsId, data);
+                goodsGroups.AddOrSet(m_sellerItems[i].goodsId, data);
             }
             data.Add(m_sellerItems[i]);
         }
         //转成List<List<T>>
-        m_itemsGroup = new List<List<CSV.goods.line>>(newbody.Values);
+        m_itemsGroup = new List<List<CSV.goods.line>>(goodsGroups.Values);
         debug.log(islog, "包的数量", m_itemsGroup.Count);
             
         //Step4  选择 m_allGoods.count 个包
