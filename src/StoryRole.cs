@@ -51,23 +51,23 @@ public class StoryRole: MonoBehaviour
     private void ContentAnalyze()
     {
         List<CSV.story.line> _content = new List<CSV.story.line>();
-        var _flag = false;
+        var _collecting = false;
         // Rows are collected in dictionary order from the row whose key equals defaultTalkId up to
         // the first row with endMark 1. If no key matches, nothing is collected.
         foreach (var _item in CSV.story.Instance().Datadic)
         {
             if (string.Compare(_item.Key, defaultTalkId.ToString()) == 0)
             {
-                _flag = true;
+                _collecting = true;
             }
 
-            if (_flag)
+            if (_collecting)
             {
                 var _data = CSV.story.getline(_item.Key);
                 _content.Add(_data);
                 if (_data.endMark == 1)
                 {
-                    _flag = false;
+                    _collecting = false;
                     break;
                 }
             }
