@@ -138,7 +138,7 @@ public class TrapStab : TrapBase
                 PlayAnimation("attack");
                 // A due time of 0 gives the first check at once, then one check every
                 // damageLoopTime on the main thread.
-                var trap = Observable.Timer(TimeSpan.FromSeconds(0),TimeSpan.FromSeconds(damageLoopTime), Scheduler.MainThread).Subscribe(
+                var damageTick = Observable.Timer(TimeSpan.FromSeconds(0),TimeSpan.FromSeconds(damageLoopTime), Scheduler.MainThread).Subscribe(
                     ll =>
                     {
                         OverlapCollider overlapCollider = collider2D.OverlapColliderTrap();
@@ -157,7 +157,7 @@ public class TrapStab : TrapBase
                             Hurt(role, damage);
                         }
                     });
-                trap.AddTo(gameObject);
+                damageTick.AddTo(gameObject);
 
                 Observable.Timer(TimeSpan.FromSeconds(holdTime- backTime)).Subscribe(
                     l1 =>
@@ -171,7 +171,7 @@ public class TrapStab : TrapBase
                     {
                         trapStatus = TrapStatus.Close;
                         PlayAnimation("stand");
-                        trap.Dispose();
+                        damageTick.Dispose();
                         rolsTimes.Clear();
                         // A loop trap rearms after loopTime whether or not anyone is present.
                         // isRun stays true, so Trigger calls are ignored meanwhile.
