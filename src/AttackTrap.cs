@@ -19,7 +19,7 @@ public class AttackTrap : MonoBehaviour
 
     private Transform m_transform;
 
-    private List<PlayMakerFSM>_list = new List<PlayMakerFSM>();
+    private List<PlayMakerFSM>_hitFsms = new List<PlayMakerFSM>();
 
     private void Start()
     {
@@ -58,11 +58,11 @@ public class AttackTrap : MonoBehaviour
                 {
                     // The list is never cleared, so with OneDamage each target is hit at most once
                     // per trap.
-                    var _fsm = _list.Find(makerFsm => BeatenFsm == makerFsm);
+                    var _fsm = _hitFsms.Find(makerFsm => BeatenFsm == makerFsm);
 
                     if (_fsm==null)
                     {
-                        _list.Add(BeatenFsm);
+                        _hitFsms.Add(BeatenFsm);
                     }
                     else
                     {
@@ -70,9 +70,9 @@ public class AttackTrap : MonoBehaviour
                     }
                 }
 
-                BattleObject obj = collider2D.GetComponent<BattleObject>();
+                BattleObject battleObj = collider2D.GetComponent<BattleObject>();
 
-                if (obj != null && obj.trapImmune)
+                if (battleObj != null && battleObj.trapImmune)
                 {
                     return;
                 }
@@ -82,13 +82,13 @@ public class AttackTrap : MonoBehaviour
                 bool isDodge = false;
 
                 // Targets without BattleObject take the raw attack damage with no interval gate.
-                if (obj != null)
+                if (battleObj != null)
                 {
-                    if (interval > 0 && !obj.CheckInterval(skill, interval))
+                    if (interval > 0 && !battleObj.CheckInterval(skill, interval))
                     {
                         return;
                     }
-                    BattleObject.GetDamages(ref damage, ref isCritical, obj, null, null, skill, attack, ref isDodge, m_Collider2D.bounds.center.x);
+                    BattleObject.GetDamages(ref damage, ref isCritical, battleObj, null, null, skill, attack, ref isDodge, m_Collider2D.bounds.center.x);
                 }
 
                 // GetDamages can lower damage to zero, and then no beaten event is sent.
