@@ -68,15 +68,15 @@ public class CollectEffect : MonoBehaviour {
         go.transform.parent = transform;
         go.transform.localScale = Vector3.one;
         
-        Image obj = go.AddComponent<Image>();
-        obj.sprite = sprite;
-        obj.SetNativeSize();
+        Image image = go.AddComponent<Image>();
+        image.sprite = sprite;
+        image.SetNativeSize();
 
         Vector3 speed = new Vector3(Random.Range(-maxEmitSpeed, maxEmitSpeed), Random.Range(-maxEmitSpeed, maxEmitSpeed), 0);
         
         go.transform.localPosition = position;
 
-        return new Record(obj.transform, speed, count);
+        return new Record(image.transform, speed, count);
     }
     
     bool FlyStep(Record c, Vector3 target) {
