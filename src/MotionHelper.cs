@@ -38,15 +38,15 @@ public static class MotionHelper
 
         pInfo.vx = deltaX / motion.duration;
 
-        float xx = Mathf.Pow(start.x, 2);
-        float yy = Mathf.Pow(pos.x, 2);
-        float uu = Mathf.Pow(end.x, 2);
+        float startXSq = Mathf.Pow(start.x, 2);
+        float apexXSq = Mathf.Pow(pos.x, 2);
+        float endXSq = Mathf.Pow(end.x, 2);
         Vector2 d1 = start - end;
         Vector2 d2 = start - (Vector2) pos;
-        pInfo.b = (d1.y * (xx - yy) - d2.y * (xx - uu)) / (d1.x * (xx - yy) - d2.x * (xx - uu));
+        pInfo.b = (d1.y * (startXSq - apexXSq) - d2.y * (startXSq - endXSq)) / (d1.x * (startXSq - apexXSq) - d2.x * (startXSq - endXSq));
         // From the slopes start-apex and start-end, whose x gaps are never zero.
         pInfo.a = (d2.y / d2.x - d1.y / d1.x) / (pos.x - end.x);
-        pInfo.c = start.y - pInfo.a * xx - pInfo.b * start.x;
+        pInfo.c = start.y - pInfo.a * startXSq - pInfo.b * start.x;
 
         float time = 0;
 
