@@ -22,12 +22,12 @@ public class TrapQuagmire : TrapBase
 				{
 					return;
 				}
-				var _monster = collider.gameObject.GetComponentInParent<Role>();
-				if (!IsRoleTarget(_monster))
+				var _role = collider.gameObject.GetComponentInParent<Role>();
+				if (!IsRoleTarget(_role))
 				{
 					return;
 				}
-				_monster.battleObj.AddProp(PropType.mspd, 0, speed);
+				_role.battleObj.AddProp(PropType.mspd, 0, speed);
 			}).AddTo(gameObject);
 
 		_observableTrigger2DTrigger.OnTriggerExit2DAsObservable().
@@ -37,12 +37,12 @@ public class TrapQuagmire : TrapBase
 				{
 					return;
 				}
-				var _monster = collider.gameObject.GetComponentInParent<Role>();
-				if (!IsRoleTarget(_monster))
+				var _role = collider.gameObject.GetComponentInParent<Role>();
+				if (!IsRoleTarget(_role))
 				{
 					return;
 				}
-				_monster.battleObj.AddProp(PropType.mspd, 0, -speed);
+				_role.battleObj.AddProp(PropType.mspd, 0, -speed);
             }).AddTo(gameObject);
 	}
 }
