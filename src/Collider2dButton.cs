@@ -6,7 +6,7 @@ using UnityEngine.Events;
 [RequireComponent(typeof (Collider2D))]
 public class Collider2dButton : MonoBehaviour {
 	
-	Collider2D sp;
+	Collider2D m_collider;
 	
 	[SerializeField]
 	UnityEngine.UI.Button.ButtonClickedEvent m_OnClick = new UnityEngine.UI.Button.ButtonClickedEvent();
@@ -18,7 +18,7 @@ public class Collider2dButton : MonoBehaviour {
 	}
 
 	void Awake(){
-		sp = GetComponent<Collider2D>();
+		m_collider = GetComponent<Collider2D>();
 	}
 
 	void Update(){
