@@ -25,9 +25,9 @@ public class Altar : Npc
 
             // The base scale is read once here; exiting restores it, so a later scale change is
             // lost.
-            Transform skillSTrans = trans_i.FindDeepChild("DiZuo");
-            float originScaleX = skillSTrans.localScale.x;
-            float originScaleY = skillSTrans.localScale.y;
+            Transform pedestalTrans = trans_i.FindDeepChild("DiZuo");
+            float originScaleX = pedestalTrans.localScale.x;
+            float originScaleY = pedestalTrans.localScale.y;
             ItemTrigger itemTrigger = new ItemTrigger(CustomVars.Instance.ALTAR_SKILLS_DROPID[i], trans_i.transform.position, this,i);
             // Both subscriptions are disposed with the altar's GameObject.
             trans_i.transform.OnTriggerEnter2DAsObservable().Subscribe(collider2D =>
@@ -35,8 +35,8 @@ public class Altar : Npc
                     if (collider2D.CompareTag(TagMgr.Player) && collider2D.gameObject.layer == LayersMgr.DefaultLayer)
                     {
                         // The pedestal shrinks to 75% over 0.5s while the player stands on it.
-                        skillSTrans.DOScaleX(originScaleX * 0.75f, 0.5f);
-                        skillSTrans.DOScaleY(originScaleY * 0.75f, 0.5f);
+                        pedestalTrans.DOScaleX(originScaleX * 0.75f, 0.5f);
+                        pedestalTrans.DOScaleY(originScaleY * 0.75f, 0.5f);
                         GameUtils.BattleUi.OnEnterNpc(itemTrigger, NpcBtnDisplayType.Talk);
                     }
 
@@ -46,8 +46,8 @@ public class Altar : Npc
                 {
                     if (collider2D.CompareTag(TagMgr.Player) && collider2D.gameObject.layer == LayersMgr.DefaultLayer)
                     {
-                        skillSTrans.DOScaleX(originScaleX, 0.5f);
-                        skillSTrans.DOScaleY(originScaleY, 0.5f);
+                        pedestalTrans.DOScaleX(originScaleX, 0.5f);
+                        pedestalTrans.DOScaleY(originScaleY, 0.5f);
                         GameUtils.BattleUi.OnExitNpc();
                         Singleton<UIManager>.Instance.CloseUI<SkillView>(10f);
                     }
