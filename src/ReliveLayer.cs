@@ -86,8 +86,8 @@ public class ReliveLayer : MonoBehaviour {
             // The death animation is started a frame after the view is activated, from time 0.
             Observable.NextFrame().Subscribe(_ =>
             {
-                TrackEntry Animation = SG.AnimationState.SetAnimation(0, "die2", false);
-                Animation.TrackTime = 0.0f;
+                TrackEntry entry = SG.AnimationState.SetAnimation(0, "die2", false);
+                entry.TrackTime = 0.0f;
             });
             // Once the revive limit is reached, the diamond price is hidden and confirm is
             // disabled; the price index is only read below the limit.
