@@ -10,7 +10,7 @@ public class CSVReader
 	private string[] m_keys;
 	private string m_fileName = string.Empty;
 	private static string LINE_SPLIT_RE = @"\r\n|\n\r|\n|\r";
-	private char _Disconnect = '#';   
+	private char _Separator = '#';   
 	
 	private List<Dictionary<string, string>> m_dataList= new List<Dictionary<string, string>>();
 
@@ -86,8 +86,7 @@ public class CSVReader
 	{
 		TextAsset data = Resources.Load (file) as TextAsset;
 		if (data != null) {
-			string txt = data.text;
-			ReadContent(txt);	
+			ReadContent(data.text);	
 		} else 
 		{
 			#if UNITY_EDITOR
@@ -102,19 +101,18 @@ public class CSVReader
 		if (lines.Length <= 2)
 			return;
 
-		string[] stats = lines[2].Split(_Disconnect);
-		m_keys = stats;
+		string[] keys = lines[2].Split(_Separator);
+		m_keys = keys;
 		for (var i=3; i< lines.Length; ++i)   
 		{   
-			string[] stat = lines[i].Split(_Disconnect);
-			if (stat.Length == 0 || stat[0]==string.Empty)
+			string[] cells = lines[i].Split(_Separator);
+			if (cells.Length == 0 || cells[0]==string.Empty)
 				continue;
 			
 			Dictionary<string, string> dataMap = new Dictionary<string, string> ();
-			for(var j= 0; j < stats.Length && j < stat.Length; j++)
+			for(var j= 0; j < keys.Length && j < cells.Length; j++)
 			{
-				string str = stat[j];
-				dataMap[stats[j]] = str;
+				dataMap[keys[j]] = cells[j];
 			}
 			
 			m_dataList.Add(dataMap);
@@ -222,31 +220,31 @@ public class CSVReader
 	
 	public int getintById(string id,string typeName)
 	{
-		string num = getById(id,typeName);
-		int num1 = -1;
+		string text = getById(id,typeName);
+		int value = -1;
 		try
 		{
-			num1 = int.Parse(num);
+			value = int.Parse(text);
 		}
 		catch
 		{
 		}
-		return num1;
+		return value;
 	}
 	
 	public float getfloatById(string id,string typeName)
 	{
-		string num = getById(id,typeName);
-		float num1 = -1f;
+		string text = getById(id,typeName);
+		float value = -1f;
 		try
 		{
-			num1 = float.Parse(num, CultureInfo.InvariantCulture);
+			value = float.Parse(text, CultureInfo.InvariantCulture);
 		}
 		catch
 		{
-			UnityEngine.Debug.Log(id+" "+typeName+" "+num);
+			UnityEngine.Debug.Log(id+" "+typeName+" "+text);
 		}
-		return num1;
+		return value;
 	}
 	
 	public Vector3 getVector3ById(string id, string typeName)
@@ -254,12 +252,11 @@ public class CSVReader
 		string[] vecArray = getArrayById(id, typeName);
 		if (vecArray.Length == 3) 
 		{
-			Vector3 vector = new Vector3(
+			return new Vector3(
 				float.Parse(vecArray[0], CultureInfo.InvariantCulture),
 				float.Parse(vecArray[1], CultureInfo.InvariantCulture),
 				float.Parse(vecArray[2], CultureInfo.InvariantCulture)
 				);
-			return vector;
 		}
 		return Vector3.zero;
 	}
@@ -268,22 +265,21 @@ public class CSVReader
 	{
 		string[] vecArray = getArrayById(id, typeName);
 		if (vecArray.Length == 2) {
-			Vector2 vector = new Vector2(
+			return new Vector2(
 				float.Parse(vecArray[0], CultureInfo.InvariantCulture),
 				float.Parse(vecArray[1], CultureInfo.InvariantCulture)
 				);
-			return vector;
 		}
 		return Vector2.zero;
 	}
 	
 	public string[] getArrayById (string id, string typeName)
 	{
-		string num = getById(id,typeName);
-		if(num == "-1")
+		string text = getById(id,typeName);
+		if(text == "-1")
 		{
 			return new string[0];
 		}
-		return num.Split('|');
+		return text.Split('|');
 	}
 }
