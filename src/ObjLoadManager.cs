@@ -72,22 +72,18 @@ public static class ObjLoadManager
         // Instantiate then fails on every later call.
         if (LoadDic.ContainsKey(ResourcesPath))
         {
-            goload = (GameObject)LoadDic[ResourcesPath];
+            goload = LoadDic[ResourcesPath];
         }
         else
         {
             goload = Resources.Load(ResourcesPath) as GameObject;
             LoadDic.Add(ResourcesPath, goload);
         }
-        GameObject res = null;
-        res = GameObject.Instantiate(goload) as GameObject;
-        return res;
+        return GameObject.Instantiate(goload);
     }
     public static GameObject LoadObj(GameObject obj)
     {
-        GameObject res = null;
-        res = GameObject.Instantiate(obj) as GameObject;
-        return res;
+        return GameObject.Instantiate(obj);
     }
 
     /// <summary>
