@@ -16,8 +16,7 @@ public class ConfigManager {
 	public static CSVReader GetCsvData(string csvfile)
 	{
 		CSVReader data;
-		bool ret = csvCache.TryGetValue (csvfile, out data);
-		if (!ret) {
+		if (!csvCache.TryGetValue (csvfile, out data)) {
 			data = new CSVReader (csvfile);
 			csvCache.Add (csvfile, data);
 		}
