@@ -23,10 +23,10 @@ public class MagicManager : GameModule
         if (DataManager.HasKey(keyMagics))
         {
             // Each saved id is rebuilt into a full MagicData on load; only ids are stored.
-            string[] ss = JsonArrayHelper.getJsonArray<string>(DataManager.GetKey(keyMagics, string.Empty));
-            for (int i = 0; i < ss.Length; i++)
+            string[] ids = JsonArrayHelper.getJsonArray<string>(DataManager.GetKey(keyMagics, string.Empty));
+            for (int i = 0; i < ids.Length; i++)
             {
-                _magics.Add(new MagicData(ss[i]));
+                _magics.Add(new MagicData(ids[i]));
             }
         }
     }
