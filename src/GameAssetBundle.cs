@@ -33,9 +33,9 @@ public class GameAssetBundle
             {
                 return null;
             }
-            var obj = Object.Instantiate(prefab);
-            obj.name = prefab.name;
-            return typeof(T) == typeof(GameObject) ? obj as T : obj.GetComponent<T>();
+            var instance = Object.Instantiate(prefab);
+            instance.name = prefab.name;
+            return typeof(T) == typeof(GameObject) ? instance as T : instance.GetComponent<T>();
         }
         return bundle.LoadAsset<T>(_assetName);
     }
