@@ -29,7 +29,7 @@ public class AttackSkill : ScriptableObject {
                 return CSV.skill.getline(id.ToString()).type;
             }
             else
-                return 0;
+                return SkillType.none;
         }
 
     }

@@ -16,7 +16,7 @@ public partial class Player : Role
             {
                 // Type 0 skills get no talent reduction; others subtract the talent value, which
                 // can go to 0 or below.
-                if (type != 0)
+                if (type != SkillType.none)
                 {
                     int reduceCd = GameUtils.GetModule<TalentManager>().GetTalentData<int>(TalentEffectType.MultipleSkill, 0, type);
                     return initCd - reduceCd;
