@@ -79,7 +79,7 @@ public class Monster : Role
         battleObj.level = monsterData.level;
 
         // Type 3 hides the own bar and shows the boss UI instead.
-        if (monsterType == 3)
+        if (monsterType == (int)MonsterType.Princes_3)
         {
             hpBar.gameObject.SetActive(false);
             GameUtils.BattleUi.ShowBossUi(this);

@@ -109,7 +109,7 @@ public class SkillManager : GameModule
         }
         else
         {
-            m_elementSkills = new int[2];
+            m_elementSkills = new int[elementSkillCount];
         }
 
         if (DataManager.HasKey(keySavedSkills))
