@@ -136,10 +136,9 @@ public class BattleObject : MonoBehaviour
                         enemy.AddBuff(trigger.buffId);
                     else if (trigger.target == TargetType.ENEMYS)
                     {
-                        var _scene = GameUtils.Scene;
                         // ENEMYS collects roles of the enemy's camp; enemy may be null only
                         // when the target is SELF.
-                        List<Role> _enemys = _scene.GetCampRole(enemy._camp);
+                        List<Role> _enemys = GameUtils.Scene.GetCampRole(enemy._camp);
                             for (int j = 0; j < _enemys.Count; j++)
                             {
                                 BattleObject bo = _enemys[j].GetComponent<BattleObject>();
@@ -164,9 +163,8 @@ public class BattleObject : MonoBehaviour
                 enemy.AddBuff(info.id);
             else if (info.target == TargetType.ENEMYS)
             {
-                var _scene = GameUtils.Scene;
                 // The camp is taken from the enemy, as in HandleTriggers.
-                List<Role> _enemys = _scene.GetCampRole(enemy._camp);
+                List<Role> _enemys = GameUtils.Scene.GetCampRole(enemy._camp);
                     for (int j = 0; j < _enemys.Count; j++)
                     {
                         BattleObject bo = _enemys[j].GetComponent<BattleObject>();
@@ -413,10 +411,9 @@ public class BattleObject : MonoBehaviour
             var killHp = battleObj.GetProp(PropType.kill_return_hp);
             if (killHp > 0)
             {
-                float killRaio = killHp;
                 // Kill heal is a fraction of the attacker's effective max HP: hp 1000 with 0.05
                 // heals 50.
-                battleObj.CurHp += (int)(battleObj.GetProp(PropType.hp) * killRaio);
+                battleObj.CurHp += (int)(battleObj.GetProp(PropType.hp) * killHp);
             }
             if (hitObj.role is Monster&&battleObj.role is Player)
             {
@@ -436,7 +433,7 @@ public class BattleObject : MonoBehaviour
     /// </summary>
     public static void GetDamages(ref int _damage, ref bool _crit,
         BattleObject _hitObj, FsmObject _battleObj,
-        BattleObject _curBattle, AttackSkill _skill, AttackArgs _curSkill, ref bool _block, float _coCentX)
+        BattleObject _curBattle, AttackSkill _skill, AttackArgs _attack, ref bool _block, float _coCentX)
     {
         // Damage applies to role-less objects, or to roles that can currently be injured.
         if (_hitObj.role == null || (_hitObj.role != null && _hitObj.role.IsInjured))
@@ -444,23 +441,23 @@ public class BattleObject : MonoBehaviour
             if (_hitObj.role != null && _hitObj.role.avatar.blockPoint != null && _hitObj.canBlock)
             {
                 float blockCenX = _hitObj.role.avatar.blockPoint.position.x;
-                bool hitfa = _hitObj.role.avatar.faceDirection == FaceDirection.LEFT;
+                bool hitFacesLeft = _hitObj.role.avatar.faceDirection == FaceDirection.LEFT;
                 // A hit with no attacker (AttackTrap) faces RIGHT, as the trap's DamageArgs say.
-                bool attackfa = _curBattle != null && _curBattle.role.avatar.faceDirection == FaceDirection.LEFT;
+                bool attackerFacesLeft = _curBattle != null && _curBattle.role.avatar.faceDirection == FaceDirection.LEFT;
 
-                if (!hitfa)
+                if (!hitFacesLeft)
                 {
                     // When facing right, the block point is mirrored across the role, so blockCenX
                     // sits on the side the role faces.
                     blockCenX -= _hitObj.role.avatar.blockPoint.localPosition.x * 2;
                 }
 
-                debug.log("face: "+ string.Format("{0}", (hitfa ? "left" : "right")) + ", attackCenter: " + _coCentX + ", blockCenter: " + blockCenX);
+                debug.log("face: "+ string.Format("{0}", (hitFacesLeft ? "left" : "right")) + ", attackCenter: " + _coCentX + ", blockCenter: " + blockCenX);
 
                 // A hit is blocked only when attacker and target face each other and the attack
                 // centre lies on the blocking side.
-                if ((hitfa && !attackfa && _coCentX <= blockCenX) ||
-                    (!hitfa && attackfa && _coCentX >= blockCenX))
+                if ((hitFacesLeft && !attackerFacesLeft && _coCentX <= blockCenX) ||
+                    (!hitFacesLeft && attackerFacesLeft && _coCentX >= blockCenX))
                 {
                     _block=true;
                     return;
@@ -470,9 +467,9 @@ public class BattleObject : MonoBehaviour
             _block = false;
             // When the skill has no fixed damage, GetDamage computes and applies it. Otherwise the
             // _damage passed in is subtracted directly.
-            if (_curSkill.damage <= 0 && _battleObj != null)
+            if (_attack.damage <= 0 && _battleObj != null)
             {
-                _damage = GetDamage(_curSkill.buffIndex, _skill.id, _curSkill.damageAdd, _curSkill.damageCoef, _curBattle, _hitObj, ref _crit,_skill);
+                _damage = GetDamage(_attack.buffIndex, _skill.id, _attack.damageAdd, _attack.damageCoef, _curBattle, _hitObj, ref _crit,_skill);
             }
             else {
                 _hitObj.CurHp -= _damage;
@@ -487,12 +484,12 @@ public class BattleObject : MonoBehaviour
                     DynamicAttackSkill dynamicSkill = (DynamicAttackSkill)_skill;
                     if (dynamicSkill.buffs != null && dynamicSkill.buffs.Length > 0)
                     {
-                        if (_curSkill.buffIndex >= dynamicSkill.buffs.Length)
+                        if (_attack.buffIndex >= dynamicSkill.buffs.Length)
                         {
                             UnityEngine.Debug.LogError("error buff 索引越界 skill id: " + _skill.id, _skill);
                             return;
                         }
-                        AddBuffInfo buff = dynamicSkill.buffs[_curSkill.buffIndex];
+                        AddBuffInfo buff = dynamicSkill.buffs[_attack.buffIndex];
                         //技能加buff这里很不科学，借用一下原先的函数，判断一下角色是不是按自身类别做出伤害技能，哪个时机才给buff
                         //增加一个判断的目的是以防万一，加在数据表里可能会由于表错误导致为不同类型的伤害而加了一个错误的触发时机
                         if (buff.triggerType == AffectTriggerType.ON_ATTACK_ENEMY)
@@ -505,9 +502,9 @@ public class BattleObject : MonoBehaviour
                 else if(_skill is MonsterAttackSkill)
                 {
                     MonsterAttackSkill _eSkill = (MonsterAttackSkill)_skill;
-                    if (_eSkill.buffs.Length > 0 && (_curSkill.buffIndex >= 0 && _curSkill.buffIndex <= _eSkill.buffs.Length - 1))
+                    if (_eSkill.buffs.Length > 0 && (_attack.buffIndex >= 0 && _attack.buffIndex <= _eSkill.buffs.Length - 1))
                     {
-                        AddBuffInfo buff = _eSkill.buffs[_curSkill.buffIndex];
+                        AddBuffInfo buff = _eSkill.buffs[_attack.buffIndex];
                         if (buff.triggerType == AffectTriggerType.ON_ATTACK_ENEMY)
                         {
                             _curBattle.TryAddBuff(buff, _hitObj);
