@@ -30,8 +30,7 @@ public class BossStaus : MonoBehaviour
         {
             // GetProp supplies the divisor; a float result keeps the value fractional, e.g. 250 of
             // 1000 gives 0.25.
-            float vpercet= hp / monster.battleObj.GetProp(PropType.hp);
-            BossHpBar.value = vpercet;
+            BossHpBar.value = hp / monster.battleObj.GetProp(PropType.hp);
             // The bar hides at zero HP, so ShowBossUi can reuse it as an inactive bar.
             if (hp<=0)
             {

@@ -69,19 +69,18 @@ public class BaseBuffData
 
         isIncrease = Data.sign == 1;
 
-        //建â立属性表
+        //建立属性表
         Props = new Dictionary<PropType, PropPair>();
 
         string[] strProps = System.Enum.GetNames(typeof(PropType));
         for (int i = 0; i < strProps.Length; ++i)
         {
-            var csvData = CSV.buffs.Instance();
-            float propValue = csvData.getfloatById(_id, strProps[i]);
+            float propValue = CSV.buffs.Instance().getfloatById(_id, strProps[i]);
             // Columns holding -1 or 0 are treated as unset and left out of Props.
             if (!Mathf.Approximately(propValue, -1) && !Mathf.Approximately(propValue, 0))
             {
                 PropType propType = (PropType)System.Enum.Parse(typeof(PropType), strProps[i]);
-                Props.Add((PropType)System.Enum.Parse(typeof(PropType), strProps[i]), new PropPair(propType, propValue, 0));
+                Props.Add(propType, new PropPair(propType, propValue, 0));
             }
         }
 
