@@ -19,23 +19,23 @@ public class ContentChildAdapter : MonoBehaviour
         {
             float childSumWidth = 0;
             // Starts at -1 to count the gaps between active children: 4 children give 3 gaps.
-            int num = -1;
+            int gapCount = -1;
             foreach (RectTransform rect in transform)
             {
                 if (rect.gameObject.activeSelf)
                 {
                     childSumWidth += rect.sizeDelta.x;
-                    num++;
+                    gapCount++;
                 }
             }
             var hlayout = layout as HorizontalLayoutGroup;
             float width = defaultSpacing.x;
-            if (childSumWidth > trans.sizeDelta.x && num > 0)
+            if (childSumWidth > trans.sizeDelta.x && gapCount > 0)
             {
                 // Spread the overflow over the gaps: children 500 wide in a 400 rect with 4
                 // children cut spacing by 100 / 3. One active child has no gap and keeps the
                 // spacing.
-                width -= (childSumWidth - trans.sizeDelta.x) / num;
+                width -= (childSumWidth - trans.sizeDelta.x) / gapCount;
             }
 
             hlayout.spacing = width;
@@ -43,21 +43,21 @@ public class ContentChildAdapter : MonoBehaviour
         else if (layout is VerticalLayoutGroup)
         {
             float childSumHeight = 0;
-            int num = -1;
+            int gapCount = -1;
             foreach (RectTransform rect in transform)
             {
                 if (rect.gameObject.activeSelf)
                 {
                     childSumHeight += rect.sizeDelta.y;
-                    num++;
+                    gapCount++;
                 }
             }
 
             var vlayout = layout as VerticalLayoutGroup;
             float height = defaultSpacing.y;
-            if (childSumHeight > trans.sizeDelta.y && num > 0)
+            if (childSumHeight > trans.sizeDelta.y && gapCount > 0)
             {
-                height -= (childSumHeight - trans.sizeDelta.y) / num;
+                height -= (childSumHeight - trans.sizeDelta.y) / gapCount;
             }
 
             vlayout.spacing = height;
@@ -84,15 +84,15 @@ public class ContentChildAdapter : MonoBehaviour
         }
         else if (layout is VerticalLayoutGroup)
         {
-            var hlayout = layout as VerticalLayoutGroup;
+            var vlayout = layout as VerticalLayoutGroup;
 
-            defaultSpacing.y = hlayout.spacing;
+            defaultSpacing.y = vlayout.spacing;
         }
         else if (layout is GridLayoutGroup)
         {
-            var hlayout = layout as GridLayoutGroup;
+            var glayout = layout as GridLayoutGroup;
 
-            defaultSpacing = hlayout.spacing;
+            defaultSpacing = glayout.spacing;
         }
     }
 }

@@ -87,10 +87,10 @@ public class ContentScaleFitter : UIBehaviour
 
     protected void SetScaleFactor(float scaleFactor)
     {
-        float difValue = m_RectTrans.localScale.x;
+        float currentScale = m_RectTrans.localScale.x;
         // Only x is compared because all three axes are always set to the same value. An equal
         // value skips the write, so Update does not reassign scale every frame.
-        if (scaleFactor == difValue)
+        if (scaleFactor == currentScale)
             return;
         m_RectTrans.localScale = new Vector3(scaleFactor, scaleFactor, scaleFactor);
     }
