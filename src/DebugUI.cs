@@ -211,37 +211,37 @@ public class DebugUI : UIBase
         {
             // Each command entry is "label:command". Only the text before the first colon is
             // shown, and the command itself must contain no colon.
-            GameObject obj = GameObject.Instantiate(m_ItemB.gameObject);
-            obj.SetActive(true);
-            obj.transform.SetParent(m_GridG.transform);
-            obj.transform.localScale = Vector3.one;
-            obj.transform.setLocalPosZ(0);
-            string[] temp1 = m_GmCommand[i].Split(':');
-            obj.transform.Find("Instructions").GetComponent<Text>().text = temp1[0];
+            GameObject item = GameObject.Instantiate(m_ItemB.gameObject);
+            item.SetActive(true);
+            item.transform.SetParent(m_GridG.transform);
+            item.transform.localScale = Vector3.one;
+            item.transform.setLocalPosZ(0);
+            string[] labelAndCommand = m_GmCommand[i].Split(':');
+            item.transform.Find("Instructions").GetComponent<Text>().text = labelAndCommand[0];
             // Copy the loop index so each click handler captures its own entry rather than the
             // final value of i.
             int id = i;
-            obj.GetComponent<Button>().onClick.AddListener(() =>
+            item.GetComponent<Button>().onClick.AddListener(() =>
             {
                 ResponseItem(id);
             }
             );
-            string[] temp2 = temp1[1].Split(',');
+            string[] commandFields = labelAndCommand[1].Split(',');
             // The first comma field of the command becomes the node type, which the type buttons
             // use to show or hide the clone.
-            GmCommandList.Add(new node(StringTool.toInt(temp2[0]), obj));
+            GmCommandList.Add(new node(StringTool.toInt(commandFields[0]), item));
         }
         for (int i = 0; i < m_GmTypeCommand.Length; i++)
         {
-            GameObject obj = GameObject.Instantiate(m_ItemB.gameObject);
-            obj.SetActive(true);
-            obj.transform.SetParent(m_typeGrid.transform);
-            obj.transform.localScale = Vector3.one;
-            obj.transform.setLocalPosZ(0);
-            string[] temp1 = m_GmTypeCommand[i].Split(',');
-            obj.transform.Find("Instructions").GetComponent<Text>().text = temp1[0];
-            int id = StringTool.toInt(temp1[1]);
-            obj.GetComponent<Button>().onClick.AddListener(() =>
+            GameObject item = GameObject.Instantiate(m_ItemB.gameObject);
+            item.SetActive(true);
+            item.transform.SetParent(m_typeGrid.transform);
+            item.transform.localScale = Vector3.one;
+            item.transform.setLocalPosZ(0);
+            string[] labelAndType = m_GmTypeCommand[i].Split(',');
+            item.transform.Find("Instructions").GetComponent<Text>().text = labelAndType[0];
+            int id = StringTool.toInt(labelAndType[1]);
+            item.GetComponent<Button>().onClick.AddListener(() =>
             {
                 // A type button shows only the commands of its own type and hides all others.
                 for (int j = 0; j < GmCommandList.Count; j++)
@@ -364,8 +364,7 @@ public class DebugUI : UIBase
 
             if (scene != null)
             {
-                bool tmp = scene.activeSelf;
-                scene.SetActive(!tmp);
+                scene.SetActive(!scene.activeSelf);
             }
         });
         m_SwitchCamEff.AddListenerPlayAudio(() =>
@@ -452,38 +451,37 @@ public class DebugUI : UIBase
 
     void ResponseItem(int id)
     {
-        string[] temp1 = m_GmCommand[id].Split(':');
-        m_SendCommandT.text = temp1[1];
+        string[] labelAndCommand = m_GmCommand[id].Split(':');
+        m_SendCommandT.text = labelAndCommand[1];
         ResponseSned();
     }
     void ResponseSned()
     {
-        string strS = m_SendCommandT.text;
-        string[] temp = strS.Split(',');
+        string[] fields = m_SendCommandT.text.Split(',');
         // The first comma field selects the action. Each type reads the number of fields shown in
         // the command table, and unknown types do nothing.
-        switch (temp[0])
+        switch (fields[0])
         {
             case "1":
-                if (temp[1] == "Player")
+                if (fields[1] == "Player")
                 {
                     // Player events go through SendPlayerFsmEvent with the message before the FSM
                     // name, the reverse of the command field order.
-                    GameUtils.SendPlayerFsmEvent(temp[3], temp[2]);
+                    GameUtils.SendPlayerFsmEvent(fields[3], fields[2]);
                 }
                 else
                 {
-                    GameUtils.SendObjFsmEvent(temp[1], temp[2], temp[3]);
+                    GameUtils.SendObjFsmEvent(fields[1], fields[2], fields[3]);
                 }
                 break;
             case "2"://增加道具
-                GameUtils.GetModule<ItemManager>().AddItem(StringTool.toInt(temp[1]), StringTool.toInt(temp[2]));
+                GameUtils.GetModule<ItemManager>().AddItem(StringTool.toInt(fields[1]), StringTool.toInt(fields[2]));
                 break;
             case "3"://属性
                 // The second field is the Props index and the third is the new value. Index 0 also
                 // refills CurHp and the HP bar.
-                GameUtils.HeroObj.Props[StringTool.toInt(temp[1])] = StringTool.toFloat(temp[2]);
-                if (StringTool.toInt(temp[1]) == 0)
+                GameUtils.HeroObj.Props[StringTool.toInt(fields[1])] = StringTool.toFloat(fields[2]);
+                if (StringTool.toInt(fields[1]) == 0)
                 {
                     GameUtils.HeroObj.CurHp = (int)GameUtils.HeroObj.Props[0];
                     GameUtils.BattleUi.OnRefreshHp(GameUtils.HeroObj.CurHp, GameUtils.HeroObj.Props[0]);
@@ -493,16 +491,16 @@ public class DebugUI : UIBase
             case "4"://游戏运行速度
                 // This changes Time.timeScale globally, so it also affects everything scaled by
                 // time outside the battle.
-                Time.timeScale = StringTool.toFloat(temp[1]);
+                Time.timeScale = StringTool.toFloat(fields[1]);
                 break;
             case "5"://掉落道具
                 // The drop spawns at the hero's current position.
-                ItemCollect.DoDrop(new DropInfo(StringTool.toInt(temp[1]), StringTool.toInt(temp[2])), GameUtils.Hero.transform.position, true);
+                ItemCollect.DoDrop(new DropInfo(StringTool.toInt(fields[1]), StringTool.toInt(fields[2])), GameUtils.Hero.transform.position, true);
                 break;
             case "6"://界面
                 // The debug panel closes before the named UI loads from the "ui" bundle.
                 Close();
-                UIManager.Instance.LoadUI(temp[1], "ui");
+                UIManager.Instance.LoadUI(fields[1], "ui");
                 break;
             default:
                 break;
