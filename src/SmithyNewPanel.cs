@@ -51,15 +51,15 @@ public class SmithyNewPanel : MonoBehaviour
 
         // Makes the grid hold one template plus one row per blueprint; e.g. 3 blueprints with 2
         // children adds 2.
-        int tmp = _newBluePrints.Count - m_selfGrid.childCount + 1;
-        if (tmp > 0)
+        int addCount = _newBluePrints.Count - m_selfGrid.childCount + 1;
+        if (addCount > 0)
         {
-            for (int i = 0; i < tmp; i++)
+            for (int i = 0; i < addCount; i++)
             {
-                GameObject obj = GameObject.Instantiate(m_bluePrintItem);
-                obj.transform.SetParent(m_selfGrid);
-                obj.transform.localScale = Vector3.one;
-                obj.transform.setLocalPosZ(0);
+                GameObject item = GameObject.Instantiate(m_bluePrintItem);
+                item.transform.SetParent(m_selfGrid);
+                item.transform.localScale = Vector3.one;
+                item.transform.setLocalPosZ(0);
             }
         }
         for (int i = 0; i < _newBluePrints.Count; i++)

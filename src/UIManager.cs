@@ -24,15 +24,15 @@ public class UIManager : Singleton<UIManager>
         UIBase ui;
         if (!m_uis.TryGetValue(name, out ui) || ui == null)
         {
-            var obj = AssetBundleMgr.LoadAssetBundle(bundle, name);
-            if (obj == null)
+            var view = AssetBundleMgr.LoadAssetBundle(bundle, name);
+            if (view == null)
             {
                 Debug.LogError("UI not found: " + bundle + "/" + name);
                 return null;
             }
-            obj.name = name;
-            obj.transform.SetParent(UIRoot, false);
-            ui = obj.GetComponent<UIBase>();
+            view.name = name;
+            view.transform.SetParent(UIRoot, false);
+            ui = view.GetComponent<UIBase>();
             m_uis[name] = ui;
             ui.OnGetComp();
         }
