@@ -25,7 +25,7 @@ public class MagicView : PopBase {
         descTxt.text = itemData.describe;
 
         //魔具
-        if (itemData.type == 8) {
+        if (itemData.type == (int)ItemType.Magic) {
             var data = GameUtils.GetModule<MagicManager>().GetData($"{itemData.id}");
             icon.sprite = IconManager.GetSpriteByAtlas(data.Data.atlas, data.Data.popIcon);
             props.gameObject.SetActive(data.Props.Count>0);

@@ -22,10 +22,10 @@ public class TreasureDetailsView : MonoBehaviour
             }
         }
         
-        var temp4Item=GameUtils.GetModule<ItemManager>().GetTempItemDicByType(ItemType.EquipBluePrint);
-        if (temp4Item.Count>0)
+        var tempEquipBluePrints=GameUtils.GetModule<ItemManager>().GetTempItemDicByType(ItemType.EquipBluePrint);
+        if (tempEquipBluePrints.Count>0)
         {
-            foreach (var item in temp4Item)
+            foreach (var item in tempEquipBluePrints)
             {
                 // Temporary equipment blueprints are listed only if the player does not own them
                 // yet.
@@ -36,10 +36,10 @@ public class TreasureDetailsView : MonoBehaviour
             }
         }
         
-        var temp5Item=GameUtils.GetModule<ItemManager>().GetTempItemDicByType(ItemType.SkillBluePrint);
-        if (temp5Item.Count>0)
+        var tempSkillBluePrints=GameUtils.GetModule<ItemManager>().GetTempItemDicByType(ItemType.SkillBluePrint);
+        if (tempSkillBluePrints.Count>0)
         {
-            foreach (var item in temp5Item)
+            foreach (var item in tempSkillBluePrints)
             {
                 if(GameUtils.GetModule<SkillManager>().NeedBlueprint(item.Key.ToString()))
                 {
@@ -61,7 +61,6 @@ public class TreasureDetailsView : MonoBehaviour
         }
         int index = 1;
         foreach (var item in temp_info){
-            int id = item.Key;
             Image pic = m_treasureList.GetChild(index).Find("pic").GetComponent<Image>();
             pic.sprite = IconManager.GetItemSpriteById(item.Key);
             pic.SetNativeSize();
