@@ -51,9 +51,7 @@ public class EquipShowUI : PopBase {
             CustomExtends.uiToColor(m_pickData.Effect.des, "#dabe7e"));
         }
 
-        EquipType t = (EquipType)m_pickData.Data.type;
-
-        GameUtils.GetModule<EquipManager>().PlayerEquips.TryGetValue(t, out m_curData);
+        GameUtils.GetModule<EquipManager>().PlayerEquips.TryGetValue((EquipType)m_pickData.Data.type, out m_curData);
 
         SetPropsViewNew();
     }
@@ -77,20 +75,20 @@ public class EquipShowUI : PopBase {
             var item = (PropType)list[i];
             PropItem p = new PropItem(item, 0, 0);
 
-            float d;
+            float pickValue;
 
             //当前属性
-            if (m_pickData.Props.TryGetValue(item, out d)) {
-                p.Add = d;
+            if (m_pickData.Props.TryGetValue(item, out pickValue)) {
+                p.Add = pickValue;
             }
 
-            float c = 0;
+            float curValue = 0;
 
             //原来属性
-            if (m_curData != null && m_curData.Props.TryGetValue(item, out c)) {
+            if (m_curData != null && m_curData.Props.TryGetValue(item, out curValue)) {
             }
 
-            p.Change = d - c;
+            p.Change = pickValue - curValue;
 
             props.Add(p);
         }

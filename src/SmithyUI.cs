@@ -423,8 +423,7 @@ public class SmithyUI : UIBase
         {
             if (prop.Value > 0)
             {
-                PropItem p = new PropItem(prop.Key, prop.Value, 0);
-                m_curProp.Add(p);
+                m_curProp.Add(new PropItem(prop.Key, prop.Value, 0));
             }
         }
 
