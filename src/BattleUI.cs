@@ -154,7 +154,6 @@ public class BattleUI : UIBase
         Singleton<UIManager>.Instance.LoadUI<SpriteUI>(GlobalConfig.SpriteUI, (uiobj) =>
         {
             int SpriteID = GameUtils.GetModule<SpriteManager>().CurrentData.Id;
-            int SpriteLevel = GameUtils.GetModule<SpriteManager>().CurrentData.Level;
             uiobj.SetData(SpriteID);
         }, "ui");
     }
@@ -361,24 +360,24 @@ public class BattleUI : UIBase
     /// </summary>
     public void OnPickupItem(PickupInfo pickup)
     {
-        Image go = new GameObject().AddComponent<Image>();
+        Image flyIcon = new GameObject().AddComponent<Image>();
         // Item ids are assumed to be AssetType value plus 1, e.g. id 1 maps to AssetType 0.
         AssetType assetType = (AssetType)(pickup.ie.id - 1);
-        go.sprite = IconManager.GetSpriteByAtlas(pickup.ie.Data.atlas, pickup.ie.Data.icon);
-        go.SetNativeSize();
-        go.transform.SetParent(transform);
-        go.transform.localScale = Vector3.one;
-        go.transform.localPosition = pickup.position;
+        flyIcon.sprite = IconManager.GetSpriteByAtlas(pickup.ie.Data.atlas, pickup.ie.Data.icon);
+        flyIcon.SetNativeSize();
+        flyIcon.transform.SetParent(transform);
+        flyIcon.transform.localScale = Vector3.one;
+        flyIcon.transform.localPosition = pickup.position;
         // Coins and diamonds fly to their own counters, every other pickup to the energy counter.
         Transform target = assetType == AssetType.COIN ? coin : assetType == AssetType.DIAMOND ? diamond : enegy;
         // Flight time scales with distance, so speed is screen units per second, e.g. 600 units at
         // speed 300 takes 2 s.
-        float duration = Vector2.Distance(target.position, go.transform.position) / speed;
+        float duration = Vector2.Distance(target.position, flyIcon.transform.position) / speed;
         DOTween.useSafeMode = true;
-        go.transform.DOMove(target.position, duration).SetEase(Ease.Linear).OnComplete(() =>
+        flyIcon.transform.DOMove(target.position, duration).SetEase(Ease.Linear).OnComplete(() =>
         {
-            Destroy(go.gameObject);
-            go = null;
+            Destroy(flyIcon.gameObject);
+            flyIcon = null;
             // The item count is credited only when the icon lands, so a pickup still flying when
             // the level ends is never counted.
             pickup.ie.Count += pickup.count;
@@ -387,7 +386,7 @@ public class BattleUI : UIBase
         });
         // Spin per flight scales with duration, giving a constant rotation rate of
         // COIN_ROTATE_SPEED degrees per second.
-        go.transform.DORotate(new Vector3(0, duration * CustomVars.Instance.COIN_ROTATE_SPEED, 0), duration, RotateMode.FastBeyond360);
+        flyIcon.transform.DORotate(new Vector3(0, duration * CustomVars.Instance.COIN_ROTATE_SPEED, 0), duration, RotateMode.FastBeyond360);
     }
 
     int[] loadedIds;
@@ -457,8 +456,7 @@ public class BattleUI : UIBase
         UniRx.Tuple<Image, Text>[] skillInfos = new UniRx.Tuple<Image, Text>[skills.childCount];
         for (int i = 1; i < skills.childCount; i++)
         {
-            int j = i;
-            Transform tr = skills.GetChild(j);
+            Transform tr = skills.GetChild(i);
 
             skillInfos[i] = new UniRx.Tuple<Image, Text>(tr.Find("Mask").GetComponent<Image>(), tr.Find("Text").GetComponent<Text>());
             ResetSkill(i, loadedIds[i]);
