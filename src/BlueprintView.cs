@@ -24,8 +24,6 @@ public class BlueprintView : PopBase {
         m_name.text = itemData.name;
         m_icon.sprite = IconManager.GetSpriteByAtlas(itemData.atlas, itemData.icon);
 
-        ItemType t = (ItemType)itemData.type;
-
         m_desc.text = itemData.describe;
     }
 

@@ -103,7 +103,7 @@ public class Joystick : MonoBehaviour,IPointerDownHandler,IPointerUpHandler,IDra
         Vector3 mousePos = data.position;
 
         //方向向量
-        Vector3 newPos = mousePos - (Vector3)bg.position;              //向量=终点位置 - 起点位置
+        Vector3 newPos = mousePos - bg.position;              //向量=终点位置 - 起点位置
 
         UpdateVirtualAxes((Vector2)newPos.normalized);
 
