@@ -9,19 +9,19 @@ public class DevilsView : MonoBehaviour {
     public Transform viewBase;
     private void OnEnable()
     {
-        DevilData[] names = GameUtils.GetModule<DevilManager>().GetLearneds();
+        DevilData[] learneds = GameUtils.GetModule<DevilManager>().GetLearneds();
         for (int i=0;i< viewBase.childCount; i++)
         {
             Transform item = viewBase.GetChild(i);
-            if (i>= names.Length)
+            if (i>= learneds.Length)
             {
                 item.gameObject.SetActive(false);
             }
             else
             {
                 item.gameObject.SetActive(true);
-                item.Find("Image").GetComponent<Image>().sprite = IconManager.GetSpriteByAtlas(GlobalConfig.Atlas_Icon_Devil, names[i].Data.icon);
-                item.Find("Text").GetComponent<Text>().text = names[i].Data.describe;
+                item.Find("Image").GetComponent<Image>().sprite = IconManager.GetSpriteByAtlas(GlobalConfig.Atlas_Icon_Devil, learneds[i].Data.icon);
+                item.Find("Text").GetComponent<Text>().text = learneds[i].Data.describe;
             }
         }
     }
