@@ -13,7 +13,7 @@ public class SpecialCollectLabel : ItemCollectLabel
     /// </summary>
     private float m_originPos = 900f;
     /// <summary>
-    /// Not read by the shown code; the slide distance is the fixed 300 in InitSet and
+    /// Never read; the slide distance is the fixed 300 in InitSet and
     /// DoFinishTween.
     /// </summary>
     private float m_toPos = 517f;
