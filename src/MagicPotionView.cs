@@ -66,11 +66,10 @@ public class MagicPotionView : MonoBehaviour
         int index = 1;
         for (int i = 0; i < magics.Length; i++)
         {
-            Transform temp = this.iconBase.childCount <= index ? Instantiate(model, this.iconBase): this.iconBase.GetChild(index);
-            temp.gameObject.SetActive(true);
-            temp.GetComponent<Image>().sprite = IconManager.GetSpriteByAtlas(magics[i].Data.atlas,magics[i].Data.popIcon);
-            var props = magics[i].Props;
-            foreach (var item in props)
+            Transform icon = this.iconBase.childCount <= index ? Instantiate(model, this.iconBase): this.iconBase.GetChild(index);
+            icon.gameObject.SetActive(true);
+            icon.GetComponent<Image>().sprite = IconManager.GetSpriteByAtlas(magics[i].Data.atlas,magics[i].Data.popIcon);
+            foreach (var item in magics[i].Props)
             {
                 // Near-zero values are skipped so they neither add a row nor create a dictionary
                 // key.
@@ -113,10 +112,10 @@ public class MagicPotionView : MonoBehaviour
             foreach (var item in dic)
             {
                 
-                Transform temp = this.props.childCount <= index ? Instantiate(this.props.GetChild(0), this.props): this.props.GetChild(index);
-                temp.gameObject.SetActive(true);
-                temp.Find("Image").gameObject.SetActive(false);
-                temp.Find("Text").GetComponent<Text>().text = string.Format("  {0}",GameUtils.GetModule<EquipManager>().GetPropTxt(item.Key,item.Value));
+                Transform row = this.props.childCount <= index ? Instantiate(this.props.GetChild(0), this.props): this.props.GetChild(index);
+                row.gameObject.SetActive(true);
+                row.Find("Image").gameObject.SetActive(false);
+                row.Find("Text").GetComponent<Text>().text = string.Format("  {0}",GameUtils.GetModule<EquipManager>().GetPropTxt(item.Key,item.Value));
                 index++;
             }
             
@@ -134,9 +133,9 @@ public class MagicPotionView : MonoBehaviour
 
             for (int i = 0; i < txts.Count; i++)
             {
-                Transform temp = this.specilBase.childCount <= index ? Instantiate(this.specilBase.GetChild(0), this.specilBase): this.specilBase.GetChild(index);
-                temp.gameObject.SetActive(true);
-                temp.Find("Text").GetComponent<Text>().text = txts[i];
+                Transform row = this.specilBase.childCount <= index ? Instantiate(this.specilBase.GetChild(0), this.specilBase): this.specilBase.GetChild(index);
+                row.gameObject.SetActive(true);
+                row.Find("Text").GetComponent<Text>().text = txts[i];
                 index++;
             }
             
