@@ -84,11 +84,11 @@ public class AvatarAttackEvent : HutongGames.PlayMaker.Actions.ComponentAction<A
             }
             BattleObject target = collider2D.GetComponentInParent<BattleObject>();
             int damage = attack.damage;
-            bool isMiss = false;
             bool isCrit = false;
+            bool isBlock = false;
             if (target != null)
             {
-                BattleObject.GetDamages(ref damage, ref isMiss, target, battleObj, attackObj, skill, attack, ref isCrit, attackCoCenterX);
+                BattleObject.GetDamages(ref damage, ref isCrit, target, battleObj, attackObj, skill, attack, ref isBlock, attackCoCenterX);
             }
             //func
             Func<Bounds, GameObject, Vector3> func = (bounds, go) =>
@@ -98,7 +98,7 @@ public class AvatarAttackEvent : HutongGames.PlayMaker.Actions.ComponentAction<A
                 return pos;
             };
 
-            DamageArgs value = new DamageArgs(damage, attack.force, this.go.transform.position, func(collider2D.bounds, this.go), avatar.faceDirection, attack.BeatenAnimation, BeatenType.Skill, skill.hitEffect, isMiss, isCrit);
+            DamageArgs value = new DamageArgs(damage, attack.force, this.go.transform.position, func(collider2D.bounds, this.go), avatar.faceDirection, attack.BeatenAnimation, BeatenType.Skill, skill.hitEffect, isCrit, isBlock);
 
             // Shake on hit plays once per target struck; the other case shakes once per animation
             // event in OnEvent.
@@ -156,12 +156,12 @@ public class AvatarAttackEvent : HutongGames.PlayMaker.Actions.ComponentAction<A
                 // the hit layer only.
                 Vector2 min = new Vector2(bounds.center.x - bounds.extents.x, bounds.center.y + bounds.extents.y);
                 Vector2 max = new Vector2(bounds.center.x + bounds.extents.x, bounds.center.y - bounds.extents.y);
-                Collider2D[] array = GameUtils.AttackAreaMulti(min, max, 1 << LayersMgr.HitLayer);
-                for (int i = 0; i < array.Length; i++)
+                Collider2D[] hits = GameUtils.AttackAreaMulti(min, max, 1 << LayersMgr.HitLayer);
+                for (int i = 0; i < hits.Length; i++)
                 {
                     // Passes the probe centre so damage can depend on which side the target
                     // stands.
-                    TryDoAttack(array[i], bounds.center.x);
+                    TryDoAttack(hits[i], bounds.center.x);
                 }
             }
             if (!skill.attacks[attackIdx].shock.takeOnAttack && 0f < skill.attacks[attackIdx].shock.interval)

@@ -49,7 +49,7 @@ namespace HutongGames.PlayMaker.Actions
         private GameObject go;
         [Tooltip("只触发一次伤害")]
         public bool OneDamage;
-        private List<PlayMakerFSM> _list = new List<PlayMakerFSM>();
+        private List<PlayMakerFSM> _hitFsms = new List<PlayMakerFSM>();
         [Tooltip("技能数据")]
         [RequiredField]
         public AttackSkill skill;
@@ -105,50 +105,50 @@ namespace HutongGames.PlayMaker.Actions
                     // list is cleared in OnExit.
                     if (OneDamage)
                     {
-                        PlayMakerFSM otherFsm = _list.Find(new Predicate<PlayMakerFSM>(delegate (PlayMakerFSM makerFsm)
+                        PlayMakerFSM otherFsm = _hitFsms.Find(new Predicate<PlayMakerFSM>(delegate (PlayMakerFSM makerFsm)
                         {
                             return mainFsm == makerFsm;
                         }));
                         if (otherFsm == null)
                         {
-                            _list.Add(mainFsm);
+                            _hitFsms.Add(mainFsm);
                         }
                         else
                         {
                             return;
                         }
                     }
-                    BattleObject battleObject = null;
+                    BattleObject attackObj = null;
                     // An explicit battleObj wins; otherwise the attacker is the nearest
                     // BattleObject above the trigger object.
                     if (!this.battleObj.IsNone && this.battleObj.Value != null)
                     {
-                        battleObject = (BattleObject)this.battleObj.Value;
+                        attackObj = (BattleObject)this.battleObj.Value;
                     }
-                    if (battleObject == null)
+                    if (attackObj == null)
                     {
-                        battleObject = this.go.GetComponentInParent<BattleObject>();
+                        attackObj = this.go.GetComponentInParent<BattleObject>();
                     }
-                    BattleObject battleObject2 = collider2D.GetComponentInParent<BattleObject>();
+                    BattleObject target = collider2D.GetComponentInParent<BattleObject>();
                     // Traps skip targets flagged trapImmune, before any damage or events are
                     // produced.
-                    if (this.go.tag == TagMgr.Trap && battleObject2 != null && battleObject2.trapImmune)
+                    if (this.go.tag == TagMgr.Trap && target != null && target.trapImmune)
                     {
                         return;
                     }
                     int damage = attackArgs.damage;
-                    bool isMiss = false;
                     bool isCrit = false;
-                    if (battleObject2 != null)
+                    bool isBlock = false;
+                    if (target != null)
                     {
                         // A positive interval rate-limits repeated hits of the same skill on this
                         // target, which matters most with the Stay trigger.
-                        if (this.interval != null && this.interval.Value > 0f && !battleObject2.CheckInterval(skill, this.interval.Value))
+                        if (this.interval != null && this.interval.Value > 0f && !target.CheckInterval(skill, this.interval.Value))
                         {
                             return;
                         }
                         //计算伤害
-                        BattleObject.GetDamages(ref damage, ref isMiss, battleObject2, battleObj, battleObject, skill, attackArgs, ref isCrit, this.go.GetComponent<Collider2D>().bounds.center.x);
+                        BattleObject.GetDamages(ref damage, ref isCrit, target, battleObj, attackObj, skill, attackArgs, ref isBlock, this.go.GetComponent<Collider2D>().bounds.center.x);
                     }
                     // Hit point is the spot on the target's bounds nearest the attacker, lifted to
                     // the top edge of those bounds.
@@ -159,12 +159,12 @@ namespace HutongGames.PlayMaker.Actions
                         return result;
                     };
 
-                    DamageArgs value = new DamageArgs(damage, attackArgs.force, base.Owner.transform.position, func.Invoke(collider2D.bounds, this.go), (global::FaceDirection)faceDirection.Value, BeatenAnimation.Ordinary, BeatenType.Skill, skill.hitEffect, isMiss, isCrit);
+                    DamageArgs value = new DamageArgs(damage, attackArgs.force, base.Owner.transform.position, func.Invoke(collider2D.bounds, this.go), (global::FaceDirection)faceDirection.Value, BeatenAnimation.Ordinary, BeatenType.Skill, skill.hitEffect, isCrit, isBlock);
 
                     // The target FSM must expose object variables named damageArgs and
                     // attackObject; they are filled before the event so its handler can read them.
                     mainFsm.Fsm.GetFsmObject("damageArgs").Value = value;
-                    mainFsm.Fsm.GetFsmObject("attackObject").Value = battleObject;
+                    mainFsm.Fsm.GetFsmObject("attackObject").Value = attackObj;
                     mainFsm.SendEvent(this.SendEvent.Value);
                     // Fires after every accepted hit, not only the first.
                     if (this.finishEvent != null)
@@ -183,9 +183,9 @@ namespace HutongGames.PlayMaker.Actions
                 this.disposable.Dispose();
                 this.disposable = null;
             }
-            if (this._list != null)
+            if (this._hitFsms != null)
             {
-                this._list.Clear();
+                this._hitFsms.Clear();
             }
         }
     }

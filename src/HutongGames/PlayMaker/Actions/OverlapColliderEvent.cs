@@ -187,11 +187,11 @@ namespace HutongGames.PlayMaker.Actions
                 int damage = attackItem.damage;
 
                 bool isCrit = false;
-                bool hitEffect = false;
+                bool isBlock = false;
 
                 if (null != targetBattleObject)
                 {
-                    BattleObject.GetDamages(ref damage, ref isCrit, targetBattleObject, battleObj, ao, skill, attackItem, ref hitEffect, this.collider2D.bounds.center.x);
+                    BattleObject.GetDamages(ref damage, ref isCrit, targetBattleObject, battleObj, ao, skill, attackItem, ref isBlock, this.collider2D.bounds.center.x);
                 }
 
                 // The hit point is the spot on the attack bounds closest to the target, raised to
@@ -209,7 +209,7 @@ namespace HutongGames.PlayMaker.Actions
                 DamageArgs damageArgs = new DamageArgs(damage, attackItem.force, target.transform.position,
                     bPoint(this.collider2D.bounds, go),
                     (FaceDirection)faceDirection.Value,
-                    BeatenAnimation.Ordinary, BeatenType.Skill, skill.hitEffect, isCrit, hitEffect);
+                    BeatenAnimation.Ordinary, BeatenType.Skill, skill.hitEffect, isCrit, isBlock);
 
 
                 //进行受击判定

@@ -134,24 +134,24 @@ namespace HutongGames.PlayMaker.Actions
 						hitPosition.y = Mathf.Max(bounds.min.y, bounds.max.y);
 						return hitPosition;
 					};
-					var selfObject = mainFsm.GetComponentInParent<BattleObject>();
-					var hitObject = this.go.GetComponentInParent<BattleObject>();
+					var targetObj = mainFsm.GetComponentInParent<BattleObject>();
+					var attackObj = this.go.GetComponentInParent<BattleObject>();
 					int value = attack.damage;
 					bool isCritic = false;
-					bool isDuck = false;
+					bool isBlock = false;
 					// Damage stays at attack.damage unless the struck object has a BattleObject in
 					// its parents.
-					if (selfObject != null)
+					if (targetObj != null)
 					{
-						BattleObject.GetDamages(ref value, ref isCritic, selfObject, hitObject, hitObject, skill, attack, ref isDuck, this.go.GetComponent<Collider2D>().bounds.center.x);
+						BattleObject.GetDamages(ref value, ref isCritic, targetObj, attackObj, attackObj, skill, attack, ref isBlock, this.go.GetComponent<Collider2D>().bounds.center.x);
 					}
 					DamageArgs damageArgs = new DamageArgs(value, attack.force, mainFsm.transform.position, func(collider2D.bounds, this.go),
 						(FaceDirection)faceDirection.Value, BeatenAnimation.Ordinary, BeatenType.Skill, skill.hitEffect,
-						isCritic, isDuck);
+						isCritic, isBlock);
 					// These variables are written before SendEvent so the target's next state can
 					// read them.
 					mainFsm.Fsm.GetFsmObject("damageArgs").Value = damageArgs;
-					mainFsm.Fsm.GetFsmObject("attackObject").Value = hitObject;
+					mainFsm.Fsm.GetFsmObject("attackObject").Value = attackObj;
 					
 					mainFsm.SendEvent(SendEvent.Value);
 				}
