@@ -32,8 +32,8 @@ public class AroundForTargetAnotherSide : FsmStateAction
         // close the vertical gap.
         for (int i = 1; i < 6; i++)
         {
-            UnityEngine.Vector2 my;
-            my = new UnityEngine.Vector2();
+            UnityEngine.Vector2 point;
+            point = new UnityEngine.Vector2();
 
             // Aims 1.6 units past the target on the far side, so the path passes around it rather
             // than stopping at it.
@@ -42,7 +42,7 @@ public class AroundForTargetAnotherSide : FsmStateAction
             {
                 targetOffsetX = mubiao.x + 1.6f - currentPos.x;
             }
-            my.x = targetOffsetX * i / 5f;
+            point.x = targetOffsetX * i / 5f;
 
             float targetValueY = 0;
             // The sideways detour only leaves the row when the target is within 1 unit vertically;
@@ -59,27 +59,27 @@ public class AroundForTargetAnotherSide : FsmStateAction
 
             if (i <= 3)
             {
-                my.y = targetValueY;
+                point.y = targetValueY;
             }
             else
             {
                 // i = 4 and 5 give half and all of offsetY, ending level with the target.
-                my.y = offsetY * (i - 3) / 2f;
+                point.y = offsetY * (i - 3) / 2f;
             }
-            my += currentPos;
+            point += currentPos;
 
-            result[i - 1] = my;
+            result[i - 1] = point;
 
         }
 
         SetPath(result);
     }
 
-    private void SetPath(UnityEngine.Vector2[] vector2)
+    private void SetPath(UnityEngine.Vector2[] path)
     {
-        object[] v = new object[vector2.Length];
-        for (int i = 0; i < vector2.Length; i++)
-            v[i] = vector2[i];
+        object[] v = new object[path.Length];
+        for (int i = 0; i < path.Length; i++)
+            v[i] = path[i];
 
         posList.Values = v;
         Fsm.Event(finishEvent);

@@ -155,11 +155,11 @@ public class FindPath : FsmStateAction
         }
 
     }
-    private void SetPath(UnityEngine.Vector2[] vector2)
+    private void SetPath(UnityEngine.Vector2[] path)
     {
-        object[] v = new object[vector2.Length];
-        for (int i = 0; i < vector2.Length; i++)
-            v[i] = vector2[i];
+        object[] v = new object[path.Length];
+        for (int i = 0; i < path.Length; i++)
+            v[i] = path[i];
         if (posList == null)
         {
             posList = new FsmArray();

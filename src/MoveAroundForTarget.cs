@@ -46,11 +46,11 @@ public class MoveAroundForTarget : FsmStateAction
         SetPath(new UnityEngine.Vector2[] { destination });
     }
 
-    private void SetPath(UnityEngine.Vector2[] vector2)
+    private void SetPath(UnityEngine.Vector2[] path)
     {
-        object[] v = new object[vector2.Length];
-        for (int i = 0; i < vector2.Length; i++)
-            v[i] = vector2[i];
+        object[] v = new object[path.Length];
+        for (int i = 0; i < path.Length; i++)
+            v[i] = path[i];
 
         // Writes by name, so the owning FSM must have an array variable named "posList", unlike
         // the sibling actions that use a field.

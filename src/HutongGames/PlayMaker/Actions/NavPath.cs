@@ -30,21 +30,20 @@ namespace HutongGames.PlayMaker.Actions
 		{
 			// The path arrives through a subscription, so posList is filled and finishEvent fires
 			// only once the search delivers, which may be after OnEnter returns.
-			var ie = PolyNav2D.current.FindPath(Owner.transform.position, targetObject.Value.transform.position);
-            findPathDisposable =  ie.Subscribe(SetPath);
+            findPathDisposable =  PolyNav2D.current.FindPath(Owner.transform.position, targetObject.Value.transform.position).Subscribe(SetPath);
 		}
  
-		void SetPath(Vector2[] vector2)
+		void SetPath(Vector2[] path)
 		{
             var vec = targetOffset.Value;
             // Mirrors the offset when the target faces left, so an offset of (1, 0) lands at (-1,
             // 0) relative to the path end.
             if (revertByDirection.Value)
             {
-                var animator = targetObject.Value.GetComponent<Avatar>();
-                if (animator!=null)
+                var avatar = targetObject.Value.GetComponent<Avatar>();
+                if (avatar!=null)
                 {
-                    var dir = animator.faceDirection;
+                    var dir = avatar.faceDirection;
                     if (dir == FaceDirection.LEFT)
                     {
                         vec.x *= -1;
@@ -53,7 +52,7 @@ namespace HutongGames.PlayMaker.Actions
             }
             // On an empty path, posList gets the owner's own position plus the offset as its
             // single point.
-            if (vector2.Length <= 0)
+            if (path.Length <= 0)
             {
                 object[] single = new object[] {new Vector2(Owner.transform.position.x + vec.x, Owner.transform.position.y + vec.y)};
                 if (posList == null)
@@ -66,17 +65,17 @@ namespace HutongGames.PlayMaker.Actions
             {
                 // This writes into the delivered array itself, and only the final point carries
                 // the offset.
-                vector2[vector2.Length - 1] += vec;  
-                object[] vect2 = new object[vector2.Length];
-                for (int i = 0; i < vector2.Length; i++)
+                path[path.Length - 1] += vec;  
+                object[] values = new object[path.Length];
+                for (int i = 0; i < path.Length; i++)
                 {
-                    vect2[i] = vector2[i];
+                    values[i] = path[i];
                 }
                 if (posList == null)
                 {
                     posList = new FsmArray();
                 }
-                posList.Values = vect2;
+                posList.Values = values;
             }
 			// Fires even when the path was empty, so listeners always get posList set to at least
 			// one point.

@@ -79,26 +79,24 @@ namespace HutongGames.PlayMaker.Actions
 				}
 			}
 
-			Vector2[] vector2 = moveToTargetThreeWay(targetPos, go.transform.position);
-			
-			SetPath(vector2);
+			SetPath(moveToTargetThreeWay(targetPos, go.transform.position));
 
 		}
 		 
-		void SetPath(Vector2[] vector2)
+		void SetPath(Vector2[] path)
 		{
             
 
-			object[] vect2 = new object[vector2.Length];
-			for (int i = 0; i < vector2.Length; i++)
+			object[] values = new object[path.Length];
+			for (int i = 0; i < path.Length; i++)
 			{
-				vect2[i] = vector2[i];
+				values[i] = path[i];
 			}
 			if (posList == null)
 			{
 				posList = new FsmArray();
 			}
-			posList.Values = vect2;
+			posList.Values = values;
 			 
 			Fsm.Event(finishEvent);
 		}
@@ -108,13 +106,13 @@ namespace HutongGames.PlayMaker.Actions
 		/// </summary>
 		public static Vector2[] moveToTargetThreeWay(Vector2 target, Vector2 own)
 		{
-			Vector2[] vector2Array = new Vector2[5];
+			Vector2[] points = new Vector2[5];
 			int index = UnityEngine.Random.Range(0, 100);
 			// Fixes index at 70, so only the first branch ever runs and the other branches are
 			// unreachable from here.
 			index = 70;
-			float Farray = target.x - own.x;
-			float arry_E = target.y - own.y;
+			float dx = target.x - own.x;
+			float dy = target.y - own.y;
 			for (int i = 1; i < 6; i++)
 			{
 				Vector2 v = new Vector2();
@@ -124,66 +122,66 @@ namespace HutongGames.PlayMaker.Actions
 					// ending one unit short of the target. With dx 10, the step is 9/5, giving
 					// 1.8, 3.6 and up to 9.
 					float a_E = 1;
-					if (Farray > 0){
+					if (dx > 0){
 						a_E = -1;
 					}
-					v.x = ((Farray + a_E) * i) / (int)5;
+					v.x = ((dx + a_E) * i) / 5;
 					if (i <= 4){
 						// y eases along a quarter sine, reaching dy at i = 4, then holds dy for
 						// the last point.
-						v.y = arry_E * Mathf.Sin((float)((Math.PI / 2) * ((float)i / 4)));
+						v.y = dy * Mathf.Sin((float)((Math.PI / 2) * ((float)i / 4)));
 					}else{
-						v.y = arry_E;
+						v.y = dy;
 					}
 				}
 				else if (index < 90)
 				{
-					float a_Farray = (int)3;
-					if (Farray < 0){
+					float a_Farray = 3;
+					if (dx < 0){
 						a_Farray *= -1;
 					}
 					if (i <= 3){
-						v.x = ((Farray + a_Farray) * i) / 3;
+						v.x = ((dx + a_Farray) * i) / 3;
 					}else{
-						v.x = Farray + a_Farray - a_Farray * (i - 3) / 2 * (float)0.67;
+						v.x = dx + a_Farray - a_Farray * (i - 3) / 2 * (float)0.67;
 					}
 					a_Farray = 1;
-					if (arry_E > 0){
+					if (dy > 0){
 						a_Farray *= -1;
 					}
 					if (i <= 2){
-						v.y = arry_E + a_Farray;
+						v.y = dy + a_Farray;
 					}else{
-						v.y = arry_E;
+						v.y = dy;
 					}
 				}
 				else
 				{
-					float a_Farray = (int)3;
-					if (Farray < 0){
+					float a_Farray = 3;
+					if (dx < 0){
 						a_Farray *= -1;
 					}
 					if (i <= 4){
-						v.x = ((Farray + a_Farray) * i) / (int)4;
+						v.x = ((dx + a_Farray) * i) / 4;
 					}else{
-						v.x = Farray + 1 * a_Farray / Mathf.Abs(a_Farray);
+						v.x = dx + 1 * a_Farray / Mathf.Abs(a_Farray);
 					}
 					a_Farray = 1;
-					if (arry_E < 0){
+					if (dy < 0){
 						a_Farray *= -1;
 					}
 					if (i <= 2){
-						v.y = arry_E + a_Farray;
+						v.y = dy + a_Farray;
 					}else if (i <= 4){
-						v.y = arry_E + a_Farray - a_Farray * (i - 2) / 2;
+						v.y = dy + a_Farray - a_Farray * (i - 2) / 2;
 					}else{
-						v.y = arry_E;
+						v.y = dy;
 					}
 				}
 
-				vector2Array[i - 1] = v = v + own;
+				points[i - 1] = v = v + own;
 			}
-			return vector2Array;
+			return points;
 		}
 		/// <summary>
 		/// Works in local positions and returns five points ending near a ring of radius distance
@@ -192,10 +190,10 @@ namespace HutongGames.PlayMaker.Actions
 		/// </summary>
 		public static Vector3[] moveAroundTargetThreeWay(Transform target, Transform own, float distance)
 		{
-			Vector3[] vector2Array = new Vector3[5];
+			Vector3[] points = new Vector3[5];
 			int index = UnityEngine.Random.Range(0, 100);
-			float Farray = target.localPosition.x - own.localPosition.x;
-			float arry_E = target.localPosition.y - own.localPosition.y;
+			float dx = target.localPosition.x - own.localPosition.x;
+			float dy = target.localPosition.y - own.localPosition.y;
 			for (int i = 1; i < 6; i++)
 			{
 				Vector3 v = new Vector3();
@@ -206,12 +204,12 @@ namespace HutongGames.PlayMaker.Actions
 					// horizontal at that distance.
 					float a_Farray = Mathf.Cos(0.2f) * distance;
 					float a_E = Mathf.Sin(0.2f) * distance;
-					if (Farray > 0){
+					if (dx > 0){
 						a_Farray = target.localPosition.x - a_Farray - own.localPosition.x;
 					}else{
 						a_Farray = target.localPosition.x + a_Farray - own.localPosition.x;
 					}
-					if (arry_E > 0){
+					if (dy > 0){
 						a_E = target.localPosition.y + a_E - own.localPosition.y;
 					}else{
 						a_E = target.localPosition.y - a_E - own.localPosition.y;
@@ -224,12 +222,12 @@ namespace HutongGames.PlayMaker.Actions
 
 					float a_Farray = Mathf.Cos(0.2f) * distance;
 					float a_E = Mathf.Sin(0.2f) * distance;
-					if (Farray > 0){
+					if (dx > 0){
 						a_Farray = target.localPosition.x - a_Farray - own.localPosition.x;
 					}else{
 						a_Farray = target.localPosition.x + a_Farray - own.localPosition.x;
 					}
-					if (arry_E > 0){
+					if (dy > 0){
 						a_E = target.localPosition.y - a_E - own.localPosition.y;
 					}else{
 						a_E = target.localPosition.y + a_E - own.localPosition.y;
@@ -241,28 +239,28 @@ namespace HutongGames.PlayMaker.Actions
 				{
 					float a_Farray = (float)(target.localPosition.x - distance * 0.8);
 					float a_E = 0;
-					if (Farray > 0){
+					if (dx > 0){
 						a_Farray = (float)(target.localPosition.x + distance * 0.8);
 					}
 				
 					// The side branch lifts at least one unit away from dy for the first three
 					// points, then steps toward dy over the last two.
-					if (Mathf.Abs(arry_E) < 1){
+					if (Mathf.Abs(dy) < 1){
 						a_E = 1;
 					}
-					if (arry_E > 0){
+					if (dy > 0){
 						a_E *= -1;
 					}
 					v.x = (a_Farray - own.localPosition.x) * i / 5;
 					if (i <= 3){
 						v.y = a_E;
 					}else{
-						v.y = arry_E * (i - 3) / 2;
+						v.y = dy * (i - 3) / 2;
 					}
 				}
-				vector2Array[i - 1] = v = v + own.localPosition;
+				points[i - 1] = v = v + own.localPosition;
 			}
-			return vector2Array;
+			return points;
 		}
        
 	}
