@@ -140,8 +140,7 @@ public class BoxColliderPos : FsmStateAction
         float xl = p2.x - p1.x;
         float yl = p2.y - p1.y;
         float ls = UnityEngine.Mathf.Sqrt(UnityEngine.Mathf.Pow(xl, 2) + UnityEngine.Mathf.Pow(yl, 2));
-        float num = xl / ls;
-        float degreeV = UnityEngine.Mathf.Acos(num);
+        float degreeV = UnityEngine.Mathf.Acos(xl / ls);
         // Same as degreeV * 180 / PI; equal positions make ls zero and the result NaN.
         float angle = 180.0f / (UnityEngine.Mathf.PI / degreeV);
         if (yl < 0)

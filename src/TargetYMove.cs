@@ -40,7 +40,7 @@ public class TargetYMove : FsmStateAction
         base.OnEnter();
 
         // Without an owner there is nothing to move, so the action ends right away.
-        go = (GameObject)Fsm.GetOwnerDefaultTarget(gameObject);
+        go = Fsm.GetOwnerDefaultTarget(gameObject);
 
         if (null == go)
         {

@@ -37,7 +37,7 @@ public class UpDownMove : FsmStateAction
     {
         base.OnEnter();
 
-        go = (GameObject)Fsm.GetOwnerDefaultTarget(gameObject);
+        go = Fsm.GetOwnerDefaultTarget(gameObject);
 
         if (null == go)
         {

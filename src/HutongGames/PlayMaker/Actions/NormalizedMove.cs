@@ -77,18 +77,18 @@ namespace HutongGames.PlayMaker.Actions
 				}
 			}
 		 
-			var oldPos = Vector3.zero;
+			var moveDelta = Vector3.zero;
 			//移动位置
 			var movePos = go.transform.position;
 			
 			//将路径方向 * 速度 * 时间 得到1秒走多远
 			
-			oldPos = normalizedV3.Value * speed.Value * Scale.Value * Time.deltaTime;
+			moveDelta = normalizedV3.Value * speed.Value * Scale.Value * Time.deltaTime;
 			// Per-axis scaling after the speed multiply; (1, 0.5) halves the vertical step.
-			oldPos.x *= speedScale.Value.x;
-			oldPos.y	*= speedScale.Value.y;
+			moveDelta.x *= speedScale.Value.x;
+			moveDelta.y	*= speedScale.Value.y;
 			//将现有位置 + 相应的单位时间移动距离得到下一帧的目标位置
-			movePos = movePos + oldPos;
+			movePos = movePos + moveDelta;
 		
 		
 	        if(isNav.Value)
