@@ -38,8 +38,8 @@ public class GameObjectABLoadSync : FsmStateAction
         // loading happens only if the event arrives while the state is still active.
         if (needRelease)
         {
-            GameObject haveAvatar = Fsm.GetOwnerDefaultTarget(releaseAvatar);
-            if (haveAvatar != null) m_avatar = haveAvatar.GetComponent<Avatar>();
+            GameObject avatarObj = Fsm.GetOwnerDefaultTarget(releaseAvatar);
+            if (avatarObj != null) m_avatar = avatarObj.GetComponent<Avatar>();
             if (m_avatar != null) m_avatar.onEvent += OnEvent;
         }
         else
@@ -53,10 +53,10 @@ public class GameObjectABLoadSync : FsmStateAction
     {
         for (int i = 0; i < loadObjNames.Length; i++)
         {
-            GameObject obj = AssetBundleMgr.LoadAssetBundle(assetBundleName.Value, loadObjNames[i].Value);
-            if (obj != null)
+            GameObject loadedObj = AssetBundleMgr.LoadAssetBundle(assetBundleName.Value, loadObjNames[i].Value);
+            if (loadedObj != null)
             {
-                obj.transform.SetParent(GameUtils.Scene.transform);
+                loadedObj.transform.SetParent(GameUtils.Scene.transform);
                 // Position priority per index: pos[i] if set, otherwise loadPointObj[i], otherwise
                 // the owner's position; if neither array has that index the object keeps its
                 // loaded position.
@@ -64,7 +64,7 @@ public class GameObjectABLoadSync : FsmStateAction
                 {
                     if (!pos[i].IsNone)
                     {
-                        obj.transform.position = pos[i].Value;
+                        loadedObj.transform.position = pos[i].Value;
                     }
                     else
                     {
@@ -72,11 +72,11 @@ public class GameObjectABLoadSync : FsmStateAction
                         {
                             if (loadPointObj[i].Value != null)
                             {
-                                obj.transform.position = loadPointObj[i].Value.transform.position;
+                                loadedObj.transform.position = loadPointObj[i].Value.transform.position;
                             }
                             else
                             {
-                                obj.transform.position = Owner.transform.position;
+                                loadedObj.transform.position = Owner.transform.position;
                             }
                         }
                     }
@@ -87,17 +87,17 @@ public class GameObjectABLoadSync : FsmStateAction
                     {
                         if (loadPointObj[i].Value != null)
                         {
-                            obj.transform.position = loadPointObj[i].Value.transform.position;
+                            loadedObj.transform.position = loadPointObj[i].Value.transform.position;
                         }
                         else
                         {
-                            obj.transform.position = Owner.transform.position;
+                            loadedObj.transform.position = Owner.transform.position;
                         }
                     }
                 }
                 // The spawned object's "main" FSM receives the battle object and facing direction
                 // so it can act for the spawner.
-                var fsm = PlayMakerFSM.FindFsmOnGameObject(obj, "main");
+                var fsm = PlayMakerFSM.FindFsmOnGameObject(loadedObj, "main");
                 if (fsm != null)
                 {
                     fsm.Fsm.GetFsmObject("battleObj").Value = spawnData.Value;

@@ -16,8 +16,8 @@ public class GameObjectDespawn : FsmStateAction
 
     public override void OnEnter()
     {
-        var obj = Fsm.GetOwnerDefaultTarget(despawnObj);
-        if (obj == null)
+        var go = Fsm.GetOwnerDefaultTarget(despawnObj);
+        if (go == null)
         {
             Finish();
             return;
@@ -27,22 +27,22 @@ public class GameObjectDespawn : FsmStateAction
         {
             // The pooled prefab is looked up by the name without its clone suffix; objects not
             // spawned by this pool are destroyed instead.
-            if (pool != null && pool.prefabs.ContainsKey(UtilFunc.RemoveCloneString(obj.name)) && pool.IsSpawned(obj.transform))
+            if (pool != null && pool.prefabs.ContainsKey(UtilFunc.RemoveCloneString(go.name)) && pool.IsSpawned(go.transform))
             {
-                pool.Despawn(obj.transform);
+                pool.Despawn(go.transform);
                 // Despawning a monster changes the enemy count, so triggers watching that count
                 // are re-evaluated.
-                if (obj.GetComponent<Role>() && obj.GetComponent<Role>() is Monster)
+                if (go.GetComponent<Role>() && go.GetComponent<Role>() is Monster)
                     GameUtils.GetModule<TriggerManager>().TriggerAnalyze(TriggerType.EnemyNum);
             }
             else
             {
-                Object.Destroy(obj);
+                Object.Destroy(go);
             }
         }
         else
         {
-            Object.Destroy(obj);
+            Object.Destroy(go);
         }
         Finish();
     }

@@ -21,8 +21,8 @@ public class GetRandomPointInCollider : FsmStateAction
     //-------------------------------------------------
     public override void OnEnter()
     {
-        var obj = Fsm.GetOwnerDefaultTarget(gameObject);
-        var _collider2d = obj.GetComponent<Collider2D>();
+        var go = Fsm.GetOwnerDefaultTarget(gameObject);
+        var _collider2d = go.GetComponent<Collider2D>();
         if (_collider2d == null)
         {
             Finish();

@@ -163,7 +163,7 @@ namespace HutongGames.PlayMaker.Actions
                 // Falls back to plain instantiation when the pool loader returns nothing.
                 if (hit == null)
                 {
-                    hit = GameObject.Instantiate(he, pos, Quaternion.identity, GameUtils.Scene.transform) as GameObject;
+                    hit = GameObject.Instantiate(he, pos, Quaternion.identity, GameUtils.Scene.transform);
                 }
                 if (hit != null)
                 {

@@ -53,7 +53,7 @@ namespace HutongGames.PlayMaker.Actions
         /// </summary>
         void GetRelease(Vector3 v3)
         {
-            var go = GameObject.Instantiate(rocket.Value) as GameObject;
+            var go = GameObject.Instantiate(rocket.Value);
             go.transform.SetParent(GameUtils.Scene.transform, false);
             PlayMakerFSM fsmObj = PlayMakerFSM.FindFsmOnGameObject(go, "main");
             if (fsmObj != null)

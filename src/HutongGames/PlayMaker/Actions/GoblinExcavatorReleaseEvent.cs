@@ -55,8 +55,8 @@ namespace HutongGames.PlayMaker.Actions
 					return;
 				}
 				isRelease = true;
-                var roll1 = GameObject.Instantiate(rocket.Value) as GameObject;
-                var roll2 = GameObject.Instantiate(rocket.Value) as GameObject;
+                var roll1 = GameObject.Instantiate(rocket.Value);
+                var roll2 = GameObject.Instantiate(rocket.Value);
 
                 roll1.transform.SetParent(Owner.transform, false);
                 roll2.transform.SetParent(Owner.transform, false);
