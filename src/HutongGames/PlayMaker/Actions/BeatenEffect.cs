@@ -76,11 +76,10 @@ namespace HutongGames.PlayMaker.Actions
 
                 skel.DOShakePosition(shakeTime.Value, strenth.Value).OnComplete(() =>
                 {
-                    var Dates = Observable.Timer(TimeSpan.FromSeconds(shakeDelay.Value)).Subscribe(_ =>
+                    Observable.Timer(TimeSpan.FromSeconds(shakeDelay.Value)).Subscribe(_ =>
                     {
                         isShaking = false;
-                    });
-                    Dates.AddTo(Owner);
+                    }).AddTo(Owner);
 
                 });;
             }
@@ -102,17 +101,15 @@ namespace HutongGames.PlayMaker.Actions
                     doMaterialColor.enabled = true;
                     doMaterialColor.Flash();
 
-                    var Dates = Observable.Timer(TimeSpan.FromSeconds(FlashTime.Value)).Subscribe(l =>
+                    Observable.Timer(TimeSpan.FromSeconds(FlashTime.Value)).Subscribe(l =>
                     {
                         doMaterialColor.enabled = false;
 
-                        var Date = Observable.Timer(TimeSpan.FromSeconds(FlashDelay.Value)).Subscribe(l1 =>
+                        Observable.Timer(TimeSpan.FromSeconds(FlashDelay.Value)).Subscribe(l1 =>
                         {
                             isFlashIng = false;
-                        });
-                        Date.AddTo(Owner);
-                    });
-                    Dates.AddTo(Owner);
+                        }).AddTo(Owner);
+                    }).AddTo(Owner);
                 }
             }
 
@@ -146,12 +143,12 @@ namespace HutongGames.PlayMaker.Actions
             //特效
             if (he != null)
             {
-                SkeletonAnimation skeletonData = Owner.GetComponentInChildren<SkeletonAnimation>();
+                SkeletonAnimation skeletonAnimation = Owner.GetComponentInChildren<SkeletonAnimation>();
 
-                if (skeletonData != null)
+                if (skeletonAnimation != null)
                 {
-                    Vector3 recoveryDirectionScale = skeletonData.transform.localScale;
-                    Spine.SkeletonData skeldata = skeletonData.Skeleton.Data;
+                    Vector3 recoveryDirectionScale = skeletonAnimation.transform.localScale;
+                    Spine.SkeletonData skeldata = skeletonAnimation.Skeleton.Data;
                     //当受击特效为骨骼动画时，默认会出现在怪物的下半身，因此在这加特效标准的偏移量
                     Vector2 sacle = Vector2.Scale(recoveryDirectionScale, new Vector2(skeldata.Width / 100, skeldata.Height / 100));
                     pos.y += (sacle.y * 0.5f);
@@ -189,13 +186,13 @@ namespace HutongGames.PlayMaker.Actions
             if (hitText.Value != null)
             {
                 //飘字
-                GameObject hits = ObjLoadManager.LoadObj(hitText.Value.name, GlobalConfig.Key_PrefabPool, "releaseobjs", Owner.transform.position, Quaternion.identity, Owner.transform);
-                if (hits != null)
+                GameObject hitTextObj = ObjLoadManager.LoadObj(hitText.Value.name, GlobalConfig.Key_PrefabPool, "releaseobjs", Owner.transform.position, Quaternion.identity, Owner.transform);
+                if (hitTextObj != null)
                 {
-                    Transform damageTransform = hits.transform;
+                    Transform damageTransform = hitTextObj.transform;
                     GameObject damageObj = damageTransform.GetChild(0).gameObject;
                  
-                    Animation anima = hits.GetComponent<Animation>();
+                    Animation anima = hitTextObj.GetComponent<Animation>();
                     //动画播放速度调整
                     anima["DamageMoveMoinster"].speed = UnityEngine.Random.Range(0.7f, 1.4f);
                     anima.Play();
