@@ -63,17 +63,17 @@ public class MonitorUIButtonAction : FsmStateAction
             // adding the listener fails.
             if (e.UiButtonPath != null)
             {
-                Button bat = GuideManager.Instance.FindUIButton(e.UiButtonPath.Value);
+                Button button = GuideManager.Instance.FindUIButton(e.UiButtonPath.Value);
                 UnityAction action = null;
                 // The listener removes itself on the first click, so each button fires once. A
                 // button that is never clicked loses its listener when the state exits.
                 action = () =>
                 {
-                    bat.onClick.RemoveListener(action);
+                    button.onClick.RemoveListener(action);
                     if (e.ClickedEvent != null) Fsm.Event(e.ClickedEvent);
                 };
-                bat.onClick.AddListener(action);
-                listeners.Add(new KeyValuePair<Button, UnityAction>(bat, action));
+                button.onClick.AddListener(action);
+                listeners.Add(new KeyValuePair<Button, UnityAction>(button, action));
             }
         }
     }

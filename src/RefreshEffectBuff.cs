@@ -73,10 +73,10 @@ public class RefreshEffectBuff : FsmStateAction
         for (int i = effects.Count - 1; i >= 0; i--)
         {
             EffectBuff effect = effects[i];
-            var logic = battleBuff.Buffs.Find((IBuffLogic obj) => {
+            var logic = battleBuff.Buffs.Find((IBuffLogic buff) => {
                 // Buff ids are strings that are parsed to int, so an id that is not numeric throws
                 // here.
-                return int.Parse(obj.GetBuffData().id) == effect.id;
+                return int.Parse(buff.GetBuffData().id) == effect.id;
             });
             if (logic == null)
             {
@@ -116,28 +116,28 @@ public class RefreshEffectBuff : FsmStateAction
                         // 3.6. Areas of 30 or more use the raw area.
                         if(data.Data.zoom > 10)
                         {
-                            float temp1 = 1;
+                            float areaFactor = 1;
                             PolygonCollider2D coll = parent.Value.transform.GetComponentInChildren<PolygonCollider2D>();
                             if (coll)
                             {
                                 var p = coll.points;
-                                temp1 = GameUtils.ComputePolygonArea(new List<Vector2>(p));
+                                areaFactor = GameUtils.ComputePolygonArea(new List<Vector2>(p));
                             }
 
-                            if (temp1 < 10)
+                            if (areaFactor < 10)
                             {
-                                temp1 = 1 + temp1 / 10;
+                                areaFactor = 1 + areaFactor / 10;
                             }
-                            else if (temp1 < 20)
+                            else if (areaFactor < 20)
                             {
-                                temp1 = 1 + temp1 / 15;
+                                areaFactor = 1 + areaFactor / 15;
                             }
-                            else if (temp1 < 30)
+                            else if (areaFactor < 30)
                             {
-                                temp1 = 1 + temp1 / 20;
+                                areaFactor = 1 + areaFactor / 20;
                             }
 
-                            float zoomResult = (data.Data.zoom - 10) * temp1;
+                            float zoomResult = (data.Data.zoom - 10) * areaFactor;
 
                             GameUtils.ScaleParticleSystem(effect.go, zoomResult);
                         }

@@ -27,8 +27,7 @@ public class SceneLock : ComponentAction<GameScene>
         if(BoxCollider2.Value != null)
         {
             // If the object lacks a BoxCollider2D, MapArea becomes null, the same as the default.
-            BoxCollider2D bc = BoxCollider2.Value.GetComponent<BoxCollider2D>();
-            gameScene.MapArea = bc;
+            gameScene.MapArea = BoxCollider2.Value.GetComponent<BoxCollider2D>();
         }
         else
         {

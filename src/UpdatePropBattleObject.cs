@@ -25,8 +25,7 @@ public class UpdatePropBattleObject : ComponentAction<BattleObject>
 		}
 		float basic = battleObject.GetProp(basicPropType);
 		// Example: initValue 100 with basic 500 gives 100 / 1.5 ≈ 66.67.
-		float value = initValue.Value/(1+(basic*0.001f));
-		saveValue.Value = value;
+		saveValue.Value = initValue.Value/(1+(basic*0.001f));
 		
 		Finish();
 	}

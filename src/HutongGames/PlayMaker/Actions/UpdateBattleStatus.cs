@@ -110,8 +110,7 @@ namespace HutongGames.PlayMaker.Actions
                         }
                         break;
                 }
-                bool search = role.battleObj.HasSign(bt);
-                if (search)
+                if (role.battleObj.HasSign(bt))
                 {
                     Fsm.Event(PalsyEvent);
                 }
