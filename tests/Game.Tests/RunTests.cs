@@ -116,20 +116,6 @@ public class RunTests : Rooms
         return GameUtils.Scene.transform.Find(door + "/" + part).gameObject;
     }
 
-    // A new session on the same save (as in StartTests): the world emptied as at quit, the prefs
-    // file put back, the plain singletons anew.
-    static void Restart()
-    {
-        PlayerPrefs.Save();
-        string saved = File.ReadAllText(PlayerPrefs.FilePath);
-        Engine.Reset();
-        File.WriteAllText(PlayerPrefs.FilePath, saved);
-        PlayerPrefs.Reload();
-        foreach (var type in typeof(GameManager).Assembly.GetTypes())
-            if (type.BaseType != null && type.BaseType.IsGenericType && type.BaseType.GetGenericTypeDefinition() == typeof(Singleton<>))
-                type.BaseType.GetField("_instance", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
-    }
-
     [Fact]
     public void SavedRunComesBackOnTheNextStartAndQuitEndsIt()
     {

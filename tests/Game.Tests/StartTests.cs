@@ -1,5 +1,4 @@
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -14,23 +13,6 @@ public class StartTests : World
     static int Count(int itemId)
     {
         return GameUtils.GetModule<ItemManager>().GetItemEntity(itemId).Count;
-    }
-
-    // A new session on the same save: the world is emptied as at quit, the saved prefs file is
-    // put back, and the plain singletons start anew.
-    static void Restart()
-    {
-        PlayerPrefs.Save();
-        string saved = File.ReadAllText(PlayerPrefs.FilePath);
-        Engine.Reset();
-        File.WriteAllText(PlayerPrefs.FilePath, saved);
-        PlayerPrefs.Reload();
-        foreach (var type in typeof(GameManager).Assembly.GetTypes())
-        {
-            var baseType = type.BaseType;
-            if (baseType != null && baseType.IsGenericType && baseType.GetGenericTypeDefinition() == typeof(Singleton<>))
-                baseType.GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-        }
     }
 
     [Fact]

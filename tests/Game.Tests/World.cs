@@ -27,14 +27,31 @@ public abstract class World : IDisposable
         Engine.Reset();
         // The game's rolls repeat from test to test.
         UnityEngine.Random.InitState(1);
-        // The plain singletons (SaveManager, UIManager...) start anew too.
+        ResetSingletons();
+        Engine.RunInitializeOnLoadMethods(typeof(GameManager).Assembly);
+    }
+
+    // The plain singletons (SaveManager, UIManager...) start anew.
+    static void ResetSingletons()
+    {
         foreach (var type in typeof(GameManager).Assembly.GetTypes())
         {
             var baseType = type.BaseType;
             if (baseType != null && baseType.IsGenericType && baseType.GetGenericTypeDefinition() == typeof(Singleton<>))
                 baseType.GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         }
-        Engine.RunInitializeOnLoadMethods(typeof(GameManager).Assembly);
+    }
+
+    // A new session on the same save: the world is emptied as at quit, the saved prefs file is
+    // put back, and the plain singletons start anew.
+    protected static void Restart()
+    {
+        PlayerPrefs.Save();
+        string saved = File.ReadAllText(PlayerPrefs.FilePath);
+        Engine.Reset();
+        File.WriteAllText(PlayerPrefs.FilePath, saved);
+        PlayerPrefs.Reload();
+        ResetSingletons();
     }
 
     // What the first scene holds, as the host makes it: the canvas with the intro video, the music
